@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// This component has no members of its own.
+/// </summary>
+public class PropCatcher : MonoBehaviour
+{
+    
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+
+public class Surface : WalkArea
+{
+    public NavMeshAgentBehaviour.WorldSurfaceType surfaceType;
+}

@@ -1,0 +1,19 @@
+using I2.Loc;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UIManaPanel : MonoBehaviour
+{
+    public TMP_Text manaAmount;
+
+    /// <summary>
+    /// Only the current value is coloured; the maximum stays plain.
+    /// </summary>
+    public void SetMana(int current, int max)
+    {
+        var cu = GameTextUtility.GetStringInColor(current.ToString(), "40ffff");
+
+        manaAmount.SetText(string.Format("{0}/{1}", cu, max));
+    }
+}

@@ -1,0 +1,7 @@
+using Newtonsoft.Json;
+using UnityEngine;
+
+public class WalkArea : WorldObject
+{
+  
+}
