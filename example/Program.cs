@@ -165,7 +165,7 @@ public static class Program
             case TMP_Text label: return string.IsNullOrEmpty(label.text) ? null : "\"" + label.text + "\"";
             case Slider slider: return "[slider " + slider.value.ToString(CultureInfo.InvariantCulture) + "]";
             case Toggle toggle: return "[toggle " + (toggle.isOn ? "on" : "off") + "]";
-            case Button button: return button.interactable ? "[button]" : "[button, disabled]";
+            case UIButton _: return "[button]";
             case Image image when image.fillAmount < 1f: return "[fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture) + "]";
             case Component _: return null;
             case string s: return s;

@@ -1,6 +1,6 @@
-using DG.Tweening;
 using System.Collections;
 using UnityEngine;
+using Torvono.Combat;
 
 /// <summary>
 /// Drops the reward chest, opens it, pops one egg per egg reward, then reports to CombatManager.

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using ColorPalette;
-using UnityEngine.ParticleSystemJobs;
 
 [CreateAssetMenu(fileName = "ColorDatabase", menuName = "Scriptable objects/Database/Colors", order = 0)]
 public class ColorDatabase : ScriptableObject

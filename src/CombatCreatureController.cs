@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TapticPlugin;
 using UnityEngine;
+using Torvono.Combat;
 
 
 /// <summary>

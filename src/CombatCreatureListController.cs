@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Animations;
-using DG.Tweening;
 using System.Collections;
 using Torvono;
 using System.Linq;
-using Torvono.Serialization;
+using Torvono.Combat;
 
 /// <summary>
 /// Spawns combat creatures, places them in a row on the tile and marks valid targets.

@@ -5,6 +5,7 @@ using UnityEngine.Serialization;
 using Torvono;
 using Torvono.Sandbox;
 using Torvono.Stage;
+using Torvono.Combat;
 
 /// <summary>
 /// Owns the one active combat server connection, keeps the matchmaking state flags and relays

@@ -1,7 +1,5 @@
-using Sirenix.OdinInspector;
 using Torvono;
-using Torvono.ICombatServer;
-using Torvono.Serialization;
+using static Torvono.ICombatServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

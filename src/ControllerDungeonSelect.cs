@@ -20,7 +20,7 @@ public class ControllerDungeonSelect : PopupController
     {
         base.OnOpen(previous, layer);
 
-        SpritesDatabase.IdToTexture cursor = Database.Sprites.cursorTextures.GetTextureById("Default");
+        SpritesDatabase.IdToTexture cursor = Database.Sprites.cursorTextures.GetTextureById("Default",true);
         Cursor.SetCursor(cursor.texture, new Vector2(cursor.texture.width * cursor.offset.x, cursor.texture.height * cursor.offset.y), CursorMode.Auto);
 
         Camera dungeonCamera = MainManager.Instance.DungeonCamera;
@@ -52,7 +52,7 @@ public class ControllerDungeonSelect : PopupController
 
             if (creature != null)
             {
-                CharacterData characterData = Database.Characters.GetCharacter(creature.BodyId);
+                var characterData = Database.Characters.GetCharacter(creature.BodyId);
 
                 Vector3 pos = MainManager.Instance.dungeonPositions[i].transform.position;
                 CreatureController ctrl = Instantiate(ControllerPrefab);
@@ -60,7 +60,7 @@ public class ControllerDungeonSelect : PopupController
                 ctrl.transform.eulerAngles = new Vector3(0, -90, 0);
                
                 ctrl.AddLoadedCallback(OnLoadedModel);
-                ctrl.Init(creature);
+                ctrl.Init(creature,0);
               
                 ctrl.transform.position = pos;
 
@@ -121,7 +121,7 @@ public class ControllerDungeonSelect : PopupController
 
     public void OnReadyToPlay()
     {
-        GameManager.Connection.FightDungeon(selectedBracket, selectedDungeon);
+        GameManager.Connection.FightDungeon(selectedBracket, selectedDungeon,0);
     }
 
     public void OnMoveCharactersToPortal()

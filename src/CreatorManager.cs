@@ -1,5 +1,5 @@
 using System;
-using static Database.Sandbox;
+using static Database;
 using UnityEngine;
 using UnityEngine.Serialization;
 
@@ -36,7 +36,7 @@ public class CreatorManager : MonoBehaviour
         creature.Init(metadata, 0);
  
         GameManager.Data.creatures.Add(metadata);
-        GameManager.Data.player.SpendSecondary(Settings.createPrice, "unknown", "unknown");
+        GameManager.Data.player.SpendSecondary(Sandbox.Settings.createPrice, "unknown", "unknown");
 
         UICreator.Instance.InitForCreate(metadata);
         SaveManager.Save(GameManager.Data);
@@ -52,7 +52,7 @@ public class CreatorManager : MonoBehaviour
         data.attributes[UnityEngine.Random.Range(0, data.attributes.Length - 1)].rarity++;
         
         // The price is charged and saved before the creature view is refreshed.
-        GameManager.Data.player.SpendSecondary(Settings.evolvePrice, "unknown", "unknown");
+        GameManager.Data.player.SpendSecondary(Sandbox.Settings.evolvePrice, "unknown", "unknown");
         SaveManager.Save(GameManager.Data);
 
         creature.Init(data, 0);

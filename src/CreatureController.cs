@@ -1,9 +1,9 @@
-using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement;
 using UnityEngine.Events;
+using Torvono.Combat;
 
 /// <summary>
 /// Base creature: loads the body model for the metadata through Addressables and releases it when

@@ -1,5 +1,6 @@
 using Metadesc.CameraShake;
 using UnityEngine;
+using Torvono.Combat;
 
 public class GameCamera : MonoBehaviour
 {

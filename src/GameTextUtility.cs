@@ -4,6 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.Serialization;
+using Torvono.Combat;
 
 public static class GameTextUtility {
     /// <summary>

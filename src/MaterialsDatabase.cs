@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ColorPalette;
 
 [CreateAssetMenu(fileName = "Materials Database", menuName = "Scriptable objects/Database/Materials", order = 0)]
 public class MaterialsDatabase : ScriptableObject

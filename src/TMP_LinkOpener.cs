@@ -1,6 +1,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using Torvono.Combat;
 
 /// <summary>
 /// Opens links in this text when the world is clicked. It subscribes only while enabled.

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Metadesc.CameraShake;
 using UnityEngine;
+using Torvono.Combat;
 
 /// <summary>
 /// Plays a configured list of ability visual steps in order for one action, estimates the list's

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Talvera;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Torvono.Combat;
 
 /// <summary>
 /// Panel that lets the acting fighter pick its basic attack or its special ability and then lock in

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Torvono.Combat;
 
 /// <summary>
 /// Portrait in the combat turn queue that enlarges for the creature whose turn it is.

@@ -4,6 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
+using Torvono.Combat;
 
 public class UICombat : UIManager
 {
@@ -239,7 +240,7 @@ public class UICombat : UIManager
         // once the player leaves.
         CrossSceneData.CombatFinishData = null;
         GameManager.Connection.SendNetworkMessage("FINISH_GAME", string.Empty);
-        CombatManager.Instance.CombatEnded(false);
+        CombatManager.Instance.CombatEnded(false,"");
     }
 
     public void OnToggleAutoplay()

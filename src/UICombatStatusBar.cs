@@ -1,11 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using I2.Loc;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
+using Torvono.Combat;
 
 /// <summary>
 /// Floating status bar over one fighter: health, experience, effects, damage messages and the

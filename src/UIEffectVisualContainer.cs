@@ -1,8 +1,8 @@
-using I2.Loc;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Serialization;
+using Torvono.Combat;
 
 /// <summary>
 /// Holds the effect icons shown on one status bar.

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Torvono.Combat;
 
 /// <summary>
 /// Spawns reward icons that fly from a source to a target on the parent canvas, staggered one after

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TS.TweenEngine;
 
 public class UISimplePulse : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using DuloGames.UI;
 using GameAnalyticsSDK;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using DailyQuestsManager;
-using Dungeons;
+using static DailyQuestsManager;
 using GameAnalyticsSDK;
-using Lean.Transition;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -2,11 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GameAnalyticsSDK;
-using Lean.Transition;
-using UI;
-using UI.Character;
 using UnityEngine;
 using UnityEngine.UI;
+using Torvono.Combat;
 
 /// <summary>
 /// Post-fight popup: grants rewards, applies team experience, then plays the reward reveal and the

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DailyQuestsManager;
+using static DailyQuestsManager;
 using UnityEngine;
 
 public class ViewDailyTasks : PopupView

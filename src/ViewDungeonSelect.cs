@@ -392,8 +392,8 @@ public class ViewDungeonSelect : PopupView
         }
         List<Item> rewards = new List<Item>
         {
-            new Item(Database.Items.GetItemByType(ItemType.SecondaryCurrency).itemId),
-            new Item(Database.Items.GetItemByType(ItemType.TorvonoEgg).itemId)
+            new Item(Database.Items.GetItemByType(ItemType.SecondaryCurrency).itemId,"",0),
+            new Item(Database.Items.GetItemByType(ItemType.TorvonoEgg).itemId,"",0)
         };
 
         for (int i = 0; i < rewards.Count; i++)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Torvono.Combat;
 
 /// <summary>
 /// Lays dungeon stage tiles end to end along z and drives the camera, light and party movement from

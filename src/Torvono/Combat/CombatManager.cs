@@ -3,12 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GameAnalyticsSDK;
-using I2.Loc;
-using Torvono.Contracts;
 using Torvono.Sandbox.Contracts;
-using Sequence = DG.Tweening.Sequence;
 using UnityEngine;
-using DG.Tweening;
 using Torvono.Sandbox;
 
 namespace Torvono.Combat

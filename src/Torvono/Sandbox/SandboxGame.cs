@@ -1,11 +1,9 @@
-using Colyseus.Schema;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using Database.Items;
 using Torvono.Sandbox.Contracts;
 using System;
-using Stage.Events;
+using Torvono.Combat;
 
 namespace Torvono.Sandbox
 {

@@ -1,12 +1,9 @@
-using Database.Effects;
 using System.Collections.Generic;
 using UnityEngine;
 
 using Debug = UnityEngine.Debug;
 using System;
 using System.Linq;
-using Database.Items;
-using Database.Sandbox;
 using Torvono.Stage;
 
 namespace Torvono.Sandbox

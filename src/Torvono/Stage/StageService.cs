@@ -3,7 +3,6 @@ using GameAnalyticsSDK;
 using GameAnalyticsSDK.Events;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using Torvono.Core;
 
 namespace Torvono.Stage
 {

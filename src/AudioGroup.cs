@@ -1,0 +1,6 @@
+public enum AudioGroup
+{
+    Background,
+    Effect,
+    Ambiance
+}

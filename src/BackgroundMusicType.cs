@@ -1,0 +1,8 @@
+public enum BackgroundMusicType
+{
+    None,
+    Lobby,
+    DungeonViewBackground,
+    Loading,
+    CharacterBackground
+}

@@ -1,0 +1,5 @@
+public class RoundEndStateCreatureItem
+{
+    public string creatureId;
+    public int manaGain;
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// What an ability hits. Self and Invoker are the creature using it.
+/// </summary>
+public enum TargetType
+{
+    Self,
+    Target,
+    All,
+    Invoker = Self
+}

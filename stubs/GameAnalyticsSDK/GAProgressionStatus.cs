@@ -1,0 +1,10 @@
+// Stand-in for GameAnalytics' GAProgressionStatus.
+namespace GameAnalyticsSDK
+{
+    public enum GAProgressionStatus
+    {
+        Start,
+        Complete,
+        Fail
+    }
+}

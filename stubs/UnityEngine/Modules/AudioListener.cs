@@ -1,0 +1,7 @@
+// Stand-in for Unity's UnityEngine.AudioListener: marks where sound is heard (nothing is heard).
+namespace UnityEngine
+{
+    public class AudioListener : Behaviour
+    {
+    }
+}
