@@ -234,16 +234,16 @@ public class RoomManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A message with no sender id is a system message; emoji and animation commands go to their
-    /// own listeners.
+    /// A message with no sender id is a system message, one from a user not in the room is
+    /// dropped; emoji and animation commands go to their own listeners.
     /// </summary>
     private void Dispatch(string userId, string message, bool fromHistory)
     {
         UserMetadata sender = null;
 
-        if (!string.IsNullOrEmpty(userId))
+        if (!string.IsNullOrEmpty(userId) && !_users.TryGetValue(userId, out sender))
         {
-            _users.TryGetValue(userId, out sender);
+            return;
         }
 
         IncomingChatMessageWrapper msg = new IncomingChatMessageWrapper()
