@@ -1,8 +1,4 @@
-using System;
-using System.IO;
 using Torvono;
-using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class GameStartTests
@@ -10,12 +6,7 @@ public class GameStartTests
     [Fact]
     public void StartingTheGameConnectsOfflineAndSavesThePlayer()
     {
-        string path = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(path);
-        Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
-
-        SceneManager.LoadScene("Main");
-        EngineLoop.Run(3f);
+        TestGame.Start();
 
         Assert.True(GameManager.Connection.IsConnected);
         Assert.Equal(ICombatServer.CombatServerEnum.Offline, GameManager.Connection.TargetServer);

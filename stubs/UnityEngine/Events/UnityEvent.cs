@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events.UnityEvent: runtime listeners, called in the order added.
+// Stand-in for Unity's UnityEngine.Events.UnityEvent: the calls wired in the asset, then the runtime
+// listeners in the order added.
 using System;
 using System.Collections.Generic;
 
@@ -7,6 +8,8 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent
     {
+        [SerializeField]
+        private PersistentCall[] m_PersistentCalls;
         [NonSerialized]
         private List<UnityAction> listeners;
 
@@ -22,6 +25,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            PersistentCall.InvokeAll(m_PersistentCalls);
             if (listeners == null)
             {
                 return;
@@ -37,6 +41,8 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0>
     {
+        [SerializeField]
+        private PersistentCall[] m_PersistentCalls;
         [NonSerialized]
         private List<UnityAction<T0>> listeners;
 
@@ -52,6 +58,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            PersistentCall.InvokeAll(m_PersistentCalls, arg0);
             if (listeners == null)
             {
                 return;
