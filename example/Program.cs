@@ -69,10 +69,14 @@ public static class Program
         return type ?? throw new ArgumentException("no type " + name);
     }
 
-    static UnityEngine.Object FindActive(Type type)
+    // "Type" is the first active component of that type, "Type[2]" the third, in the order show prints them.
+    static UnityEngine.Object FindActive(string name)
     {
-        var found = UnityEngine.Object.FindObjectOfType(type);
-        return found != null ? found : throw new ArgumentException("no active " + type.Name);
+        int open = name.IndexOf('[');
+        int index = open < 0 ? 0 : int.Parse(name.Substring(open + 1, name.Length - open - 2));
+        var type = FindType(open < 0 ? name : name.Substring(0, open));
+        var found = UnityEngine.Object.FindObjectsOfType(type);
+        return index < found.Length ? found[index] : throw new ArgumentException("no active " + name);
     }
 
     static object Call(string target, string[] args)
@@ -85,7 +89,8 @@ public static class Program
             target = target.Substring(0, open);
         }
         int dot = target.LastIndexOf('.');
-        var type = FindType(target.Substring(0, dot));
+        var owner = target.Substring(0, dot);
+        var type = FindType(owner.Split('[')[0]);
         string name = target.Substring(dot + 1);
         var flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
         var method = type.GetMethods(flags).FirstOrDefault(m => m.Name == name
@@ -95,12 +100,13 @@ public static class Program
         if (typeArgument != null) method = method.MakeGenericMethod(FindType(typeArgument));
         var parameters = method.GetParameters();
         var values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
-        return method.Invoke(method.IsStatic ? null : FindActive(type), values);
+        return method.Invoke(method.IsStatic ? null : FindActive(owner), values);
     }
 
     static object Convert(string text, Type type)
     {
         if (type == typeof(string)) return text;
+        if (text == "null" && !type.IsValueType) return null;
         if (type.IsEnum) return Enum.Parse(type, text, true);
         if (type == typeof(bool)) return bool.Parse(text);
         return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
@@ -110,8 +116,7 @@ public static class Program
     static void Set(string path, string value)
     {
         var parts = path.Split('.');
-        var type = FindType(parts[0]);
-        object owner = FindActive(type);
+        object owner = FindActive(parts[0]);
         for (int i = 1; i < parts.Length - 1; i++) owner = Read(owner, parts[i]);
         var last = parts[parts.Length - 1];
         var field = owner.GetType().GetField(last, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
@@ -139,7 +144,7 @@ public static class Program
         var text = new StringBuilder();
         if (typeName != null)
         {
-            Print(((Component)FindActive(FindType(typeName))).transform, 0, text);
+            Print(((Component)FindActive(typeName)).transform, 0, text);
             return text.ToString();
         }
         foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
@@ -165,7 +170,7 @@ public static class Program
             case TMP_Text label: return string.IsNullOrEmpty(label.text) ? null : "\"" + label.text + "\"";
             case Slider slider: return "[slider " + slider.value.ToString(CultureInfo.InvariantCulture) + "]";
             case Toggle toggle: return "[toggle " + (toggle.isOn ? "on" : "off") + "]";
-            case UIButton _: return "[button]";
+            case UIButton button: return button.canvasGroup != null && button.canvasGroup.alpha < 1f ? "[button off]" : "[button]";
             case Image image when image.fillAmount < 1f: return "[fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture) + "]";
             case Component _: return null;
             case string s: return s;

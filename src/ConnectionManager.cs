@@ -409,15 +409,15 @@ public class ConnectionManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Local data and listeners are updated before the server is told; both static events must have
-    /// subscribers or this throws.
+    /// Local data and listeners are updated before the server is told.
     /// </summary>
     public void ChangeUsername(string newUsername)
     {
         GameManager.Data.player.name = newUsername;
         GameManager.Data.userMeta.name = newUsername;
+        SaveManager.Save(GameManager.Data);
 
-        ContextUserNameChaned.Invoke(GameManager.Data.userMeta.name);
+        ContextUserNameChaned?.Invoke(GameManager.Data.userMeta.name);
         OnPlayerUpdated.Invoke(GameManager.Data.userMeta);
 
         CombatServer.ChangeUsername(newUsername);

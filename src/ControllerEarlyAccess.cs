@@ -36,7 +36,7 @@ public class ControllerEarlyAccess : PopupController
     /// </summary>
     public void Reset()
     {
-        PlayerPrefs.DeleteKey("account");
+        PlayerPrefs.DeleteKey("web3_account");
         OnClose();
         OnOpen();
     }

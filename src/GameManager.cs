@@ -141,6 +141,13 @@ public class GameManager : MonoBehaviour
         UserIsInLobby = false;
         roomManager.LeaveLobby();
         Connection.Disconnect();
+
+        // The next Connect builds a new server object; the old one goes with its lobby.
+        foreach (Transform server in Connection.transform)
+        {
+            Destroy(server.gameObject);
+        }
+
         StartCoroutine(StartGame(true));
     }
 

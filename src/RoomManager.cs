@@ -177,7 +177,8 @@ public class RoomManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts the user's current creature in the world where the previous one stood.
+    /// Gives the user's world creature the body of its current creature, in place, so its name
+    /// plate and the camera stay on it.
     /// </summary>
     public void RespawnCreature(UserMetadata user)
     {
@@ -186,17 +187,16 @@ public class RoomManager : MonoBehaviour
             return;
         }
 
-        if (_creatures.TryGetValue(user.id, out WorldCreatureController previous) && previous != null)
-        {
-            Vector3 position = previous.transform.position;
-            user.x = position.x;
-            user.y = position.y;
-            user.z = position.z;
-            Destroy(previous.gameObject);
-        }
+        WorldCreatureController creature = GetCreatureById(user.id);
 
-        _creatures.Remove(user.id);
-        SpawnCreature(user);
+        if (creature != null)
+        {
+            creature.Replace(user.creature);
+        }
+        else
+        {
+            SpawnCreature(user);
+        }
     }
 
     public WorldCreatureController GetCreatureById(string id)
@@ -234,16 +234,16 @@ public class RoomManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A message with no sender id is a system message, one from a user not in the room is
-    /// dropped; emoji and animation commands go to their own listeners.
+    /// A message with no sender id is a system message; emoji and animation commands go to their
+    /// own listeners.
     /// </summary>
     private void Dispatch(string userId, string message, bool fromHistory)
     {
         UserMetadata sender = null;
 
-        if (!string.IsNullOrEmpty(userId) && !_users.TryGetValue(userId, out sender))
+        if (!string.IsNullOrEmpty(userId))
         {
-            return;
+            _users.TryGetValue(userId, out sender);
         }
 
         IncomingChatMessageWrapper msg = new IncomingChatMessageWrapper()

@@ -175,6 +175,8 @@ public class UITeamInventoryItem : MonoBehaviour
         }
         int index = Data.team.IndexOf(SelectedCreature);
         Data.team[index] = id;
+        SelectedCreature = "";
+        SaveManager.Save(GameManager.Data);
         InitTeam();
         // The main screen's team display is rebuilt only when the edited team is the active one.
         if (Data.id != GameManager.Data.teamId)

@@ -295,7 +295,7 @@ public class ViewCharacterInfo : PopupView
 		karma?.Init(showAttributes, data);
 		defense?.Init(showAttributes, data);
 
-		notifTargetLevelUp.gameObject.SetActive(data.EnoughExperienceToLevelUp && myCharacter);
+		notifTargetLevelUp.gameObject.SetActive(data.EnoughExperienceToLevelUp && data.HasNotReachedMaxLevel && myCharacter);
 		notifTargetEvolve.gameObject.SetActive(data.CanEvolve && myCharacter);
 
 		// Icons are set once the photo studio has a body, which may be later than this frame.
@@ -373,6 +373,7 @@ public class ViewCharacterInfo : PopupView
 
 		GameManager.AddSystemMessage(GameManager.Localization.GetLocalizedValue("creature_upgraded_to_level", _data.level), SystemMessages.MessageType.success);
 		GameManager.Data.player.SpendSecondary(levelSpent, "level_up", _data.visual);
+		SaveManager.Save(GameManager.Data);
 
 		// Refresh runs before the update is sent, so the UI already shows the new level.
 		Refresh();

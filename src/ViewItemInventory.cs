@@ -122,12 +122,10 @@ public class ViewItemInventory : PopupView
 
     public void OnHatchEgg()
     {
-        // The check is against secondary currency, while the message names the primary currency
-        // item.
         if (GameManager.Data.player.secondaryCurrency < Database.Sandbox.Settings.createPrice)
         {
-            string primName = Database.Items.GetItemByType(ItemType.PrimaryCurrency).GetName();
-            GameManager.AddSystemMessage(GameManager.Localization.GetLocalizedValue("not_enough") + primName, SystemMessages.MessageType.info);
+            string primName = Database.Items.GetItemByType(ItemType.SecondaryCurrency).GetName();
+            GameManager.AddSystemMessage(GameManager.Localization.GetLocalizedValue("not_enough") + " " + primName, SystemMessages.MessageType.info);
 
             return;
         }

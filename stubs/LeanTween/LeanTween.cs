@@ -1,4 +1,4 @@
-// Stand-in for the LeanTween tweening library: starts tweens on objects and advances them once per engine frame.
+// Stand-in for the LeanTween tweening library: starts tweens on objects and advances them once per engine frame, in the Update phase as its own MonoBehaviour does.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,7 +9,7 @@ public static class LeanTween
 
     static LeanTween()
     {
-        EngineLoop.FrameTick += Update;
+        EngineLoop.UpdateTick += Update;
     }
 
     private static void Update()

@@ -12,6 +12,10 @@ namespace UnityEngine
         // Raised once per frame after LateUpdate and the coroutines, before end-of-frame destruction.
         public static event Action FrameTick;
 
+        // Raised once per frame after the Update calls, before the coroutines: where a library driven by
+        // its own MonoBehaviour's Update runs (LeanTween).
+        public static event Action UpdateTick;
+
         public static void Step(float dt)
         {
             FrameSynchronizationContext.Install();
@@ -25,27 +29,32 @@ namespace UnityEngine
                 Lifecycle.Broadcast("FixedUpdate");
             }
             Lifecycle.Broadcast("Update");
+            Raise(UpdateTick);
             FrameSynchronizationContext.RunPosted();
             Coroutine.ResumeAll(false);
             MonoBehaviour.RunInvocations();
             Lifecycle.Broadcast("LateUpdate");
-            if (FrameTick != null)
-            {
-                foreach (Action handler in FrameTick.GetInvocationList())
-                {
-                    try
-                    {
-                        handler();
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
-                    }
-                }
-            }
+            Raise(FrameTick);
             Lifecycle.ProcessDestroys();
             Coroutine.ResumeAll(true);
             Lifecycle.ProcessDestroys();
+        }
+
+        private static void Raise(Action tick)
+        {
+            if (tick == null)
+                return;
+            foreach (Action handler in tick.GetInvocationList())
+            {
+                try
+                {
+                    handler();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
         }
 
         public static void Run(float seconds)

@@ -32,7 +32,7 @@ namespace UnityEngine.Events
             {
                 return;
             }
-            if (m_Argument != null)
+            if (!string.IsNullOrEmpty(m_Argument))
             {
                 args = new object[] { m_Argument };
             }

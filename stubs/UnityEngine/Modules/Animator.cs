@@ -1,5 +1,7 @@
 // Stand-in for Unity's UnityEngine.Animator: keeps its parameters (triggers stay set until reset), speed and
 // the state it was told to play; the state plays its controller's clip of that name (the first clip by default).
+// A trigger named as one of the controller's clips enters that state too. A playing clip raises its events on the
+// components of the Animator's GameObject as its time passes them, and stops at its end.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,6 +13,8 @@ namespace UnityEngine
         private readonly HashSet<string> m_Triggers = new HashSet<string>();
         private readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
         private string m_State;
+        private AnimationClip m_Playing;
+        private float m_Time;
 
         public float speed { get; set; } = 1f;
 
@@ -23,6 +27,7 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             m_Triggers.Add(name);
+            Enter(name, 0f);
         }
 
         public void ResetTrigger(string name)
@@ -44,6 +49,7 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime)
         {
             m_State = stateName;
+            Enter(stateName, normalizedTime);
         }
 
         // Back to the default state with every parameter at its default.
@@ -52,6 +58,7 @@ namespace UnityEngine
             m_Triggers.Clear();
             m_Bools.Clear();
             m_State = null;
+            m_Playing = null;
         }
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
@@ -68,6 +75,60 @@ namespace UnityEngine
                 }
             }
             return new[] { new AnimatorClipInfo(m_Controller.animationClips[0]) };
+        }
+
+        private void Enter(string state, float normalizedTime)
+        {
+            AnimationClip clip = FindClip(state);
+            if (clip == null)
+            {
+                return;
+            }
+            m_State = state;
+            m_Playing = clip;
+            m_Time = normalizedTime * clip.length;
+        }
+
+        private AnimationClip FindClip(string name)
+        {
+            if (m_Controller == null)
+            {
+                return null;
+            }
+            foreach (AnimationClip clip in m_Controller.animationClips)
+            {
+                if (clip != null && clip.name == name)
+                {
+                    return clip;
+                }
+            }
+            return null;
+        }
+
+        private void Update()
+        {
+            if (m_Playing == null)
+            {
+                return;
+            }
+            AnimationClip clip = m_Playing;
+            float from = m_Time;
+            m_Time += Time.deltaTime * speed;
+            foreach (AnimationEvent e in clip.events)
+            {
+                if (e.time < from || e.time >= m_Time)
+                {
+                    continue;
+                }
+                foreach (MonoBehaviour receiver in GetComponents<MonoBehaviour>())
+                {
+                    Lifecycle.Send(receiver, e.functionName);
+                }
+            }
+            if (m_Playing == clip && m_Time >= clip.length)
+            {
+                m_Playing = null;
+            }
         }
     }
 }

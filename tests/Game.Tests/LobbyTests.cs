@@ -1,0 +1,241 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using UnityEngine;
+using Xunit;
+
+public class LobbyTests
+{
+    /// <summary>The player stands in the lobby with no popup open.</summary>
+    public LobbyTests()
+    {
+        TestGame.Start();
+        if (!GameManager.Instance.UserIsInLobby)
+        {
+            GameManager.LoadScene("Main");
+            TestGame.Do("wait 3");
+        }
+        GameManager.PopupCloseAll();
+        TestGame.Do("wait 2");
+    }
+
+    private static string PlayerId => GameManager.Data.player.id;
+
+    private static WorldCreatureController PlayerCreature => GameManager.RoomManager.GetCreatureById(PlayerId);
+
+    private static WorldChatRoomItem Plate(string userId) =>
+        UnityEngine.Object.FindObjectsOfType<WorldChatRoomItem>().Single(item => item.User.id == userId);
+
+    private static string ChatList => TestGame.Do("show UIChatroom");
+
+    /// <summary>The music track playing now, by name.</summary>
+    private static string Music => GameManager.Audio.GetComponentsInChildren<AudioSource>()
+        .Where(source => source.isPlaying && source.outputAudioMixerGroup == Database.Audio.BackgroundGroup)
+        .Select(source => source.name).SingleOrDefault();
+
+    [Fact]
+    public void PlayersMessageAndEmojiShowInTheChatAndOverTheirCreature()
+    {
+        TestGame.Do("set UIChatInputContainer.InputField.text Hello lobby");
+        TestGame.Do("call EmojiController.Toggle");
+        TestGame.Do("call UIEmojiItem[1].OnClick");
+
+        Assert.Contains(GameManager.Data.player.name + "</link></color>: Hello lobby", ChatList);
+        Assert.Equal("Hello lobby", Plate(PlayerId).TemplateItem.chatText.text);
+        Assert.Equal(Database.Sprites.Emojis.GetSpriteById("laugh"), Plate(PlayerId).emojiSprite.sprite);
+        Assert.Equal("", UnityEngine.Object.FindObjectOfType<UIChatInputContainer>().InputField.text);
+    }
+
+    [Fact]
+    public void BotsChatAndWalkAroundTheLobby()
+    {
+        var bots = CrossSceneData.lobbyContract.items;
+        var before = bots.ToDictionary(bot => bot.id, bot => GameManager.RoomManager.GetCreatureById(bot.id).transform.position);
+
+        TestGame.Do("wait 30");
+
+        Assert.Contains(bots, bot => GameManager.RoomManager.GetCreatureById(bot.id).transform.position != before[bot.id]);
+        Assert.Contains(bots, bot => ChatList.Contains(bot.CompactName + "</link>"));
+    }
+
+    [Fact]
+    public void ChoosingAnotherActiveCreatureReplacesItInTheWorld()
+    {
+        GameManager.Data.creatures.Add(new CreatureMetadata(new CreatureMetadata.CreatureBuildSettings { uniqueId = Guid.NewGuid().ToString(), prefferedLevel = 1, prefferedEvolution = 1 }));
+        WorldCreatureController worldCreature = PlayerCreature;
+        int other = GameManager.Data.creatures.FindIndex(creature => creature.id != GameManager.Data.selectedCreature);
+
+        TestGame.Do("call GameManager.PopupOpen<ControllerCharacterInventory>");
+        TestGame.Do($"call CharacterGridItemSubItem[{other}].OnClick");
+        TestGame.Do("call ViewCharacterInventory.OnAssign");
+
+        string chosen = GameManager.Data.creatures[other].id;
+        Assert.Equal(chosen, SaveManager.Load().selectedCreature);
+        Assert.Same(worldCreature, PlayerCreature);
+        Assert.Equal(chosen, PlayerCreature.MetaData.id);
+        Assert.Same(PlayerCreature.transform, Plate(PlayerId).WorldTransform);
+        Assert.Same(PlayerCreature, MainManager.Instance.navigationManager.Controller);
+    }
+
+    [Fact]
+    public void UsingTheDungeonPortalOpensDungeonSelect()
+    {
+        MainManager.Instance.dungeonsPortal.OnInteract(MainManager.Instance.navigationManager.Controller);
+        TestGame.Do("wait 1");
+
+        Assert.True(GameManager.CommonUI.Popups.Get<ControllerDungeonSelect>().isOpen);
+        Assert.Contains("selectedTitle  \"Dungeon 1\"", TestGame.Do("show ViewDungeonSelect"));
+    }
+
+    [Fact]
+    public void HatchingAndEvolvingInTheCreatorLeadBackToTheLobbyWithTheSaveUpdated()
+    {
+        GameManager.Data.player.secondaryCurrency = Database.Sandbox.Settings.createPrice + Database.Sandbox.Settings.evolvePrice;
+        new Item("torvono_egg", "", 1).Collect();
+        int creatures = GameManager.Data.creatures.Count;
+
+        TestGame.Do("call GameManager.PopupOpen<ControllerItemInventory>");
+        TestGame.Do("call ViewItemInventory.OnHatchEgg");
+        TestGame.Do("wait 3");
+        Assert.Contains("title  \"New Torvono!\"", TestGame.Do("show UICreator"));
+        TestGame.Do("call UICreator.OnContinue");
+        TestGame.Do("wait 3");
+
+        TestGame.Do("call GameManager.PopupOpen<ControllerCharacterInventory>");
+        CreatureMetadata creature = UnityEngine.Object.FindObjectOfType<ViewCharacterInventory>().SelectedCharacter;
+        int evolution = creature.evolution;
+        TestGame.Do("call ViewCharacterInventory.OnViewCreature");
+        TestGame.Do("call ViewCharacterInfo.OnEvolveUp");
+        TestGame.Do("wait 3");
+        Assert.Contains("title  \"Torvono evolved!\"", TestGame.Do("show UICreator"));
+        TestGame.Do("call UICreator.OnContinue");
+        TestGame.Do("wait 3");
+
+        Assert.True(GameManager.Instance.UserIsInLobby);
+        Assert.NotNull(PlayerCreature);
+        SaveData saved = SaveManager.Load();
+        Assert.Equal(creatures + 1, saved.creatures.Count);
+        Assert.Equal(evolution + 1, saved.GetCreatureById(creature.id).evolution);
+        Assert.Equal(0, saved.player.secondaryCurrency);
+    }
+
+    [Fact]
+    public void MusicFollowsTheScene()
+    {
+        Assert.Equal("MenuMusic", Music);
+
+        MainManager.Instance.dungeonsPortal.OnInteract(MainManager.Instance.navigationManager.Controller);
+        TestGame.Do("wait 3");
+        Assert.Equal("DungeonViewBackground", Music);
+
+        GameManager.PopupCloseAll();
+        TestGame.Do("wait 3");
+        Assert.Equal("MenuMusic", Music);
+    }
+
+    [Fact]
+    public void LoggingOutAndInRebuildsTheLobbyOnOneServer()
+    {
+        string player = PlayerId;
+
+        TestGame.Do("call GameManager.PopupOpen<ControllerSettings>");
+        TestGame.Do("call ViewSettings.LogOut");
+        TestGame.Do("wait 30");
+
+        Assert.True(GameManager.Instance.UserIsInLobby);
+        Assert.Equal(player, PlayerId);
+        Assert.NotNull(PlayerCreature);
+        Assert.Single(GameManager.Connection.GetComponentsInChildren<Torvono.Sandbox.SandboxServer>());
+        // Only the two welcome lines come from no one in the room.
+        Assert.Equal(2, Regex.Matches(ChatList, "System</color>").Count);
+    }
+
+    [Fact]
+    public async Task RestartingTheGameFindsTheSamePlayerAndCreatures()
+    {
+        TestGame.Do("call GameManager.PopupOpen<ControllerSettings>");
+        TestGame.Do("set ViewSettings.textNameEnter.text Restarter");
+        TestGame.Do("call ViewSettings.ChangeName");
+        string first = GameManager.Data.creatures[0].name;
+
+        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+        };
+        start.Environment["GAME_DATA_PATH"] = Application.persistentDataPath;
+        using Process game = Process.Start(start);
+        var errors = game.StandardError.ReadToEndAsync();
+        game.StandardInput.Write("wait 3\nshow WorldChatRoomItem\ncall GameManager.PopupOpen<ControllerCharacterInventory>\nshow ViewCharacterInventory\n");
+        game.StandardInput.Close();
+        string screen = game.StandardOutput.ReadToEnd();
+        game.WaitForExit();
+
+        Assert.Contains("header  \"Restarter\"", screen);
+        Assert.Contains("creatureName  \"" + first + "\"", screen);
+        Assert.Equal("", await errors);
+    }
+
+    [Theory]
+    [InlineData("   ")]
+    [InlineData("/anim wave")]
+    [InlineData("<emoji>:heart")]
+    public void OnlyPlainTextBecomesAChatLine(string typed)
+    {
+        string ownLine = GameManager.Data.player.name + "</link>";
+        int lines = Regex.Matches(ChatList, ownLine).Count;
+        Plate(PlayerId).TemplateItem.gameObject.SetActive(false);
+        Plate(PlayerId).emojiSprite.sprite = null;
+
+        TestGame.Do("set UIChatInputContainer.InputField.text " + typed);
+
+        Assert.Equal(lines, Regex.Matches(ChatList, ownLine).Count);
+        Assert.False(Plate(PlayerId).TemplateItem.gameObject.activeSelf);
+        Assert.Equal(typed == "<emoji>:heart", Plate(PlayerId).emojiSprite.sprite == Database.Sprites.Emojis.GetSpriteById("heart"));
+    }
+
+    [Fact]
+    public void ASystemMessageShowsAsSystemInTheListOnly()
+    {
+        GameManager.RoomManager.NewMessageReceived("", "Server restarts soon");
+        TestGame.Do("wait 1");
+
+        Assert.Contains("System</color>: Server restarts soon", ChatList);
+        Assert.DoesNotContain("Server restarts soon", TestGame.Do("show WorldChatController"));
+    }
+
+    [Fact]
+    public void BubblesOfCreaturesFarFromThePlayerAreHidden()
+    {
+        var agent = PlayerCreature.GetComponent<UnityEngine.AI.NavMeshAgent>();
+        Vector3 home = agent.transform.position;
+
+        agent.Warp(home + new Vector3(200, 0, 0));
+        TestGame.Do("wait 1");
+        bool ownShown = Plate(PlayerId).Content.gameObject.activeSelf;
+        bool anyBotShown = CrossSceneData.lobbyContract.items.Any(bot => Plate(bot.id).Content.gameObject.activeSelf);
+        agent.Warp(home);
+        TestGame.Do("wait 1");
+
+        Assert.True(ownShown);
+        Assert.False(anyBotShown);
+    }
+
+    [Fact]
+    public void APassedRefillTimeRefillsEnergyAndCountsToTheNextDay()
+    {
+        GameManager.Data.player.energy = 0;
+        GameManager.Data.player.energyRefreshTime = 1;
+
+        MainManager.Instance.dungeonsPortal.OnInteract(MainManager.Instance.navigationManager.Controller);
+        TestGame.Do("wait 1");
+
+        Assert.Equal(GameManager.Instance.Config.MAX_ENERGY, GameManager.Data.player.energy);
+        Assert.Equal(TimeUtility.StartOfNextDateTimestamp(), GameManager.Data.player.energyRefreshTime);
+        Assert.Matches("RefillTimer\\s+text  \"\\d\\d:\\d\\d:\\d\\d\"", TestGame.Do("show ViewDungeonSelect"));
+    }
+}
