@@ -95,6 +95,7 @@ public class GameManager : MonoBehaviour
 
         Data = SaveManager.Load();
         SaveManager.Save(Data);
+        dailyQuestsManager.Initialize();
 
         AudioManager.ResetSoundLevels();
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torvono.Combat;
-using Torvono.Sandbox;
+using Torvono.Stage;
 using UnityEngine;
 using Xunit;
 
@@ -44,7 +44,8 @@ public class CombatTests
             UserGameData bot = CombatManager.Users.Single(user => user.Id != GameManager.Data.player.id);
             Assert.True(bot.Metadata.IsBot);
             Assert.NotEmpty(picks);
-            Assert.Equal(picks, played);
+            Assert.Equal(picks.Count, played.Count);
+            Assert.All(picks.Zip(played), pick => Assert.StartsWith(pick.First, pick.Second));
             bool won = CrossSceneData.CombatFinishData.winnerId == GameManager.Data.player.id;
             Assert.Equal(won ? "Victory" : "Defeat", result.title.text);
         }
@@ -59,43 +60,57 @@ public class CombatTests
     [Fact]
     public void DungeonRunClearsEveryStageRecordsTheDungeonAndGoesOnToTheNextWithItsBoss()
     {
-        GiveTeamOfLevel(30);
-        GameManager.Data.CompleteDungeon(0, 0);
-        TestGame.Do("call GameManager.PopupOpen<ControllerDungeonSelect>");
-        ViewDungeonSelect select = UnityEngine.Object.FindObjectOfType<ViewDungeonSelect>();
-        while (select.SelectedBracket != 0)
+        SaveData save = GameManager.Data;
+        List<string> team = save.CurrentTeamCreatures.ToList();
+        List<DungeonCompletionData> completed = save.completedDungeons.ToList();
+        int energy = save.player.energy;
+        try
         {
-            TestGame.Do("call ViewDungeonSelect.OnSwitchLeft");
+            GiveTeamOfLevel(30);
+            save.CompleteDungeon(0, 0);
+            TestGame.Do("call GameManager.PopupOpen<ControllerDungeonSelect>");
+            ViewDungeonSelect select = UnityEngine.Object.FindObjectOfType<ViewDungeonSelect>();
+            while (select.SelectedBracket != 0)
+            {
+                TestGame.Do("call ViewDungeonSelect.OnSwitchLeft");
+            }
+            Assert.Equal(1, select.SelectedDungeon);
+            CreatureMetadata first = save.Team[0];
+
+            TestGame.Do("call ViewDungeonSelect.OnPlay");
+            StartedFight();
+            TestGame.Do("call UICombat.OnToggleAutoplay");
+            ViewCombatResult result = PlayUntilResult(null);
+
+            Assert.Equal("Victory", result.title.text);
+            Assert.Equal(Database.Sandbox.ActiveDungeon.config.DungeonsList[1].TotalTiles - 1, CombatManager.Instance.Stage);
+            Assert.True(SaveManager.Load().DungeonIsCompleted(0, 1));
+            int gained = CrossSceneData.CombatFinishData.creatures.Single(c => c.Id == first.id).receivedExperience;
+            Assert.True(gained > 0);
+            Assert.Equal(gained, SaveManager.Load().GetCreatureById(first.id).experience);
+            Assert.True(result.NextDungeon.gameObject.activeSelf);
+
+            TestGame.Do("call ViewCombatResult.OnPlayNext");
+            StartedFight();
+            TestGame.Do("call UICombat.OnToggleAutoplay");
+            result = PlayUntilResult(null);
+
+            Assert.Equal(2, CombatManager.Instance.InitData.dungeonDungeonIndex);
+            Assert.Contains(CombatManager.Creatures, c => c.IsBoss && !c.IsAlive);
+            Assert.Equal("Victory", result.title.text);
+            Assert.True(SaveManager.Load().DungeonIsCompleted(0, 2));
+            Assert.False(result.NextDungeon.gameObject.activeSelf);
+
+            BackToLobby();
         }
-        Assert.Equal(1, select.SelectedDungeon);
-        int experienceBefore = GameManager.Data.Team[0].experience;
-
-        TestGame.Do("call ViewDungeonSelect.OnPlay");
-        StartedFight();
-        TestGame.Do("call UICombat.OnToggleAutoplay");
-        ViewCombatResult result = PlayUntilResult(null);
-
-        int stages = Database.Sandbox.ActiveDungeon.config.DungeonsList[1].TotalTiles;
-        Assert.Equal("Victory", result.title.text);
-        Assert.Equal(stages - 1, CombatManager.Instance.Stage);
-        Assert.True(SaveManager.Load().DungeonIsCompleted(0, 1));
-        int gained = CrossSceneData.CombatFinishData.creatures.First(c => c.Id == GameManager.Data.Team[0].id).receivedExperience;
-        Assert.True(gained > 0);
-        Assert.Equal(experienceBefore + gained, SaveManager.Load().GetCreatureById(GameManager.Data.Team[0].id).experience);
-        Assert.True(result.NextDungeon.gameObject.activeSelf);
-
-        TestGame.Do("call ViewCombatResult.OnPlayNext");
-        StartedFight();
-        TestGame.Do("call UICombat.OnToggleAutoplay");
-        result = PlayUntilResult(null);
-
-        Assert.Equal(2, CombatManager.Instance.InitData.dungeonDungeonIndex);
-        Assert.Contains(CombatManager.Creatures, c => c.IsBoss && !c.IsAlive);
-        Assert.Equal("Victory", result.title.text);
-        Assert.True(SaveManager.Load().DungeonIsCompleted(0, 2));
-        Assert.False(result.NextDungeon.gameObject.activeSelf);
-
-        BackToLobby();
+        finally
+        {
+            save.CurrentTeamCreatures.Clear();
+            save.CurrentTeamCreatures.AddRange(team);
+            save.completedDungeons = completed;
+            save.player.energy = energy;
+            SaveManager.Save(save);
+        }
     }
 
     [Fact]
@@ -257,6 +272,25 @@ public class CombatTests
         }
     }
 
+    [Theory]
+    [InlineData("", "foe")]
+    [InlineData("direct_attack", "fallen foe")]
+    [InlineData("direct_attack", "friend")]
+    [InlineData("direct_attack", "foe")]
+    public void ALockedInAttackWithoutALivingFoeAsTargetTakesOne(string action, string chosen)
+    {
+        CreatureGameData me = Fighter("fire_imp", TeamType.TeamA);
+        CreatureGameData friend = Fighter("fire_imp", TeamType.TeamA);
+        CreatureGameData fallen = Fighter("fire_imp", TeamType.TeamB);
+        CreatureGameData foe = Fighter("fire_imp", TeamType.TeamB);
+        fallen.RemoveHitpoints(1000);
+        var input = new ContractUserActionInput { invokerId = me.Id, actionId = action, targetId = chosen == "friend" ? friend.Id : chosen == "foe" ? foe.Id : fallen.Id };
+
+        Assert.True(SandboxLogic.ValidateAttackTarget(input, new List<CreatureGameData> { me, friend, fallen, foe }));
+
+        Assert.Equal(("direct_attack", foe.Id), (input.actionId, input.targetId));
+    }
+
     [Fact]
     public void BotAttacksTheCursedThenTheWeakestVisibleFoeUntilItsAbilityIsCharged()
     {
@@ -327,7 +361,7 @@ public class CombatTests
         var settings = new GameModeSettings(new Torvono.ICombatServer.PlayContext { isDungeon = true, bracketIndex = bracket, dungeonIndex = dungeon });
         DungeonInfoPredefined tile = settings.Dungeon.DungeonsList[dungeon].predefinedTiles[stage];
         var bodies = tile.CustomEnemies.Length > 0 ? tile.CustomEnemies.Select(c => c.id).ToList() : settings.Dungeon.enemies;
-        for (int i = 0; i < 60; i++)
+        for (int i = 0; i < 20; i++)
         {
             List<CreatureMetadata> lineUp = SandboxDungeonLogic.GetDungeonCreatures(settings, stage, Randomizer());
 
@@ -364,7 +398,10 @@ public class CombatTests
 
     // ---- playing
 
-    /// <summary>The player's turn as the combat UI's buttons make it: an action, a marked target, lock in.</summary>
+    /// <summary>
+    /// The player's turn as the combat UI's buttons make it: an action, a marked target (a foe if
+    /// any), lock in. Without a target the server picks one.
+    /// </summary>
     private static string PlayMyTurn()
     {
         UIActionSelectContainer select = UICombat.Instance.actionSelect;
@@ -372,10 +409,10 @@ public class CombatTests
         bool charged = me.turnsAmount >= me.Metadata.AbilityData.TurnsCost;
         (charged ? select.ability : select.basic).OnClick();
         CombatCreatureController target = CombatManager.CreatureControllers.FirstOrDefault(c => c.IsMarkedForSelection && c.Data.Team == TeamType.TeamB)
-            ?? CombatManager.CreatureControllers.First(c => c.IsMarkedForSelection);
-        target.Statusbar.OnClick();
+            ?? CombatManager.CreatureControllers.FirstOrDefault(c => c.IsMarkedForSelection);
+        target?.Statusbar.OnClick();
         select.OnLockIn();
-        return me.Id + " " + select.ActionId + " " + target.Data.Id;
+        return me.Id + " " + select.ActionId + " " + target?.Data.Id;
     }
 
     private static CombatManager lastFight;

@@ -8,13 +8,9 @@ using Xunit;
 
 public class DataModelTests
 {
-    /// <summary>A fresh persistent data folder, and the game's Database loaded as the DatabaseInstance loads it.</summary>
+    /// <summary>The game's Database loaded as the DatabaseInstance loads it.</summary>
     public DataModelTests()
     {
-        string path = Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(path);
-        Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
-
         if (DatabaseInstance.Instance == null)
         {
             var holder = new GameObject("DatabaseInstance");
@@ -51,6 +47,20 @@ public class DataModelTests
 
     [Fact]
     public void FirstStartCreatesAPlayerWhoseSaveLoadsBack()
+    {
+        string running = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory("first-start").FullName);
+        try
+        {
+            FirstStart();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", running);
+        }
+    }
+
+    private static void FirstStart()
     {
         SaveData first = SaveManager.Load();
 

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -154,7 +154,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public async Task RestartingTheGameFindsTheSamePlayerAndCreatures()
+    public void RestartingTheGameFindsTheSamePlayerAndCreatures()
     {
         TestGame.Do("call GameManager.PopupOpen<ControllerSettings>");
         TestGame.Do("set ViewSettings.textNameEnter.text Restarter");
@@ -168,8 +168,10 @@ public class LobbyTests
             RedirectStandardError = true,
         };
         start.Environment["GAME_DATA_PATH"] = Application.persistentDataPath;
+        var errors = new StringBuilder();
         using Process game = Process.Start(start);
-        var errors = game.StandardError.ReadToEndAsync();
+        game.ErrorDataReceived += (sender, line) => errors.Append(line.Data);
+        game.BeginErrorReadLine();
         game.StandardInput.Write("wait 3\nshow WorldChatRoomItem\ncall GameManager.PopupOpen<ControllerCharacterInventory>\nshow ViewCharacterInventory\n");
         game.StandardInput.Close();
         string screen = game.StandardOutput.ReadToEnd();
@@ -177,7 +179,7 @@ public class LobbyTests
 
         Assert.Contains("header  \"Restarter\"", screen);
         Assert.Contains("creatureName  \"" + first + "\"", screen);
-        Assert.Equal("", await errors);
+        Assert.Equal("", errors.ToString());
     }
 
     [Theory]

@@ -382,8 +382,8 @@ public class ScreenTests
     public void DailyTasksShowProgressAndClaimACompletedOne()
     {
         Lobby();
-        // Starting the day's quests and counting the login belong to a later issue: nothing in the
-        // game calls them yet, so the test does it as the start would.
+        // The day's quests and the login count, as the start of a day sets them (the daily login
+        // belongs to a later issue).
         GameManager.DailyQuestsManager.Initialize();
         GameManager.DailyQuestsManager.OnDailyLogin();
         int coins = GameManager.Data.player.secondaryCurrency;
