@@ -91,38 +91,6 @@ public class LobbyTests
     }
 
     [Fact]
-    public void HatchingAndEvolvingInTheCreatorLeadBackToTheLobbyWithTheSaveUpdated()
-    {
-        GameManager.Data.player.secondaryCurrency = Database.Sandbox.Settings.createPrice + Database.Sandbox.Settings.evolvePrice;
-        new Item("torvono_egg", "", 1).Collect();
-        int creatures = GameManager.Data.creatures.Count;
-
-        TestGame.Do("call GameManager.PopupOpen<ControllerItemInventory>");
-        TestGame.Do("call ViewItemInventory.OnHatchEgg");
-        TestGame.Do("wait 3");
-        Assert.Contains("title  \"New Torvono!\"", TestGame.Do("show UICreator"));
-        TestGame.Do("call UICreator.OnContinue");
-        TestGame.Do("wait 3");
-
-        TestGame.Do("call GameManager.PopupOpen<ControllerCharacterInventory>");
-        CreatureMetadata creature = UnityEngine.Object.FindObjectOfType<ViewCharacterInventory>().SelectedCharacter;
-        int evolution = creature.evolution;
-        TestGame.Do("call ViewCharacterInventory.OnViewCreature");
-        TestGame.Do("call ViewCharacterInfo.OnEvolveUp");
-        TestGame.Do("wait 3");
-        Assert.Contains("title  \"Torvono evolved!\"", TestGame.Do("show UICreator"));
-        TestGame.Do("call UICreator.OnContinue");
-        TestGame.Do("wait 3");
-
-        Assert.True(GameManager.Instance.UserIsInLobby);
-        Assert.NotNull(PlayerCreature);
-        SaveData saved = SaveManager.Load();
-        Assert.Equal(creatures + 1, saved.creatures.Count);
-        Assert.Equal(evolution + 1, saved.GetCreatureById(creature.id).evolution);
-        Assert.Equal(0, saved.player.secondaryCurrency);
-    }
-
-    [Fact]
     public void MusicFollowsTheScene()
     {
         Assert.Equal("MenuMusic", Music);

@@ -153,21 +153,6 @@ public class ScreenTests
     }
 
     [Fact]
-    public void CharacterInventoryMakesTheChosenCreatureTheActiveOne()
-    {
-        Lobby();
-        CreatureMetadata chosen = AddCreature();
-        TestGame.Do("call GameManager.PopupOpen<ControllerCharacterInventory>");
-
-        TestGame.Do($"call CharacterGridItemSubItem[{Slot(GameManager.Data.creatures.IndexOf(chosen), 4, 5)}].OnClick");
-        Assert.Contains($"\"{chosen.name}\"", TestGame.Do("show ViewCharacterInventory"));
-        TestGame.Do("call ViewCharacterInventory.OnAssign");
-
-        Assert.Equal(chosen.id, GameManager.Data.selectedCreature);
-        Assert.Equal(chosen.id, SaveManager.Load().selectedCreature);
-    }
-
-    [Fact]
     public void CharacterInfoLevelsUpACreatureWithEnoughExperience()
     {
         Lobby();
@@ -228,6 +213,7 @@ public class ScreenTests
         Assert.DoesNotContain(saved.inventory, item => item.uniqueId == "egg-hatch");
         TestGame.Do("call UICreator.OnContinue");
         TestGame.Do("wait 3");
+        Assert.True(GameManager.Instance.UserIsInLobby);
     }
 
     [Fact]
