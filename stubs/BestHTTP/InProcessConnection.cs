@@ -18,9 +18,6 @@ namespace BestHTTP.SocketIO3.InProcess
 
         public string Id { get; }
 
-        /// <summary>The server address the client chose.</summary>
-        public Uri Uri => _client.Uri;
-
         /// <summary>The headers of the opening request (device-id, wallet, version).</summary>
         public IReadOnlyDictionary<string, string> Headers { get; }
 

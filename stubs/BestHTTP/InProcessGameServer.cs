@@ -15,7 +15,6 @@ namespace BestHTTP.SocketIO3.InProcess
             new Dictionary<string, Action<InProcessConnection, InProcessPacket>>();
 
         private readonly List<InProcessConnection> _connections = new List<InProcessConnection>();
-        private readonly List<InProcessPacket> _received = new List<InProcessPacket>();
         private readonly List<Action> _inFlight = new List<Action>();
         private int _lastId;
 
@@ -23,11 +22,6 @@ namespace BestHTTP.SocketIO3.InProcess
         {
             EngineLoop.FrameTick += DeliverInFlight;
         }
-
-        public IReadOnlyList<InProcessConnection> Connections => _connections;
-
-        /// <summary>Every event the clients have emitted, in order.</summary>
-        public IReadOnlyList<InProcessPacket> Received => _received;
 
         internal InProcessConnection Open(SocketManager client, Dictionary<string, string> headers)
         {
@@ -46,7 +40,6 @@ namespace BestHTTP.SocketIO3.InProcess
         {
             if (!_connections.Contains(from))
                 return;
-            _received.Add(packet);
             if (_handlers.TryGetValue(packet.EventName, out Action<InProcessConnection, InProcessPacket> handler))
                 handler(from, packet);
         }

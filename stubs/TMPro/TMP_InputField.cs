@@ -1,5 +1,5 @@
 // Stand-in for TextMesh Pro's TMPro.TMP_InputField: an editable text; setting a new text fires
-// onValueChanged as typing does, SetTextWithoutNotify does not; onEndEdit is for ending an edit.
+// m_OnValueChanged as typing does, SetTextWithoutNotify does not; onEndEdit is for ending an edit.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -24,8 +24,6 @@ namespace TMPro
         private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField]
         private SubmitEvent m_OnEndEdit = new SubmitEvent();
-
-        public OnChangeEvent onValueChanged => m_OnValueChanged;
 
         public SubmitEvent onEndEdit => m_OnEndEdit;
 

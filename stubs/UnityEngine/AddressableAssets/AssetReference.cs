@@ -12,15 +12,6 @@ namespace UnityEngine.AddressableAssets
 
         private AsyncOperationHandle m_Handle;
 
-        public AssetReference()
-        {
-        }
-
-        public AssetReference(string guid)
-        {
-            m_AssetGUID = guid;
-        }
-
         public object RuntimeKey => m_AssetGUID;
 
         public bool IsDone => m_Handle.IsDone;

@@ -32,8 +32,6 @@ namespace UnityEngine
             if (routine != null && routine.m_Owner == this) routine.Stop();
         }
 
-        public void StopCoroutine(IEnumerator routine) => Coroutine.StopAll(this, routine);
-
         public void StopAllCoroutines() => Coroutine.StopAll(this, null);
 
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);

@@ -19,8 +19,6 @@ namespace UnityEngine
         // The folder of the asset files: Assets beside the program (src/Assets is copied there).
         public static string AssetRoot { get; set; } = Path.Combine(AppContext.BaseDirectory, "Assets");
 
-        public static Object Load(string path) => AssetFiles.Load(path);
-
         public static T Load<T>(string path) where T : Object => AssetFiles.Convert(AssetFiles.Load(path), typeof(T), false) as T;
 
         public static AsyncOperation UnloadUnusedAssets() => new DoneOperation();

@@ -106,8 +106,6 @@ namespace UnityEngine
             m_Parent = null;
         }
 
-        public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.m_Children.FindIndex(t => ReferenceEquals(t, this));
-
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;
@@ -117,8 +115,6 @@ namespace UnityEngine
         }
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         // A child by name, or a path of names separated by '/'; inactive children are found too.
         public Transform Find(string n)

@@ -18,11 +18,6 @@ namespace UnityEngine.Events
             (listeners ??= new List<UnityAction>()).Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            listeners?.RemoveAll(l => l == call);
-        }
-
         public void Invoke()
         {
             PersistentCall.InvokeAll(m_PersistentCalls);

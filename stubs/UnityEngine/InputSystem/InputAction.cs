@@ -9,10 +9,8 @@ namespace UnityEngine.InputSystem
 
         public InputAction(string name = null)
         {
-            this.name = name;
         }
 
-        public string name { get; }
         public bool enabled { get; private set; }
 
         public event Action<CallbackContext> performed;
@@ -41,19 +39,11 @@ namespace UnityEngine.InputSystem
         // Host side: the action fires (a click, a key press); an action that is not enabled does nothing.
         public void Trigger()
         {
-            if (enabled) performed?.Invoke(new CallbackContext(this));
+            if (enabled) performed?.Invoke(new CallbackContext());
         }
 
         public struct CallbackContext
         {
-            internal CallbackContext(InputAction action)
-            {
-                this.action = action;
-            }
-
-            public InputAction action { get; }
-
-            public TValue ReadValue<TValue>() where TValue : struct => action == null ? default : action.ReadValue<TValue>();
         }
     }
 }

@@ -18,12 +18,6 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
 
-        public RuntimeAnimatorController runtimeAnimatorController
-        {
-            get => m_Controller;
-            set => m_Controller = value;
-        }
-
         public void SetTrigger(string name)
         {
             m_Triggers.Add(name);
@@ -38,12 +32,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value)
         {
             m_Bools[name] = value;
-        }
-
-        // As in Unity, a trigger reads as a bool that is true while set.
-        public bool GetBool(string name)
-        {
-            return m_Triggers.Contains(name) || (m_Bools.TryGetValue(name, out bool value) && value);
         }
 
         public void Play(string stateName, int layer, float normalizedTime)

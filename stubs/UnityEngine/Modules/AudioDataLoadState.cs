@@ -4,7 +4,6 @@ namespace UnityEngine
     public enum AudioDataLoadState
     {
         Unloaded,
-        Loading,
         Loaded,
         Failed
     }

@@ -30,17 +30,7 @@ namespace UnityEngine
             return new Vector3(viewport.x * Screen.width, viewport.y * Screen.height, viewport.z);
         }
 
-        // The ray from the camera through a screen point.
-        public Ray ScreenPointToRay(Vector3 position)
-        {
-            float halfHeight = (float)Math.Tan(m_FieldOfView * Math.PI / 360.0);
-            float aspect = (float)Screen.width / Screen.height;
-            Vector3 local = new Vector3(
-                (2f * position.x / Screen.width - 1f) * halfHeight * aspect,
-                (2f * position.y / Screen.height - 1f) * halfHeight,
-                1f);
-            return new Ray(transform.position, transform.rotation * local);
-        }
+        public Ray ScreenPointToRay(Vector3 position) => new Ray();
 
         // The point relative to the camera, turned by the inverse of the camera's rotation (the camera looks along +z).
         private Vector3 ToCameraSpace(Vector3 position)

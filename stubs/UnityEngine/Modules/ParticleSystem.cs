@@ -19,8 +19,6 @@ namespace UnityEngine
         private bool m_StopActionPending;
         private float m_Time;
 
-        public bool isPlaying => m_Playing;
-
         public MainModule main => new MainModule(this);
 
         public ColorOverLifetimeModule colorOverLifetime => new ColorOverLifetimeModule(this);
@@ -140,12 +138,6 @@ namespace UnityEngine
             public MinMaxGradient(Color color)
             {
                 m_Color = color;
-            }
-
-            public Color color
-            {
-                get => m_Color;
-                set => m_Color = value;
             }
         }
     }

@@ -1,16 +1,7 @@
-// Stand-in for Unity's UnityEngine.Ray: an origin and a direction.
+// Stand-in for Unity's UnityEngine.Ray: nothing traces it (no physics here).
 namespace UnityEngine
 {
     public struct Ray
     {
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            this.origin = origin;
-            this.direction = direction.normalized;
-        }
-
-        public Vector3 origin { get; }
-
-        public Vector3 direction { get; }
     }
 }

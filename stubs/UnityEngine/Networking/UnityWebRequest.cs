@@ -10,9 +10,7 @@ namespace UnityEngine.Networking
         {
             InProgress,
             Success,
-            ConnectionError,
-            ProtocolError,
-            DataProcessingError
+            ConnectionError
         }
 
         internal UnityWebRequest(string url, DownloadHandler downloadHandler)

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.UI.Slider: a value kept between its bounds; setting a new value
-// fires onValueChanged, SetValueWithoutNotify does not.
+// fires m_OnValueChanged, SetValueWithoutNotify does not.
 using System;
 using UnityEngine.Events;
 
@@ -24,8 +24,6 @@ namespace UnityEngine.UI
         private SliderEvent m_OnValueChanged = new SliderEvent();
 
         public RectTransform fillRect => m_FillRect;
-
-        public SliderEvent onValueChanged => m_OnValueChanged;
 
         public float value
         {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Toggle: an on/off state; setting a new state fires onValueChanged.
+// Stand-in for Unity's UnityEngine.UI.Toggle: an on/off state; setting a new state fires m_OnValueChanged.
 using System;
 using UnityEngine.Events;
 
@@ -15,8 +15,6 @@ namespace UnityEngine.UI
         private bool m_IsOn;
         [SerializeField]
         private ToggleEvent m_OnValueChanged = new ToggleEvent();
-
-        public ToggleEvent onValueChanged => m_OnValueChanged;
 
         public bool isOn
         {

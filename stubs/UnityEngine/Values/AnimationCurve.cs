@@ -8,15 +8,6 @@ namespace UnityEngine
     {
         [SerializeField] private Keyframe[] m_Curve = new Keyframe[0];
 
-        public AnimationCurve()
-        {
-        }
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            m_Curve = keys ?? new Keyframe[0];
-        }
-
         // Keys are in time order; an empty curve gives 0.
         public float Evaluate(float time)
         {
@@ -40,11 +31,5 @@ namespace UnityEngine
     {
         public float time;
         public float value;
-
-        public Keyframe(float time, float value)
-        {
-            this.time = time;
-            this.value = value;
-        }
     }
 }

@@ -13,12 +13,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             m_Operation = operation;
         }
 
-        public AsyncOperationStatus Status => m_Operation != null ? m_Operation.Status : AsyncOperationStatus.None;
-
-        public TObject Result => m_Operation?.Result;
-
-        public bool IsDone => m_Operation != null && m_Operation.IsDone;
-
         public event Action<AsyncOperationHandle<TObject>> Completed
         {
             add => m_Operation.AddCompleted(value);
