@@ -61,21 +61,18 @@ public class PlayerData
     /// </summary>
     public void SpendSecondary(int amount, string reason, string id)
     {
-        secondaryCurrency -= amount;
-        GameAnalytics.NewResourceEvent(GAResourceFlowType.Sink, "secondary", amount, reason, id);
-
-        if (GameManager.Connection.IsConnected)
-        {
-            GameManager.Connection.UpdateSecondaryCurrency(secondaryCurrency);
-        }
-
-        ResourceChanged?.Invoke(ItemType.SecondaryCurrency, secondaryCurrency);
+        ChangeSecondary(-amount, GAResourceFlowType.Sink, reason, id);
     }
 
     public void AddSecondary(int amount, string reason, string id)
     {
-        secondaryCurrency += amount;
-        GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "secondary", amount, reason, id);
+        ChangeSecondary(amount, GAResourceFlowType.Source, reason, id);
+    }
+
+    private void ChangeSecondary(int change, GAResourceFlowType flow, string reason, string id)
+    {
+        secondaryCurrency += change;
+        GameAnalytics.NewResourceEvent(flow, "secondary", Math.Abs(change), reason, id);
 
         if (GameManager.Connection.IsConnected)
         {
