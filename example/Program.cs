@@ -172,6 +172,7 @@ public static class Program
             case Toggle toggle: return "[toggle " + (toggle.isOn ? "on" : "off") + "]";
             case UIButton button: return button.canvasGroup != null && button.canvasGroup.alpha < 1f ? "[button off]" : "[button]";
             case Image image when image.fillAmount < 1f: return "[fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture) + "]";
+            case Image image when image.sprite != null: return "[image " + image.sprite.name + "]";
             case Component _: return null;
             case string s: return s;
             case IEnumerable list: return string.Join(", ", list.Cast<object>());

@@ -126,6 +126,7 @@ public class DailyQuestsManager : MonoBehaviour
 
 
         reward.Item.Collect("daily_quests", id);
+        SaveManager.Save(GameManager.Data);
     }
 
     public void OnDailyLogin()

@@ -96,6 +96,7 @@ public class GameManager : MonoBehaviour
         Data = SaveManager.Load();
         SaveManager.Save(Data);
         dailyQuestsManager.Initialize();
+        dailyQuestsManager.OnDailyLogin();
 
         AudioManager.ResetSoundLevels();
 
@@ -118,6 +119,7 @@ public class GameManager : MonoBehaviour
         {
             EnterLobby();
             loadingScreen.SetActive(false);
+            PopupOpen<ControllerEarlyAccess>();
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The lobby's HUD: currencies, the team strip, the chat input and the content roots that the
@@ -17,10 +18,22 @@ public class UIMain : UIManager
     public UITeam team;
     public GameObject spaceClicker;
     public UIChatInputContainer ChatInputContainer;
+    public Image avatar;
 
     private void Awake()
     {
         Instance = this;
+        AvatarChanged = OnAvatarChanged;
+    }
+
+    public void OnAvatarPressed()
+    {
+        GameManager.PopupOpen<ControllerProfile>().Initialize(GameManager.Data.userMeta);
+    }
+
+    private void OnAvatarChanged(string id)
+    {
+        avatar.sprite = Database.Sprites.Avatars.GetSpriteById(id);
     }
 
     /// <summary>
@@ -31,6 +44,7 @@ public class UIMain : UIManager
         spaceClicker.SetActive(false);
         TorvonoCoins.Refresh();
         RefreshTeam();
+        OnAvatarChanged(PlayerPrefs.GetString("avatar"));
     }
 
     public void RefreshTeam()

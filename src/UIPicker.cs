@@ -17,7 +17,7 @@ public class UIPicker : MonoBehaviour
 
     [SerializeField] private int value;
 
-    public int Value => value;
+    public int Value { get => value; set { this.value = value; Refresh(); } }
 
     private void OnEnable()
     {

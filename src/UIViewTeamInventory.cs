@@ -62,6 +62,7 @@ public class UIViewTeamInventory : PopupView
 		// Removes the team from saved data as well as from the UI list.
 		GameManager.Data.teams.Remove(item.Data);
 		_teams.Remove(item);
+		SaveManager.Save(GameManager.Data);
 	}
 
 	private void OnEditStateChange(string id)
@@ -91,6 +92,7 @@ public class UIViewTeamInventory : PopupView
 
 		// Set UI Team
 		UIMain.Instance.team.Init(GameManager.Data.Team, true);
+		SaveManager.Save(GameManager.Data);
 	}
 
 	public void CreateNewTeam()
@@ -103,6 +105,7 @@ public class UIViewTeamInventory : PopupView
 
 		GameManager.Data.teams.Add(data);
 		CreateItem(data);
+		SaveManager.Save(GameManager.Data);
 	}
 
 	public void Initialize(double scrollPosition)

@@ -101,6 +101,7 @@ public class ViewSettings : PopupView
         // edit.
         changeUsernameButton.SetInteractionState(false);
 
+        MovementPicker.Value = FileSaveManager.LoadSettings<SimpleUserSettingsClass>("SimpleUserSettings").lobbyMovement;
         ToggleKeyRebinds();
 
         Refresh();
@@ -219,6 +220,9 @@ public class ViewSettings : PopupView
 
     public void OnMovementButtonsValueChanged()
     {
+        SimpleUserSettingsClass settings = FileSaveManager.LoadSettings<SimpleUserSettingsClass>("SimpleUserSettings");
+        settings.lobbyMovement = MovementPicker.Value;
+        settings.Save();
         ToggleKeyRebinds();
     }
 

@@ -31,8 +31,8 @@ public static class EVM
         return Task.FromResult(JsonConvert.SerializeObject(tokens.Skip(skip).Take(first).ToList()));
     }
 
-    /// <summary>For tests only: gives the account a token of the contract. No game code calls this.</summary>
-    public static void GiveTestToken(string account, string contract, string tokenId)
+    /// <summary>For tests only (internal, visible to the test project): gives the account a token of the contract.</summary>
+    internal static void GiveTestToken(string account, string contract, string tokenId)
     {
         if (!Owned.TryGetValue(account, out List<Token> list))
             Owned[account] = list = new List<Token>();

@@ -134,21 +134,16 @@ public class ScreenTests
     }
 
     [Fact]
-    public void ProfileAvatarChoiceIsKeptAndToldToTheLobby()
+    public void HudAvatarOpensThePlayersProfileAndShowsTheChosenAvatar()
     {
         Lobby();
-        TestGame.Do("call GameManager.PopupOpen<ControllerProfile>");
-        // Nothing in the game opens the profile yet: its opener would hand it the player like this.
-        GameManager.CommonUI.Popups.Get<ControllerProfile>().Initialize(GameManager.Data.userMeta);
-        string told = null;
-        Action<string> listener = avatar => told = avatar;
-        UIMain.AvatarChanged += listener;
+        TestGame.Do("call UIMain.OnAvatarPressed");
+        Assert.Contains("\"" + GameManager.Data.userMeta.CompactName + "\"", TestGame.Do("show ViewProfile"));
 
         TestGame.Do("call UIProfileViewAvatarItem[1].OnClick");
-        UIMain.AvatarChanged -= listener;
 
         Assert.Equal("avatar_2", PlayerPrefs.GetString("avatar"));
-        Assert.Equal("avatar_2", told);
+        Assert.Same(Database.Sprites.Avatars.GetSpriteById("avatar_2"), UIMain.Instance.avatar.sprite);
         Assert.Equal(new[] { false, true, false }, UnityEngine.Object.FindObjectsOfType<UIProfileViewAvatarItem>().Select(a => a.SelectionContainer.activeSelf));
     }
 
@@ -233,6 +228,26 @@ public class ScreenTests
     }
 
     [Fact]
+    public void TeamsCreatedMadePrimaryAndRemovedAreSaved()
+    {
+        Lobby();
+        string first = GameManager.Data.teamId;
+        TestGame.Do("call GameManager.PopupOpen<UIControllerTeamInventory>");
+
+        TestGame.Do("call UIViewTeamInventory.CreateNewTeam");
+        TestGame.Do("call UITeamInventoryItem[1].MakePrimary");
+        string created = GameManager.Data.teamId;
+        Assert.NotEqual(first, created);
+        Assert.Equal(created, SaveManager.Load().teamId);
+        Assert.Equal(2, SaveManager.Load().teams.Count);
+
+        TestGame.Do("call UITeamInventoryItem[0].MakePrimary");
+        TestGame.Do("call UITeamInventoryItem[1].Remove");
+        Assert.Equal(first, SaveManager.Load().teamId);
+        Assert.Equal(new[] { first }, SaveManager.Load().teams.Select(t => t.id));
+    }
+
+    [Fact]
     public void MultiplayerSpendsATearSavesAndLooksForAMatch()
     {
         Lobby();
@@ -310,11 +325,10 @@ public class ScreenTests
     }
 
     [Fact]
-    public void EarlyAccessSignInFindsNoNftAndTheGateStaysClosed()
+    public void EarlyAccessGateRefusesAWalletWithoutTheNftAndClosesForOneWithIt()
     {
         Lobby();
         TestGame.Do("call GameManager.PopupOpen<ControllerEarlyAccess>");
-
         TestGame.Do("call ViewEarlyAccess.MetamaskSignIn");
         TestGame.Do("wait 1");
 
@@ -323,6 +337,22 @@ public class ScreenTests
         Assert.Contains("You need a Torvono NFT", screen);
         Assert.Contains("resetButton", screen);
         Assert.True(GameManager.CommonUI.Popups.Get<ControllerEarlyAccess>().isOpen);
+
+        // Reset signs out, so the gate asks to sign in again.
+        TestGame.Do("call ViewEarlyAccess.Reset");
+        TestGame.Do("wait 1");
+        Assert.False(PlayerPrefs.HasKey("web3_account"));
+        screen = TestGame.Do("show ViewEarlyAccess");
+        Assert.Contains("MetamaskButton", screen);
+        Assert.DoesNotContain("You need a Torvono NFT", screen);
+
+        // Last, as the wallet keeps its token: the test contract's NFT opens the gate.
+        EVM.GiveTestToken(Web3Wallet.Account, "0xCE5936cd45E2d95984a5fB85C066D1449b5d6684", "1");
+        TestGame.Do("call ViewEarlyAccess.MetamaskSignIn");
+        TestGame.Do("wait 1");
+
+        Assert.True(Web3Controller.AccessAllowed);
+        Assert.False(GameManager.CommonUI.Popups.Get<ControllerEarlyAccess>().isOpen);
         Web3Controller.SignOut();
     }
 
@@ -368,17 +398,13 @@ public class ScreenTests
     public void DailyTasksShowProgressAndClaimACompletedOne()
     {
         Lobby();
-        // The day's quests and the login count, as the start of a day sets them (the daily login
-        // belongs to a later issue).
-        GameManager.DailyQuestsManager.Initialize();
-        GameManager.DailyQuestsManager.OnDailyLogin();
         int coins = GameManager.Data.player.secondaryCurrency;
         TestGame.Do("call GameManager.PopupOpen<ControllerDailyTasks>");
         Assert.Contains("\"1/1\"", TestGame.Do("show ViewDailyTasks"));
 
         TestGame.Do("call DailyTaskItem.OnClaim");
 
-        Assert.Equal(coins + 50, GameManager.Data.player.secondaryCurrency);
+        Assert.Equal(coins + 50, SaveManager.Load().player.secondaryCurrency);
         var save = FileSaveManager.LoadSettings<DailyQuestsManager.DailyTasksContainer>(DailyQuestsManager.DAILY_TASK_DATA);
         Assert.True(save.GetItemById("daily_login").claimed);
         Assert.Contains("claimed", TestGame.Do("show DailyTaskItem"));
@@ -503,24 +529,5 @@ public class ScreenTests
 
         Assert.Single(GameManager.Data.teams);
         Assert.Contains("Need at least one team", Messages);
-    }
-
-    [Fact]
-    public void EarlyAccessResetSignsOutSoReopeningAsksToSignInAgain()
-    {
-        Lobby();
-        TestGame.Do("call GameManager.PopupOpen<ControllerEarlyAccess>");
-        TestGame.Do("call ViewEarlyAccess.MetamaskSignIn");
-        TestGame.Do("wait 1");
-        Assert.True(PlayerPrefs.HasKey("web3_account"));
-
-        TestGame.Do("call ViewEarlyAccess.Reset");
-        TestGame.Do("wait 1");
-
-        Assert.False(PlayerPrefs.HasKey("web3_account"));
-        Assert.False(Web3Controller.AccessAllowed);
-        string screen = TestGame.Do("show ViewEarlyAccess");
-        Assert.Contains("MetamaskButton", screen);
-        Assert.DoesNotContain("You need a Torvono NFT", screen);
     }
 }
