@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -56,6 +57,16 @@ public static class Program
                 return "";
             case "show":
                 return Show(words.Length > 1 ? words[1] : null);
+            case "click":
+                // A mouse click: the pointer moves to the screen point, then the world click fires.
+                InputHandler.torvonoActions.TorvonoActionMap.Point.SetValue(new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)));
+                InputHandler.torvonoActions.TorvonoActionMap.WorldClick.Trigger();
+                EngineLoop.Step(Frame);
+                return "";
+            case "press":
+                ((InputAction)Read(InputHandler.torvonoActions.TorvonoActionMap, words[1])).Trigger();
+                EngineLoop.Step(Frame);
+                return "";
             default:
                 throw new ArgumentException("unknown command " + words[0]);
         }
