@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// A recorded match, kept as a replay file.
@@ -7,5 +8,7 @@ using System;
 public class CombatData
 {
     public ContractInitData initData;
+    public List<ContractUserDecisions> decisions;
+    public ContractGameFinish finishData;
     public long timestamp;
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Sent when a match ends, carrying the winner, the loser, creature data and rewards.
 /// </summary>
+[System.Serializable]
 public class ContractGameFinish : ContractBase
 {
    public string winnerId;

@@ -89,6 +89,10 @@ public class ViewCombatResult : PopupView
         animator.Rebind();
         LeanTween.delayedCall(0.75f, OnPanelShown);
 
+        // A replay shows its recorded result but pays nothing and changes nothing in the save.
+        if (CombatManager.Instance != null && CombatManager.Instance.IsReplay)
+            return;
+
         // Rewards are collected as soon as the popup opens, before the reveal animation runs,
         // tagged with the fight outcome.
         for (int i = 0; i < _contract.rewards.Count; i++)

@@ -15,7 +15,7 @@ public class ViewReplays : PopupView
         // Replays are read from the "Combat" folder under persistentDataPath; only file names
         // containing ".json" are parsed.
         string path = Application.persistentDataPath + "/Combat";
-        DirectoryInfo dir = new DirectoryInfo(path);
+        DirectoryInfo dir = Directory.CreateDirectory(path);
         FileInfo[] info = dir.GetFiles();
 
         // The count comes from a second directory listing, so it must match the length of info or

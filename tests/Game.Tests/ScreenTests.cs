@@ -359,7 +359,8 @@ public class ScreenTests
 
         TestGame.Do("call GameManager.PopupOpen<ControllerReplays>");
 
-        string[] titles = UnityEngine.Object.FindObjectsOfType<ReplayListItem>().Select(item => item.title.text).ToArray();
+        // Fights played by other tests are recorded in the same folder.
+        string[] titles = UnityEngine.Object.FindObjectsOfType<ReplayListItem>().Select(item => item.title.text).Where(title => title.StartsWith("Me vs ")).ToArray();
         Assert.Equal(new[] { "Me vs New Rival", "Me vs Old Rival" }, titles);
         Directory.Delete(folder, true);
     }

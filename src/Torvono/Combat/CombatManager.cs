@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using GameAnalyticsSDK;
 using Torvono.Sandbox.Contracts;
@@ -159,6 +160,9 @@ namespace Torvono.Combat
             UICombat.Instance.UIIsLocked = false;
             randomizer = new TorvonoRandomizer(initData.seed);
             IsDungeon = initData.isDungeon;
+            IsReplay = initData.isReplay;
+            // A replay ends with its recorded finish, as if the server had sent it.
+            if (IsReplay) CrossSceneData.CombatFinishData = CrossSceneData.ReplayData.finishData;
             
             if (IsDungeon)
             {
@@ -287,8 +291,9 @@ namespace Torvono.Combat
             }
 
             // The local user is marked ready before the message is sent, without waiting for the
-            // server.
-            GameManager.Connection.SendNetworkMessage("READY", string.Empty);
+            // server. A replay sends nothing and ends its warmup itself.
+            if (IsReplay) OnServerWarmupEnded();
+            else GameManager.Connection.SendNetworkMessage("READY", string.Empty);
         }
 
         public void OnReceivedRoundDecisions(ContractUserDecisions decisions)
@@ -384,7 +389,7 @@ namespace Torvono.Combat
         {
             // The server is told the turn, round and stage whose animations finished before the
             // next turn is picked locally.
-            GameManager.Connection.SendNetworkMessage("ANIMATIONS_ENDED", new Torvono.Sandbox.Contracts.ContractAnimationsEnded()
+            if (!IsReplay) GameManager.Connection.SendNetworkMessage("ANIMATIONS_ENDED", new Torvono.Sandbox.Contracts.ContractAnimationsEnded()
                 {turn = Turn, round = Round, stage = Stage});
             SwitchTurn();
         }
@@ -597,6 +602,18 @@ namespace Torvono.Combat
             TurnInputStarted(CurrentTurn);
             
             RoundStarted?.Invoke();
+
+            if (IsReplay)
+            {
+                // A replay takes each turn's recorded decisions in order where it would wait for the
+                // server's, on a later frame as the server's answer comes; a fight that was left ends
+                // where its decisions end.
+                List<ContractUserDecisions> recorded = CrossSceneData.ReplayData.decisions;
+                int next = ReplayData.DecisionInitData?.Count ?? 0;
+                if (next < recorded.Count) LeanTween.delayedCall(0f, () => OnReceivedRoundDecisions(recorded[next]));
+                else CombatEnded(false, "");
+                return;
+            }
 
             IsInputTime = true;
 
@@ -822,6 +839,14 @@ namespace Torvono.Combat
         private void ShowFinishWindow(ContractGameFinish gameFinish, bool aborted = false)
         {
             _gameFinish = gameFinish;
+            if (!IsReplay)
+            {
+                // The fight is kept as a replay file: its start data, every round's decisions, its
+                // finish and the time in milliseconds.
+                CombatData data = new CombatData { initData = _initData, decisions = ReplayData.DecisionInitData, finishData = gameFinish, timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() };
+                Directory.CreateDirectory(Application.persistentDataPath + "/Combat");
+                File.WriteAllText(Application.persistentDataPath + "/Combat/" + data.timestamp + ".json", JsonUtility.ToJson(data));
+            }
             bool shouldOpenChest = false;
             for (int i = 0; i < gameFinish.rewards.Count; i++)
             {
