@@ -219,8 +219,7 @@ public class TorvonoVfxLauncher : MonoBehaviour
 
         CombatAction action = combatAction;
         List<CombatCreatureController> targets = null;
-        // The source is always friendly slot 1, so a friendly team of at least 2 is needed, or
-        // indexing throws.
+        // The source is friendly slot 1, or slot 0 in a team of one.
         switch (action.TargetType)
         {
             case TargetType.All:
@@ -232,7 +231,7 @@ public class TorvonoVfxLauncher : MonoBehaviour
                 targets = new System.Func<List<CombatCreatureController>>(() =>
                 {
                     var lst = new List<CombatCreatureController>();
-                    lst.Add(_playingField.fcombatCreatures[1]);
+                    lst.Add(_playingField.fcombatCreatures[Mathf.Min(1, _playingField.fcombatCreatures.Count - 1)]);
                     return lst;
                 }).Invoke();
                 break;
@@ -259,7 +258,7 @@ public class TorvonoVfxLauncher : MonoBehaviour
         // Prepare the parameters of the call.
         TorvonoVfxSystem.TorvonoVfxParams param = new TorvonoVfxSystem.TorvonoVfxParams
         {
-            start = field.fcombatCreatures[1],
+            start = field.fcombatCreatures[Mathf.Min(1, field.fcombatCreatures.Count - 1)],
             targets = targets
         };
 

@@ -69,7 +69,7 @@ public class TorvonoVfxPlayingField : MonoBehaviour
         newTile.transform.position = pos;
         Destroy(currentTile.gameObject);
         currentTile = newTile;
-        mngr.SetLight(newTile, 0, cam, light, true);
+        mngr.SetLight(newTile, 0, cam, light, true, true);
         mngr.SetCameraPositionInstant(newTile, cameraGame, addBoss);
 
   
@@ -102,8 +102,8 @@ public class TorvonoVfxPlayingField : MonoBehaviour
             Destroy(ecombatCreatures[i].gameObject);
         }
 
-        // Slot 1 is fixed to the previewed creature at evolution 1; the others get a random
-        // evolution from 1 to 3 (Range excludes 4).
+        // Slot 1 (slot 0 in a team of one) is the previewed creature at evolution 1; the others get
+        // a random evolution from 1 to 3 (Range excludes 4).
         for (int i = 0; i < teamSizeA; i++)
         {
             CreatureMetadata.CreatureBuildSettings s = new CreatureMetadata.CreatureBuildSettings
@@ -111,7 +111,7 @@ public class TorvonoVfxPlayingField : MonoBehaviour
                 uniqueId = Guid.NewGuid().ToString(),
             };
 
-            if(i == 1)
+            if(i == Mathf.Min(1, teamSizeA - 1))
             {
                 s.prefferedCreatureId = preferedCreature;
                 s.prefferedEvolution = 1;

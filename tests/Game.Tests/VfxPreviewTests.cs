@@ -1,0 +1,67 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The ability effects preview (scene VfxPreview), played through its launcher as its buttons play
+/// it; the lobby is loaded back at the end.
+/// </summary>
+public class VfxPreviewTests
+{
+    private static Transform[] Effects(string name) =>
+        Object.FindObjectsOfType<Transform>().Where(t => t.name == name + "(Clone)").ToArray();
+
+    [Fact]
+    public void PreviewStepsThroughCreaturesAndPlaysTheirEffectsOnTestTeams()
+    {
+        TestGame.Start();
+        GameManager.LoadScene("VfxPreview");
+        TestGame.Do("wait 1");
+        try
+        {
+            TorvonoVfxPlayingField field = TorvonoVfxLauncher.Instance._playingField;
+            string[] ids = Database.Characters.characters.Select(c => c.id).ToArray();
+            Assert.Equal(ids[0], field.fcombatCreatures[1].MetaData.BodyId);
+
+            // Left of the first is the last, the boss with a low hit points effect.
+            TestGame.Do("call TorvonoVfxLauncher.SwitchToLeft");
+            Assert.Equal(ids.Last(), field.fcombatCreatures[1].MetaData.BodyId);
+            Assert.Contains("LowHpAbilityButton", TestGame.Do("show TorvonoVfxLauncher"));
+
+            // A team of one against the boss and one more, on the next tile.
+            TestGame.Do("set TorvonoVfxLauncher.friendlySizeDd.value 0");
+            TestGame.Do("set TorvonoVfxLauncher.enemySizeDd.value 1");
+            TestGame.Do("call TorvonoVfxLauncher.OnTeamAmountValueChanged");
+            TestGame.Do("call TorvonoVfxLauncher.AgienstBoss");
+            TestGame.Do("call TorvonoVfxLauncher.ChangeEnvironment");
+            Assert.StartsWith("desert", field.currentTile.name);
+            Assert.Equal(ids.Last(), field.fcombatCreatures.Single().MetaData.BodyId);
+            Assert.Equal(2, field.ecombatCreatures.Count);
+            Assert.True(field.ecombatCreatures[0].MetaData.isBoss);
+
+            TestGame.Do("wait 0.5");
+            TestGame.Do("call TorvonoVfxLauncher.Basic");
+            Assert.Single(Effects("HitEffect"));
+            TestGame.Do("call UIButton.OnPointerClick null");
+            Assert.Empty(Effects("HitEffect"));
+            Assert.Single(Effects("SpawnEffect"));
+            TestGame.Do("wait 11");
+            Assert.Empty(Effects("SpawnEffect"));
+
+            // Right of the last is the first, then the next puts its aura on itself.
+            TestGame.Do("call TorvonoVfxLauncher.SwitchToRight");
+            TestGame.Do("call TorvonoVfxLauncher.SwitchToRight");
+            TestGame.Do("wait 0.5");
+            TestGame.Do("call TorvonoVfxLauncher.Run");
+            Assert.Equal(field.fcombatCreatures.Single().Body.transform, Effects("AuraEffect").Single().parent);
+            TestGame.Do("call TorvonoVfxLauncher.StopAll");
+            Assert.Empty(Effects("AuraEffect"));
+            Assert.NotEmpty(Effects("AuraEnd"));
+        }
+        finally
+        {
+            GameManager.LoadScene("Main");
+            TestGame.Do("wait 3");
+        }
+    }
+}
