@@ -178,6 +178,8 @@ public static class Program
         switch (value)
         {
             case TMP_InputField input: return "[input \"" + input.text + "\"]";
+            case TMP_Text label when label.textInfo.linkCount > 0 && label.transform is RectTransform r:
+                return "\"" + label.text + "\" [links, text from " + (r.position.x + r.rect.x) + "," + (r.position.y + r.rect.y + r.rect.height) + "]";
             case TMP_Text label: return string.IsNullOrEmpty(label.text) ? null : "\"" + label.text + "\"";
             case Slider slider: return "[slider " + slider.value.ToString(CultureInfo.InvariantCulture) + "]";
             case Toggle toggle: return "[toggle " + (toggle.isOn ? "on" : "off") + "]";

@@ -1,4 +1,5 @@
-// Stand-in for Optimized ScrollView Adapter's OSA base class: keeps one views holder per item (no recycling) and a normalized scroll position.
+// Stand-in for Optimized ScrollView Adapter's OSA base class: keeps one views holder per item (no recycling), each
+// item below the one before it in the content, and a normalized scroll position.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -122,6 +123,7 @@ namespace Com.TheFallenGames.OSA.Core
                 TItemViewsHolder views = _views[i];
                 views.ItemIndex = i;
                 views.root.SetSiblingIndex(i);
+                views.root.anchoredPosition = new Vector2(views.root.anchoredPosition.x, -i * views.root.rect.height);
                 UpdateViewsHolder(views);
             }
         }

@@ -27,8 +27,8 @@ namespace TMPro
 
         public SubmitEvent onEndEdit => m_OnEndEdit;
 
-        // No keyboard here: the field never holds the caret.
-        public bool isFocused => false;
+        // No keyboard here: the host focuses the field, as a click on it would.
+        public bool isFocused { get; set; }
 
         public string text
         {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Text;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -47,6 +48,20 @@ public class LobbyTests
         Assert.Equal("Hello lobby", Plate(PlayerId).TemplateItem.chatText.text);
         Assert.Equal(Database.Sprites.Emojis.GetSpriteById("laugh"), Plate(PlayerId).emojiSprite.sprite);
         Assert.Equal("", UnityEngine.Object.FindObjectOfType<UIChatInputContainer>().InputField.text);
+    }
+
+    [Fact]
+    public void ClickingANameInTheChatOpensThatCreature()
+    {
+        TestGame.Do("set UIChatInputContainer.InputField.text Look at mine");
+        TMP_Text line = UnityEngine.Object.FindObjectsOfType<ChatItem>().Select(item => item.content).Last(text => text.text.EndsWith("Look at mine"));
+        var rect = (RectTransform)line.transform;
+
+        // The name follows the "[hh:mm] " stamp: its first character is the ninth of the line.
+        TestGame.Do($"click {rect.position.x + rect.rect.x + 85} {rect.position.y + rect.rect.y + rect.rect.height - 10}");
+
+        Assert.True(GameManager.CommonUI.Popups.Get<ControllerCharacterInfo>().isOpen);
+        Assert.Contains($"creatureName  \"{PlayerCreature.MetaData.CompactName}\"", TestGame.Do("show ViewCharacterInfo"));
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.RectTransform: a UI Transform with anchors, pivot and size. Its local position
-// follows from the anchored position and the parent's rect, as in Unity.
+// follows from the anchored position and the parent's rect, as in Unity. A root RectTransform is a screen-space
+// canvas: it covers the screen, in pixels from the bottom left.
 namespace UnityEngine
 {
     public sealed class RectTransform : Transform
@@ -46,6 +47,8 @@ namespace UnityEngine
         {
             get
             {
+                if (m_Parent == null)
+                    return new Rect(-m_Pivot.x * Screen.width, -m_Pivot.y * Screen.height, Screen.width, Screen.height);
                 Rect pr = ParentRect;
                 float w = m_SizeDelta.x + (m_AnchorMax.x - m_AnchorMin.x) * pr.width;
                 float h = m_SizeDelta.y + (m_AnchorMax.y - m_AnchorMin.y) * pr.height;
@@ -67,6 +70,8 @@ namespace UnityEngine
 
         internal override Vector3 GetLocalPosition()
         {
+            if (m_Parent == null)
+                return new Vector3(m_Pivot.x * Screen.width, m_Pivot.y * Screen.height, m_LocalPosition.z);
             Vector2 r = AnchorReference;
             return new Vector3(r.x + m_AnchoredPosition.x, r.y + m_AnchoredPosition.y, m_LocalPosition.z);
         }
