@@ -15,6 +15,7 @@ public class VfxPreviewTests
     public void PreviewStepsThroughCreaturesAndPlaysTheirEffectsOnTestTeams()
     {
         TestGame.Start();
+        GameManager.PopupCloseAll();
         GameManager.LoadScene("VfxPreview");
         TestGame.Do("wait 1");
         try
