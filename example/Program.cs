@@ -90,7 +90,10 @@ public static class Program
         }
         int dot = target.LastIndexOf('.');
         var owner = target.Substring(0, dot);
-        var type = FindType(owner.Split('[')[0]);
+        // A path Type.member...: the method is called on the object the path reads, as set reads it.
+        var parts = owner.Split('.');
+        object instance = parts.Length > 1 ? parts.Skip(1).Aggregate((object)FindActive(parts[0]), Read) : null;
+        var type = instance?.GetType() ?? FindType(owner.Split('[')[0]);
         string name = target.Substring(dot + 1);
         var flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
         var method = type.GetMethods(flags).FirstOrDefault(m => m.Name == name
@@ -100,7 +103,7 @@ public static class Program
         if (typeArgument != null) method = method.MakeGenericMethod(FindType(typeArgument));
         var parameters = method.GetParameters();
         var values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
-        return method.Invoke(method.IsStatic ? null : FindActive(owner), values);
+        return method.Invoke(method.IsStatic ? null : instance ?? FindActive(owner), values);
     }
 
     static object Convert(string text, Type type)

@@ -6,11 +6,11 @@ using UnityEngine;
 
 namespace BestHTTP.SocketIO3.InProcess
 {
-    public sealed class InProcessGameServer
+    public sealed partial class InProcessGameServer
     {
         public static InProcessGameServer Instance { get; } = new InProcessGameServer();
 
-        // The server's answers: one handler per event name a client emits.
+        // The server's answers (InProcessGameServerRules.cs): one handler per event name a client emits.
         private readonly Dictionary<string, Action<InProcessConnection, InProcessPacket>> _handlers =
             new Dictionary<string, Action<InProcessConnection, InProcessPacket>>();
 
@@ -21,6 +21,7 @@ namespace BestHTTP.SocketIO3.InProcess
         private InProcessGameServer()
         {
             EngineLoop.FrameTick += DeliverInFlight;
+            ServeGame();
         }
 
         internal InProcessConnection Open(SocketManager client, Dictionary<string, string> headers)
@@ -41,12 +42,16 @@ namespace BestHTTP.SocketIO3.InProcess
             if (!_connections.Contains(from))
                 return;
             if (_handlers.TryGetValue(packet.EventName, out Action<InProcessConnection, InProcessPacket> handler))
+            {
+                Log(from, packet);
                 handler(from, packet);
+            }
         }
 
         internal void Close(InProcessConnection connection)
         {
             _connections.Remove(connection);
+            Left(connection);
         }
 
         internal void Post(Action delivery)

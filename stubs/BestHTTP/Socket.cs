@@ -2,7 +2,9 @@
 using System;
 using System.Collections.Generic;
 using BestHTTP.SocketIO3.Events;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
 using UnityEngine;
 
 namespace BestHTTP.SocketIO3
@@ -103,6 +105,20 @@ namespace BestHTTP.SocketIO3
             callbacks.Add(callback);
         }
 
-        private static T FirstAs<T>(JToken[] args) => args.Length > 0 ? args[0].ToObject<T>() : default;
+        private static T FirstAs<T>(JToken[] args) => args.Length > 0 ? args[0].ToObject<T>(Reader) : default;
+
+        // A class with no parameterless constructor is made without running one, as the game's serializers do.
+        private static readonly JsonSerializer Reader = new JsonSerializer { ContractResolver = new NoConstructorResolver() };
+
+        private class NoConstructorResolver : DefaultContractResolver
+        {
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                JsonObjectContract contract = base.CreateObjectContract(objectType);
+                if (objectType.GetConstructor(Type.EmptyTypes) == null)
+                    contract.DefaultCreator = () => UnitySerializer.Create(objectType);
+                return contract;
+            }
+        }
     }
 }

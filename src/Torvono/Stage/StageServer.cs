@@ -136,7 +136,7 @@ namespace Torvono.Stage
             {
                 for (int i = 0; i < data.items.Count; i++)
                 {
-                    ConnectionManager.OnPlayerJoinLobby(data.items[i]);
+                    ConnectionManager.OnPlayerJoinLobby?.Invoke(data.items[i]);
                     LobbyUsers.Add(data.items[i]);
                 }
             }
@@ -153,7 +153,7 @@ namespace Torvono.Stage
             }
 
             LobbyUsers.Add(data);
-            ConnectionManager.OnPlayerJoinLobby(data);
+            ConnectionManager.OnPlayerJoinLobby?.Invoke(data);
         }
 
         private void OnUserUpdated(ConnectedContract data)
@@ -163,7 +163,7 @@ namespace Torvono.Stage
                 LobbyUsers = new();
             }
 
-            ConnectionManager.OnPlayerUpdated(data);
+            ConnectionManager.OnPlayerUpdated?.Invoke(data);
 
             UserMetadata foundUser = LobbyUsers.FirstOrDefault(find => find.id == data.id);
             if (foundUser != null)
@@ -183,7 +183,7 @@ namespace Torvono.Stage
 
             if (!string.IsNullOrEmpty(data.id))
             {
-                ConnectionManager.OnPlayerLeaveLobby(data?.id);
+                ConnectionManager.OnPlayerLeaveLobby?.Invoke(data?.id);
             }
         }
 
@@ -265,6 +265,7 @@ namespace Torvono.Stage
             Debug.Log("Sid through socket: " + Manager.Socket.Id);
             Debug.Log("|$| Connected to " + Manager.Uri);
             Authorize();
+            _onConnected?.Invoke();
         }
 
         [System.Serializable]
@@ -294,6 +295,7 @@ namespace Torvono.Stage
         public void OnDisconnect()
         {
             Debug.Log("Sockets OnDisconnect");
+            IsConnected = false;
         }
 
         public void FindMatch(Action OnSuccess, Action OnFail, ICombatServer.PlayContext playContext)
@@ -491,7 +493,6 @@ namespace Torvono.Stage
                 dungeonIndex = dungeonIndex
             };
 
-            GameManager.Data.completedDungeons.Add(new DungeonCompletionData());
             Manager.Socket.Emit("COMPLETED_DUNGEON", contract);
         }
     }
