@@ -32,7 +32,6 @@ public class VfxPreviewTests
             // A team of one against the boss and one more, on the next tile.
             TestGame.Do("set TorvonoVfxLauncher.friendlySizeDd.value 0");
             TestGame.Do("set TorvonoVfxLauncher.enemySizeDd.value 1");
-            TestGame.Do("call TorvonoVfxLauncher.OnTeamAmountValueChanged");
             TestGame.Do("call TorvonoVfxLauncher.AgienstBoss");
             TestGame.Do("call TorvonoVfxLauncher.ChangeEnvironment");
             Assert.StartsWith("desert", field.currentTile.name);
