@@ -184,6 +184,9 @@ public static class Program
             case UIButton button: return button.canvasGroup != null && button.canvasGroup.alpha < 1f ? "[button off]" : "[button]";
             case Image image when image.fillAmount < 1f: return "[fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture) + "]";
             case Image image when image.sprite != null: return "[image " + image.sprite.name + "]";
+            case UnityEngine.AI.NavMeshAgent agent: return "[at " + agent.transform.position + " destination " + agent.destination + "]";
+            case WorldCreatureController creature when creature.User != null: return "[user at " + new Vector3(creature.User.x, creature.User.y, creature.User.z) + "]";
+            case PathCreation.Examples.PathFollower follower: return "[at " + follower.transform.position + " boosts " + follower.BoostCount + "]";
             case Component _: return null;
             case string s: return s;
             case IEnumerable list: return string.Join(", ", list.Cast<object>());

@@ -15,6 +15,8 @@ namespace UnityEngine.AI
             set => m_Speed = value;
         }
 
+        public Vector3 destination => m_Destination;
+
         public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f;
 
         public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;

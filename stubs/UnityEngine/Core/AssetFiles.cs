@@ -1,10 +1,11 @@
 // Part of the UnityEngine stand-in: reads the game's assets, JSON files under Resources.AssetRoot keyed by their path
 // without ".json". A file with "$type" is an object asset (a ScriptableObject, loaded once and shared); one with
-// "roots" is a scene; any other is a prefab: {"name", "active", "tag", "layer", "components": [{"$type", ...fields}],
-// "children": [prefabs or "@Key"]}. In an object field, "@Key" is another asset, "#Type" the object of this prefab
-// or scene that carries a component of that type, and an inline object with "$type" is built in place. Fields of
-// the game's types whose engine type (GameObject, a component, Sprite...) the file leaves empty are filled as the
-// editor would have wired them: a new child object carrying the component, a blank object, a one-element list.
+// "roots" is a scene; any other is a prefab: {"name", "active", "tag", "layer", "position" (local), "rotation" (Euler
+// angles), "components": [{"$type", ...fields}], "children": [prefabs or "@Key"]}. In an object field, "@Key" is
+// another asset, "#Type" the object of this prefab or scene that carries a component of that type, and an inline object
+// with "$type" is built in place. Fields of the game's types whose engine type (GameObject, a component, Sprite...) the
+// file leaves empty are filled as the editor would have wired them: a new child object carrying the component, a blank
+// object, a one-element list.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -186,6 +187,8 @@ namespace UnityEngine
             if (json["active"] != null) go.SetActiveInert((bool)json["active"]);
             if (json["tag"] != null) go.tag = (string)json["tag"];
             if (json["layer"] != null) go.layer = (int)json["layer"];
+            if (json["position"] != null) go.transform.m_LocalPosition = ReadVector(json["position"]);
+            if (json["rotation"] != null) go.transform.m_LocalRotation = Quaternion.Euler(ReadVector(json["rotation"]));
             if (parent != null) go.transform.Attach(parent);
             if (parent is RectTransform) go.AddInert(typeof(RectTransform));
             m_Built.Add(go);
@@ -210,6 +213,8 @@ namespace UnityEngine
                 m_Owner = saved;
             }
         }
+
+        private static Vector3 ReadVector(JToken v) => new Vector3((float?)v["x"] ?? 0f, (float?)v["y"] ?? 0f, (float?)v["z"] ?? 0f);
 
         internal void PopulateObject(Object target, JObject json)
         {

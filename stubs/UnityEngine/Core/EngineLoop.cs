@@ -27,6 +27,7 @@ namespace UnityEngine
             {
                 s_FixedAccumulator -= FixedStep;
                 Lifecycle.Broadcast("FixedUpdate");
+                Physics.StepTriggers();
             }
             Lifecycle.Broadcast("Update");
             Raise(UpdateTick);

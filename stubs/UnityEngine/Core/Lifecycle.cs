@@ -107,13 +107,13 @@ namespace UnityEngine
             }
         }
 
-        private static MethodInfo FindMessage(Type type, string name)
+        private static MethodInfo FindMessage(Type type, string name, Type[] parameters)
         {
             if (s_Messages.TryGetValue((type, name), out MethodInfo found)) return found;
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (Type t = type; t != null && !IsCoreBase(t); t = t.BaseType)
             {
-                found = t.GetMethod(name, flags, null, Type.EmptyTypes, null);
+                found = t.GetMethod(name, flags, null, parameters, null);
                 if (found != null) break;
             }
             s_Messages[(type, name)] = found;
@@ -121,13 +121,19 @@ namespace UnityEngine
         }
 
         // Calls a message by name on the most derived declaration; an exception is logged, as Unity does.
-        internal static void Send(object target, string name)
+        internal static void Send(object target, string name) => Send(target, name, Type.EmptyTypes, null);
+
+        // A trigger message: OnTriggerEnter(Collider other)...
+        internal static void Send(object target, string name, Collider other) =>
+            Send(target, name, new[] { typeof(Collider) }, new object[] { other });
+
+        private static void Send(object target, string name, Type[] parameters, object[] arguments)
         {
-            MethodInfo m = FindMessage(target.GetType(), name);
+            MethodInfo m = FindMessage(target.GetType(), name, parameters);
             if (m == null) return;
             try
             {
-                object result = m.Invoke(target, null);
+                object result = m.Invoke(target, arguments);
                 if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
             }
             catch (TargetInvocationException e)

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Camera: a perspective camera that projects points (nothing is drawn).
+// Stand-in for Unity's UnityEngine.Camera: a perspective camera that projects points and casts rays through screen
+// points (nothing is drawn).
 using System;
 
 namespace UnityEngine
@@ -30,7 +31,17 @@ namespace UnityEngine
             return new Vector3(viewport.x * Screen.width, viewport.y * Screen.height, viewport.z);
         }
 
-        public Ray ScreenPointToRay(Vector3 position) => new Ray();
+        // The ray from the camera's position through that screen point (pixels from the bottom left).
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            float halfHeight = (float)Math.Tan(m_FieldOfView * Math.PI / 360.0);
+            float aspect = (float)Screen.width / Screen.height;
+            var local = new Vector3(
+                (2f * position.x / Screen.width - 1f) * halfHeight * aspect,
+                (2f * position.y / Screen.height - 1f) * halfHeight,
+                1f);
+            return new Ray(transform.position, transform.rotation * local);
+        }
 
         // The point relative to the camera, turned by the inverse of the camera's rotation (the camera looks along +z).
         private Vector3 ToCameraSpace(Vector3 position)

@@ -1,7 +1,16 @@
-// Stand-in for Unity's UnityEngine.Ray: nothing traces it (no physics here).
+// Stand-in for Unity's UnityEngine.Ray: a start point and a unit direction, traced by Physics.RaycastAll.
 namespace UnityEngine
 {
     public struct Ray
     {
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            this.origin = origin;
+            this.direction = direction.normalized;
+        }
+
+        public Vector3 origin { get; }
+
+        public Vector3 direction { get; }
     }
 }
