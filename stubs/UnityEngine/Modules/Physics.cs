@@ -39,8 +39,8 @@ namespace UnityEngine
         }
 
         // Run by the frame loop at each fixed step: a pair of colliders, one a trigger and one under a Rigidbody
-        // (not the same one), that starts overlapping gets OnTriggerEnter on both sides, and OnTriggerExit when it
-        // stops; a collider disabled or destroyed meanwhile leaves without a message, as in Unity.
+        // (not the same one), that stops overlapping gets OnTriggerExit on both sides, then one that starts gets
+        // OnTriggerEnter; a collider disabled or destroyed meanwhile leaves without a message, as in Unity.
         internal static void StepTriggers()
         {
             List<Collider> colliders = ActiveColliders();
@@ -57,15 +57,16 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach ((Collider a, Collider b) in overlaps)
-            {
-                if (!s_Overlaps.Contains((a, b))) SendPair(a, b, "OnTriggerEnter");
-            }
-            foreach ((Collider a, Collider b) in s_Overlaps)
+            List<(Collider, Collider)> previous = s_Overlaps;
+            s_Overlaps = overlaps;
+            foreach ((Collider a, Collider b) in previous)
             {
                 if (!overlaps.Contains((a, b)) && colliders.Contains(a) && colliders.Contains(b)) SendPair(a, b, "OnTriggerExit");
             }
-            s_Overlaps = overlaps;
+            foreach ((Collider a, Collider b) in overlaps)
+            {
+                if (!previous.Contains((a, b))) SendPair(a, b, "OnTriggerEnter");
+            }
         }
 
         private static bool Overlap(Collider a, Collider b)

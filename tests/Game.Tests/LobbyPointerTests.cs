@@ -1,0 +1,123 @@
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.AI;
+using Xunit;
+
+/// <summary>
+/// The lobby by pointer and by trigger: world clicks through the example's host, and the objects of
+/// scene Main that the player's creature walks onto.
+/// </summary>
+public class LobbyPointerTests
+{
+    /// <summary>The player stands in the lobby with no popup open.</summary>
+    public LobbyPointerTests()
+    {
+        TestGame.Start();
+        if (!GameManager.Instance.UserIsInLobby)
+        {
+            GameManager.LoadScene("Main");
+            TestGame.Do("wait 3");
+        }
+        GameManager.PopupCloseAll();
+        TestGame.Do("wait 2");
+    }
+
+    private static WorldCreatureController PlayerCreature => GameManager.RoomManager.GetCreatureById(GameManager.Data.player.id);
+
+    private static NavMeshAgent Agent => PlayerCreature.GetComponent<NavMeshAgent>();
+
+    private static Vector3 PlateOf(string name) => GameObject.Find(name).transform.position;
+
+    /// <summary>Puts the creature at a point, standing, as Teleport does, and lets the camera follow it.</summary>
+    private static void StandAt(Vector3 point)
+    {
+        Agent.SetDestination(point);
+        Agent.Warp(point);
+        TestGame.Do("wait 0.2");
+    }
+
+    /// <summary>A mouse click on the screen point where the main camera sees that world point.</summary>
+    private static void Click(Vector3 world)
+    {
+        Vector3 screen = MainManager.Instance.MainCamera.WorldToScreenPoint(world);
+        TestGame.Do(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", screen.x, screen.y));
+    }
+
+    [Fact]
+    public void ClickingTheGroundWalksTheCreatureThereAndSendsItsPosition()
+    {
+        StandAt(new Vector3(0, 1, 14));
+        var ground = new Vector3(6.5f, 0, 16.5f);
+
+        Click(ground);
+
+        Assert.True(Vector3.Distance(ground + Vector3.up, Agent.destination) < 0.01f);
+        Assert.Equal(6f, GameManager.Data.userMeta.x);
+        Assert.Equal(16f, GameManager.Data.userMeta.z);
+        TestGame.Do("wait 2");
+        Assert.Equal(Agent.destination, PlayerCreature.transform.position);
+    }
+
+    [Fact]
+    public void APortalPlateOpensItsPopupOnceTheCreatureStandsStillOnIt()
+    {
+        Vector3 plate = PlateOf("PortalPlateMultiplayer");
+        StandAt(plate + new Vector3(0, 1, -3));
+
+        Click(plate + new Vector3(0, 0.1f, 0.9f));
+        while (Agent.remainingDistance > 0f)
+        {
+            Assert.False(GameManager.CommonUI.Popups.AnyPopupIsOpen);
+            TestGame.Do("wait 0.03");
+        }
+        TestGame.Do("wait 0.5");
+
+        Assert.NotNull(Object.FindObjectOfType<ViewMultiplayer>());
+    }
+
+    [Fact]
+    public void TheNearestHitDecidesAClickAndEmptySkyIsNoClick()
+    {
+        StandAt(new Vector3(8, 1, 30));
+        Vector3 before = PlayerCreature.transform.position;
+
+        // The ray meets the arcade machine before the ground behind it: the machine is used, nothing is walked to.
+        Click(GameObject.Find("ArcadeMachine").transform.position + Vector3.up);
+        Assert.NotNull(Object.FindObjectOfType<ViewArcadeMachine>());
+        GameManager.PopupCloseAll();
+        TestGame.Do("wait 1");
+
+        TestGame.Do("click 960 1075");
+        TestGame.Do("wait 1");
+        Assert.Equal(before, PlayerCreature.transform.position);
+        Assert.False(GameManager.CommonUI.Popups.AnyPopupIsOpen);
+    }
+
+    [Fact]
+    public void APlateIsEnteredOnceWhileStoodOnAndAgainAfterLeavingIt()
+    {
+        Vector3 plate = PlateOf("PortalPlateDungeon");
+        StandAt(plate + Vector3.up);
+        TestGame.Do("wait 1");
+        Assert.NotNull(Object.FindObjectOfType<ViewOpponents>());
+
+        GameManager.PopupCloseAll();
+        TestGame.Do("wait 2");
+        Assert.False(GameManager.CommonUI.Popups.AnyPopupIsOpen);
+
+        StandAt(plate + new Vector3(0, 1, -3));
+        StandAt(plate + Vector3.up);
+        TestGame.Do("wait 1");
+        Assert.NotNull(Object.FindObjectOfType<ViewOpponents>());
+    }
+
+    [Fact]
+    public void ATeleportPutsTheCreatureAtItsOtherSideAndNotBack()
+    {
+        Vector3 entry = PlateOf("TeleportIn"), exit = PlateOf("TeleportOut");
+        StandAt(entry + Vector3.up);
+        TestGame.Do("wait 2");
+
+        Assert.Equal(exit + Vector3.up, PlayerCreature.transform.position);
+    }
+}
