@@ -9,18 +9,8 @@ using Xunit;
 /// </summary>
 public class LobbyPointerTests
 {
-    /// <summary>The player stands in the lobby with no popup open.</summary>
-    public LobbyPointerTests()
-    {
-        TestGame.Start();
-        if (!GameManager.Instance.UserIsInLobby)
-        {
-            GameManager.LoadScene("Main");
-            TestGame.Do("wait 3");
-        }
-        GameManager.PopupCloseAll();
-        TestGame.Do("wait 2");
-    }
+    /// <summary>The player stands in the lobby with no popup open (LobbyTests' setup).</summary>
+    public LobbyPointerTests() => new LobbyTests();
 
     private static WorldCreatureController PlayerCreature => GameManager.RoomManager.GetCreatureById(GameManager.Data.player.id);
 
