@@ -2,7 +2,8 @@
 // without ".json". A file with "$type" is an object asset (a ScriptableObject, loaded once and shared); one with
 // "roots" is a scene; any other is a prefab: {"name", "active", "tag", "layer", "components": [{"$type", ...fields}],
 // "children": [prefabs or "@Key"]}. In an object field, "@Key" is another asset, "#Type" the object of this prefab
-// or scene that carries a component of that type, and an inline object with "$type" is built in place. Fields of
+// or scene that carries a component of that type (else the object of that name), and an inline object with "$type"
+// is built in place. Fields of
 // the game's types whose engine type (GameObject, a component, Sprite...) the file leaves empty are filled as the
 // editor would have wired them: a new child object carrying the component, a blank object, a one-element list.
 using System;
@@ -268,7 +269,7 @@ namespace UnityEngine
         {
             foreach ((string typeName, Type fieldType, Action<object> assign) in m_Pending)
             {
-                Component found = Find(typeName);
+                Object found = Find(typeName);
                 if (found == null) Debug.LogWarning($"Asset: nothing carries a '{typeName}'.");
                 else assign(AssetFiles.Convert(found, fieldType, true));
             }
@@ -291,7 +292,7 @@ namespace UnityEngine
             }
         }
 
-        private Component Find(string typeName)
+        private Object Find(string typeName)
         {
             foreach (GameObject go in m_Built)
             {
@@ -303,7 +304,7 @@ namespace UnityEngine
                     }
                 }
             }
-            return null;
+            return m_Built.Find(go => go.name == typeName);
         }
 
         // Fills the empty engine-typed fields of one of the game's objects (and of its serializable members).

@@ -1,7 +1,8 @@
 // Stand-in for Unity's UnityEngine.Animator: keeps its parameters (triggers stay set until reset), speed and
 // the state it was told to play; the state plays its controller's clip of that name (the first clip by default).
-// A trigger named as one of the controller's clips enters that state too. A playing clip raises its events on the
-// components of the Animator's GameObject as its time passes them, and stops at its end.
+// A trigger named as one of the controller's clips enters that state too, and so does a bool that meets one of the
+// controller's transitions. A playing clip raises its events on the components of the Animator's GameObject as its
+// time passes them, and stops at its end.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,6 +33,17 @@ namespace UnityEngine
         public void SetBool(string name, bool value)
         {
             m_Bools[name] = value;
+            if (m_Controller == null)
+            {
+                return;
+            }
+            foreach (RuntimeAnimatorController.Transition t in m_Controller.transitions)
+            {
+                if (t.parameter == name && t.value == value && m_State != t.state)
+                {
+                    Enter(t.state, 0f);
+                }
+            }
         }
 
         public void Play(string stateName, int layer, float normalizedTime)
