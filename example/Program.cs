@@ -65,7 +65,7 @@ public static class Program
     {
         var type = AppDomain.CurrentDomain.GetAssemblies()
             .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-            .FirstOrDefault(t => t.FullName == name || t.Name == name);
+            .FirstOrDefault(t => t.IsVisible && (t.FullName == name || t.Name == name));
         return type ?? throw new ArgumentException("no type " + name);
     }
 
@@ -90,8 +90,11 @@ public static class Program
         }
         int dot = target.LastIndexOf('.');
         var owner = target.Substring(0, dot);
-        var type = FindType(owner.Split('[')[0]);
         string name = target.Substring(dot + 1);
+        // Type.member...Method: the method of the object at that path.
+        var parts = owner.Split('.');
+        object instance = parts.Length > 1 ? Resolve(parts, parts.Length) : null;
+        var type = instance?.GetType() ?? FindType(owner.Split('[')[0]);
         var flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
         var method = type.GetMethods(flags).FirstOrDefault(m => m.Name == name
             && m.IsGenericMethodDefinition == (typeArgument != null)
@@ -100,7 +103,7 @@ public static class Program
         if (typeArgument != null) method = method.MakeGenericMethod(FindType(typeArgument));
         var parameters = method.GetParameters();
         var values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
-        return method.Invoke(method.IsStatic ? null : FindActive(owner), values);
+        return method.Invoke(method.IsStatic ? null : instance ?? FindActive(owner), values);
     }
 
     static object Convert(string text, Type type)
@@ -112,12 +115,11 @@ public static class Program
         return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 
-    // A path Type.member.member...: the first member is read on the active component of that type.
+    // A path Type.member.member...: the first member is static, else read on the active component of that type.
     static void Set(string path, string value)
     {
         var parts = path.Split('.');
-        object owner = FindActive(parts[0]);
-        for (int i = 1; i < parts.Length - 1; i++) owner = Read(owner, parts[i]);
+        object owner = Resolve(parts, parts.Length - 1);
         var last = parts[parts.Length - 1];
         var field = owner.GetType().GetField(last, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
         if (field != null) field.SetValue(owner, Convert(value, field.FieldType));
@@ -128,6 +130,18 @@ public static class Program
         }
         // Typing ends an edit: the input field reports it as the player's Enter would.
         if (owner is TMP_InputField input) input.onEndEdit.Invoke(input.text);
+    }
+
+    // The object at the first count parts of a path.
+    static object Resolve(string[] parts, int count)
+    {
+        if (count < 2) return FindActive(parts[0]);
+        var type = FindType(parts[0].Split('[')[0]);
+        var statics = BindingFlags.Public | BindingFlags.Static;
+        object owner = type.GetProperty(parts[1], statics)?.GetValue(null) ?? type.GetField(parts[1], statics)?.GetValue(null)
+            ?? Read(FindActive(parts[0]), parts[1]);
+        for (int i = 2; i < count; i++) owner = Read(owner, parts[i]);
+        return owner;
     }
 
     static object Read(object owner, string name)
@@ -172,6 +186,7 @@ public static class Program
             case Toggle toggle: return "[toggle " + (toggle.isOn ? "on" : "off") + "]";
             case UIButton button: return button.canvasGroup != null && button.canvasGroup.alpha < 1f ? "[button off]" : "[button]";
             case Image image when image.fillAmount < 1f: return "[fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture) + "]";
+            case AudioSource source when source.isPlaying: return "[playing " + source.clip.name + "]";
             case Component _: return null;
             case string s: return s;
             case IEnumerable list: return string.Join(", ", list.Cast<object>());
