@@ -16,7 +16,7 @@ namespace PathCreation.Examples
 
         public int BoostCount { get; private set; }
 
-        public bool IsBoosted => boostLeft > 0f;
+        private bool IsBoosted => boostLeft > 0f;
 
         public void Boost()
         {

@@ -6,8 +6,8 @@ namespace TMPro
 {
     public static class TMP_TextUtilities
     {
-        public const float CharacterWidth = 10f;
-        public const float LineHeight = 20f;
+        private const float CharacterWidth = 10f;
+        private const float LineHeight = 20f;
 
         /// Returns the index in textInfo.linkInfo of the link at the screen position, or -1.
         public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera)

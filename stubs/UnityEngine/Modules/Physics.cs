@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 2;
+        private const int IgnoreRaycastLayer = 2;
 
         private static List<(Collider, Collider)> s_Overlaps = new List<(Collider, Collider)>();
 
