@@ -113,7 +113,7 @@ public class GameManager : MonoBehaviour
 
         if (reloadLobby)
         {
-            LoadScene("Main");
+            LoadScene("Main", () => PopupOpen<ControllerEarlyAccess>());
         }
         else
         {
@@ -137,10 +137,12 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Back to the loading screen: the connection is dropped and the game starts again.
+    /// Back to the loading screen: the popups close, the connection is dropped and the game starts
+    /// again.
     /// </summary>
     public void ForceLoadingScreen()
     {
+        PopupCloseAll();
         UserIsInLobby = false;
         roomManager.LeaveLobby();
         Connection.Disconnect();

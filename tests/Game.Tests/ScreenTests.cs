@@ -346,6 +346,14 @@ public class ScreenTests
         Assert.Contains("MetamaskButton", screen);
         Assert.DoesNotContain("You need a Torvono NFT", screen);
 
+        // A log out starts the lobby again, behind the gate.
+        TestGame.Do("call GameManager.PopupOpen<ControllerSettings>");
+        TestGame.Do("call ViewSettings.LogOut");
+        TestGame.Do("wait 5");
+        Assert.True(GameManager.Instance.UserIsInLobby);
+        Assert.True(GameManager.CommonUI.Popups.Get<ControllerEarlyAccess>().isOpen);
+        Assert.False(Web3Controller.AccessAllowed);
+
         // Last, as the wallet keeps its token: the test contract's NFT opens the gate.
         EVM.GiveTestToken(Web3Wallet.Account, "0xCE5936cd45E2d95984a5fB85C066D1449b5d6684", "1");
         TestGame.Do("call ViewEarlyAccess.MetamaskSignIn");
