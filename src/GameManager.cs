@@ -76,15 +76,16 @@ public class GameManager : MonoBehaviour
     {
         if (Instance == this)
         {
-            StartCoroutine(StartGame(false));
+            StartCoroutine(StartGame());
         }
     }
 
     /// <summary>
     /// Database and balance files, localization, the save, audio settings, the connection, then
-    /// the lobby; each step waits for the one before.
+    /// the lobby; each step waits for the one before. The lobby is loaded anew, on the first start
+    /// too, so that its objects are enabled after the managers have started (AudioAmbienceEvent).
     /// </summary>
-    private IEnumerator StartGame(bool reloadLobby)
+    private IEnumerator StartGame()
     {
         loadingScreen.SetActive(true);
 
@@ -111,16 +112,7 @@ public class GameManager : MonoBehaviour
             yield break;
         }
 
-        if (reloadLobby)
-        {
-            LoadScene("Main", () => PopupOpen<ControllerEarlyAccess>());
-        }
-        else
-        {
-            EnterLobby();
-            loadingScreen.SetActive(false);
-            PopupOpen<ControllerEarlyAccess>();
-        }
+        LoadScene("Main", () => PopupOpen<ControllerEarlyAccess>());
     }
 
     private void EnterLobby()
@@ -153,7 +145,7 @@ public class GameManager : MonoBehaviour
             Destroy(server.gameObject);
         }
 
-        StartCoroutine(StartGame(true));
+        StartCoroutine(StartGame());
     }
 
     public static T PopupOpen<T>(PopupController previous = null, bool keepPreviousOpen = false)

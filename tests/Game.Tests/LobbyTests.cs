@@ -1,9 +1,6 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Text;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -144,25 +141,11 @@ public class LobbyTests
         TestGame.Do("call ViewSettings.ChangeName");
         string first = GameManager.Data.creatures[0].name;
 
-        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))
-        {
-            RedirectStandardInput = true,
-            RedirectStandardOutput = true,
-            RedirectStandardError = true,
-        };
-        start.Environment["GAME_DATA_PATH"] = Application.persistentDataPath;
-        var errors = new StringBuilder();
-        using Process game = Process.Start(start);
-        game.ErrorDataReceived += (sender, line) => errors.Append(line.Data);
-        game.BeginErrorReadLine();
-        game.StandardInput.Write("wait 3\nshow WorldChatRoomItem\ncall GameManager.PopupOpen<ControllerCharacterInventory>\nshow ViewCharacterInventory\n");
-        game.StandardInput.Close();
-        string screen = game.StandardOutput.ReadToEnd();
-        game.WaitForExit();
+        (string screen, string errors) = TestGame.StartApart("wait 3\nshow WorldChatRoomItem\ncall GameManager.PopupOpen<ControllerCharacterInventory>\nshow ViewCharacterInventory\n", Application.persistentDataPath);
 
         Assert.Contains("header  \"Restarter\"", screen);
         Assert.Contains("creatureName  \"" + first + "\"", screen);
-        Assert.Equal("", errors.ToString());
+        Assert.Equal("", errors);
     }
 
     [Theory]

@@ -1,3 +1,7 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -19,4 +23,28 @@ static class TestGame
 
     /// <summary>Runs a host command (wait / call / set / show) and returns what it prints.</summary>
     public static string Do(string command) => Program.Execute(command);
+
+    /// <summary>
+    /// Starts the game anew in a process of its own on the save folder, runs the commands there,
+    /// and returns what it printed and what it wrote to standard error.
+    /// </summary>
+    public static (string output, string errors) StartApart(string commands, string dataPath)
+    {
+        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+        };
+        start.Environment["GAME_DATA_PATH"] = dataPath;
+        var errors = new StringBuilder();
+        using Process game = Process.Start(start);
+        game.ErrorDataReceived += (sender, line) => errors.Append(line.Data);
+        game.BeginErrorReadLine();
+        game.StandardInput.Write(commands);
+        game.StandardInput.Close();
+        string output = game.StandardOutput.ReadToEnd();
+        game.WaitForExit();
+        return (output, errors.ToString());
+    }
 }
