@@ -2,6 +2,7 @@
 // asset, a public method of a target object called by name with the event's argument, or with the
 // fixed argument the asset gives (a string or number), or with none.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -36,12 +37,20 @@ namespace UnityEngine.Events
             {
                 args = new object[] { m_Argument };
             }
-            MethodInfo method = m_Target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .Where(m => m.Name == m_MethodName && (m.GetParameters().Length == args.Length || m.GetParameters().Length == 0))
-                .OrderByDescending(m => m.GetParameters().Length).First();
+            Object target = m_Target;
+            // An object named in the asset ("#Name") stands for its component that has the method, as the editor
+            // wires it.
+            if (target is GameObject go && !Methods(typeof(GameObject), args.Length).Any())
+            {
+                target = go.GetComponents<Component>().FirstOrDefault(c => Methods(c.GetType(), args.Length).Any()) ?? target;
+            }
+            MethodInfo method = Methods(target.GetType(), args.Length).OrderByDescending(m => m.GetParameters().Length).First();
             ParameterInfo[] parameters = method.GetParameters();
-            method.Invoke(m_Target, parameters.Select((p, i) => p.ParameterType.IsInstanceOfType(args[i])
+            method.Invoke(target, parameters.Select((p, i) => p.ParameterType.IsInstanceOfType(args[i])
                 ? args[i] : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray());
         }
+
+        private IEnumerable<MethodInfo> Methods(Type type, int count) => type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            .Where(m => m.Name == m_MethodName && (m.GetParameters().Length == count || m.GetParameters().Length == 0));
     }
 }
