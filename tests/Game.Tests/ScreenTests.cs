@@ -100,6 +100,21 @@ public class ScreenTests
     }
 
     [Fact]
+    public void AudioSliderResetPutsItsVolumeBackToFull()
+    {
+        Lobby();
+        TestGame.Do("call GameManager.PopupOpen<ControllerSettings>");
+        TestGame.Do("call ViewSettings.OnTabClicked audio");
+        TestGame.Do("set UISettingsSlider[1].slider.value 0.5");
+
+        TestGame.Do("call UISettingsSlider[1].SetToDefaltValue");
+
+        Database.Audio.EffectsGroup.audioMixer.GetFloat("effectsVolume", out float volume);
+        Assert.Equal(0f, volume);
+        Assert.Contains("\"Sound 100%\"", TestGame.Do("show ViewSettings"));
+    }
+
+    [Fact]
     public void LanguageButtonSwitchesTheLanguageAndMarksItself()
     {
         Lobby();
@@ -165,6 +180,23 @@ public class ScreenTests
         Assert.Equal(950, saved.player.secondaryCurrency);
         Assert.Contains("\"LVL 2\"", TestGame.Do("show ViewCharacterInfo"));
         Assert.Contains("Your creature reached level 2!", Messages);
+    }
+
+    [Fact]
+    public void CharacterInfoShowsTheFullNameAndTogglesAllAttributesOffAndOn()
+    {
+        Lobby();
+        CreatureMetadata creature = AddCreature();
+        ViewCreature(creature);
+
+        TestGame.Do("call ViewCharacterInfo.OnSeeNameClick");
+        Assert.Contains("\"" + creature.name + "\"", TestGame.Do("show UIBasicInfoTooltip"));
+
+        string on = TestGame.Do("show ViewCharacterInfo");
+        TestGame.Do("call ViewCharacterInfo.UIToggleAllAttributes");
+        Assert.NotEqual(on, TestGame.Do("show ViewCharacterInfo"));
+        TestGame.Do("call ViewCharacterInfo.UIToggleAllAttributes");
+        Assert.Equal(on, TestGame.Do("show ViewCharacterInfo"));
     }
 
     [Fact]
@@ -245,6 +277,21 @@ public class ScreenTests
         TestGame.Do("call UITeamInventoryItem[1].Remove");
         Assert.Equal(first, SaveManager.Load().teamId);
         Assert.Equal(new[] { first }, SaveManager.Load().teams.Select(t => t.id));
+    }
+
+    [Fact]
+    public void DungeonSelectPicksThePressedDungeonAndExplainsARewardPressed()
+    {
+        Lobby();
+        TestGame.Do("call GameManager.PopupOpen<ControllerDungeonSelect>");
+
+        // The path lists dungeon 1, then the row of 3 and 2.
+        TestGame.Do("call DungeonSelectLevelItem[2].OnClick");
+        Assert.Contains("selectedTitle  \"Dungeon 2\"", TestGame.Do("show ViewDungeonSelect"));
+        Assert.True(UnityEngine.Object.FindObjectsOfType<DungeonSelectLevelItem>()[2].selection.activeSelf);
+
+        TestGame.Do("call UIReward[1].OnInfo");
+        Assert.Contains("\"Hatches into a new creature.\"", TestGame.Do("show UIBasicInfoTooltip"));
     }
 
     [Fact]
@@ -353,7 +400,15 @@ public class ScreenTests
 
         Assert.True(Web3Controller.AccessAllowed);
         Assert.False(GameManager.CommonUI.Popups.Get<ControllerEarlyAccess>().isOpen);
-        Web3Controller.SignOut();
+
+        // The settings' wallet sign-out shuts the gate again and starts the game anew.
+        TestGame.Do("call GameManager.PopupOpen<ControllerSettings>");
+        Assert.Contains("signOutButton", TestGame.Do("show ViewSettings"));
+        TestGame.Do("call ViewSettings.OnSignOutFromBlockchain");
+        Assert.False(Web3Controller.AccessAllowed);
+        Assert.False(GameManager.Instance.UserIsInLobby);
+        TestGame.Do("wait 3");
+        Assert.True(GameManager.Instance.UserIsInLobby);
     }
 
     [Fact]
