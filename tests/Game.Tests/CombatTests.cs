@@ -152,6 +152,34 @@ public class CombatTests
         BackToLobby();
     }
 
+    [Fact]
+    public void FightHudOpensAQueuedCreatureTheSettingsTheLogAndWhatAnEffectDoes()
+    {
+        TestGame.Do("call GameManager.PopupOpen<ControllerMultiplayer>");
+        TestGame.Do("call ViewMultiplayer.PlayMultiplayer");
+        StartedFight();
+
+        UICharacterInQueue queued = UICombat.Instance.turnQueue.GetComponentsInChildren<UICharacterInQueue>()[1];
+        Press(queued.GetComponent<UIButton>());
+        Assert.Contains($"creatureName  \"{queued.Data.CompactName}\"", TestGame.Do("show ViewCharacterInfo"));
+        GameManager.PopupCloseAll();
+        Press("SettingsButton");
+        Assert.True(GameManager.CommonUI.Popups.Get<ControllerSettings>().isOpen);
+        GameManager.PopupCloseAll();
+        Press("LogButton");
+        Assert.True(UICombat.Instance.actionLog.gameObject.activeSelf);
+
+        UIEffectVisualContainer effects = UICombat.Instance.HitpointSliders[1].Effects;
+        effects.AddEffectVisual("curse", EffectType.Curse, 2, 1000);
+        Press(effects.EffectVisuals.Last().GetComponent<UIButton>());
+        Assert.Contains("infoText  \"" + GameManager.Localization.GetLocalizedValue("creature_is_cursed") + " by value of 1000 for 2 turns\"", TestGame.Do("show UIBasicInfoTooltip"));
+
+        TestGame.Do("call UICombat.OnLeaveMatch");
+        TestGame.Do("call ControllerValidate.OnPositive");
+        PlayUntilResult(null);
+        BackToLobby();
+    }
+
     // ---- rules
 
     [Theory]
@@ -407,13 +435,23 @@ public class CombatTests
         UIActionSelectContainer select = UICombat.Instance.actionSelect;
         CreatureGameData me = CombatManager.GetCreatureById(CombatManager.Instance.CurrentTurn);
         bool charged = me.turnsAmount >= me.Metadata.AbilityData.TurnsCost;
-        (charged ? select.ability : select.basic).OnClick();
+        Press((charged ? select.ability : select.basic).GetComponent<UIButton>());
         CombatCreatureController target = CombatManager.CreatureControllers.FirstOrDefault(c => c.IsMarkedForSelection && c.Data.Team == TeamType.TeamB)
             ?? CombatManager.CreatureControllers.FirstOrDefault(c => c.IsMarkedForSelection);
-        target?.Statusbar.OnClick();
-        select.OnLockIn();
+        if (target != null)
+        {
+            Press(target.Statusbar.GetComponent<UIButton>());
+        }
+        Press("LockInButton");
         return me.Id + " " + select.ActionId + " " + target?.Data.Id;
     }
+
+    /// <summary>Presses the button as the example presses it: by its place among the active UIButtons.</summary>
+    private static void Press(UIButton button) =>
+        TestGame.Do($"call UIButton[{Array.IndexOf(UnityEngine.Object.FindObjectsOfType<UIButton>(), button)}].OnPointerClick null");
+
+    private static void Press(string button) =>
+        Press(UnityEngine.Object.FindObjectsOfType<UIButton>().Single(b => b.name == button));
 
     private static CombatManager lastFight;
 
