@@ -417,6 +417,7 @@ public class ScreenTests
         Assert.False(GameManager.Instance.UserIsInLobby);
         TestGame.Do("wait 3");
         Assert.True(GameManager.Instance.UserIsInLobby);
+        Assert.True(GameManager.CommonUI.Popups.Get<ControllerEarlyAccess>().isOpen);
     }
 
     [Fact]
