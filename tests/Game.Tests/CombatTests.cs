@@ -160,18 +160,18 @@ public class CombatTests
         StartedFight();
 
         UICharacterInQueue queued = UICombat.Instance.turnQueue.GetComponentsInChildren<UICharacterInQueue>()[1];
-        Press(queued.GetComponent<UIButton>());
+        TestGame.Press(queued.GetComponent<UIButton>());
         Assert.Contains($"creatureName  \"{queued.Data.CompactName}\"", TestGame.Do("show ViewCharacterInfo"));
         GameManager.PopupCloseAll();
-        Press("SettingsButton");
+        TestGame.Press("SettingsButton");
         Assert.True(GameManager.CommonUI.Popups.Get<ControllerSettings>().isOpen);
         GameManager.PopupCloseAll();
-        Press("LogButton");
+        TestGame.Press("LogButton");
         Assert.True(UICombat.Instance.actionLog.gameObject.activeSelf);
 
         UIEffectVisualContainer effects = UICombat.Instance.HitpointSliders[1].Effects;
         effects.AddEffectVisual("curse", EffectType.Curse, 2, 1000);
-        Press(effects.EffectVisuals.Last().GetComponent<UIButton>());
+        TestGame.Press(effects.EffectVisuals.Last().GetComponent<UIButton>());
         Assert.Contains("infoText  \"" + GameManager.Localization.GetLocalizedValue("creature_is_cursed") + " by value of 1000 for 2 turns\"", TestGame.Do("show UIBasicInfoTooltip"));
 
         TestGame.Do("call UICombat.OnLeaveMatch");
@@ -435,23 +435,16 @@ public class CombatTests
         UIActionSelectContainer select = UICombat.Instance.actionSelect;
         CreatureGameData me = CombatManager.GetCreatureById(CombatManager.Instance.CurrentTurn);
         bool charged = me.turnsAmount >= me.Metadata.AbilityData.TurnsCost;
-        Press((charged ? select.ability : select.basic).GetComponent<UIButton>());
+        TestGame.Press((charged ? select.ability : select.basic).GetComponent<UIButton>());
         CombatCreatureController target = CombatManager.CreatureControllers.FirstOrDefault(c => c.IsMarkedForSelection && c.Data.Team == TeamType.TeamB)
             ?? CombatManager.CreatureControllers.FirstOrDefault(c => c.IsMarkedForSelection);
         if (target != null)
         {
-            Press(target.Statusbar.GetComponent<UIButton>());
+            TestGame.Press(target.Statusbar.GetComponent<UIButton>());
         }
-        Press("LockInButton");
+        TestGame.Press("LockInButton");
         return me.Id + " " + select.ActionId + " " + target?.Data.Id;
     }
-
-    /// <summary>Presses the button as the example presses it: by its place among the active UIButtons.</summary>
-    private static void Press(UIButton button) =>
-        TestGame.Do($"call UIButton[{Array.IndexOf(UnityEngine.Object.FindObjectsOfType<UIButton>(), button)}].OnPointerClick null");
-
-    private static void Press(string button) =>
-        Press(UnityEngine.Object.FindObjectsOfType<UIButton>().Single(b => b.name == button));
 
     private static CombatManager lastFight;
 

@@ -29,10 +29,6 @@ public class LobbyTests
 
     private static string ChatList => TestGame.Do("show UIChatroom");
 
-    /// <summary>Presses the HUD's button of that name, as the example presses it.</summary>
-    private static void Press(string button) =>
-        TestGame.Do($"call UIButton[{Array.FindIndex(UnityEngine.Object.FindObjectsOfType<UIButton>(), b => b.name == button)}].OnPointerClick null");
-
     /// <summary>The music track playing now, by name.</summary>
     private static string Music => GameManager.Audio.GetComponentsInChildren<AudioSource>()
         .Where(source => source.isPlaying && source.outputAudioMixerGroup == Database.Audio.BackgroundGroup)
@@ -42,7 +38,7 @@ public class LobbyTests
     public void PlayersMessageAndEmojiShowInTheChatAndOverTheirCreature()
     {
         TestGame.Do("set UIChatInputContainer.InputField.text Hello lobby");
-        Press("EmojiButton");
+        TestGame.Press("EmojiButton");
         TestGame.Do("call UIEmojiItem[1].OnClick");
 
         Assert.Contains(GameManager.Data.player.name + "</link></color>: Hello lobby", ChatList);
@@ -54,17 +50,17 @@ public class LobbyTests
     [Fact]
     public void TeamStripOpensItsCreatureAndOfflineNoTeamsAndTheChatSizeButtonGrowsTheChat()
     {
-        Press("UICharacterSelect");
+        TestGame.Press("UICharacterSelect");
         Assert.Contains($"creatureName  \"{UnityEngine.Object.FindObjectOfType<UICharacterSelect>().Data.CompactName}\"", TestGame.Do("show ViewCharacterInfo"));
         GameManager.PopupCloseAll();
 
-        Press("Team");
+        TestGame.Press("Team");
         Assert.Contains("This feature is disabled", TestGame.Do("show SystemMessages"));
         Assert.False(GameManager.CommonUI.Popups.Get<UIControllerTeamInventory>().isOpen);
 
         // From the middle size to the top one.
-        Press("ChatResizeButton");
-        Press("ChatResizeButton");
+        TestGame.Press("ChatResizeButton");
+        TestGame.Press("ChatResizeButton");
         Assert.Equal(0.61f, ((RectTransform)UnityEngine.Object.FindObjectOfType<UIChatroom>().transform).anchorMax.y);
     }
 

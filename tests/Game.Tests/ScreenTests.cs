@@ -107,7 +107,7 @@ public class ScreenTests
         TestGame.Do("call ViewSettings.OnTabClicked audio");
         TestGame.Do("set UISettingsSlider[1].slider.value 0.5");
 
-        TestGame.Do("call UISettingsSlider[1].SetToDefaltValue");
+        TestGame.Press(UnityEngine.Object.FindObjectsOfType<UISettingsSlider>()[1].GetComponentInChildren<UIButton>(false));
 
         Database.Audio.EffectsGroup.audioMixer.GetFloat("effectsVolume", out float volume);
         Assert.Equal(0f, volume);
@@ -189,13 +189,13 @@ public class ScreenTests
         CreatureMetadata creature = AddCreature();
         ViewCreature(creature);
 
-        TestGame.Do("call ViewCharacterInfo.OnSeeNameClick");
+        TestGame.Press("creatureName");
         Assert.Contains("\"" + creature.name + "\"", TestGame.Do("show UIBasicInfoTooltip"));
 
         string on = TestGame.Do("show ViewCharacterInfo");
-        TestGame.Do("call ViewCharacterInfo.UIToggleAllAttributes");
+        TestGame.Press("AttributeToggler");
         Assert.NotEqual(on, TestGame.Do("show ViewCharacterInfo"));
-        TestGame.Do("call ViewCharacterInfo.UIToggleAllAttributes");
+        TestGame.Press("AttributeToggler");
         Assert.Equal(on, TestGame.Do("show ViewCharacterInfo"));
     }
 
@@ -286,11 +286,11 @@ public class ScreenTests
         TestGame.Do("call GameManager.PopupOpen<ControllerDungeonSelect>");
 
         // The path lists dungeon 1, then the row of 3 and 2.
-        TestGame.Do("call DungeonSelectLevelItem[2].OnClick");
+        TestGame.Press(UnityEngine.Object.FindObjectsOfType<DungeonSelectLevelItem>()[2].GetComponent<UIButton>());
         Assert.Contains("selectedTitle  \"Dungeon 2\"", TestGame.Do("show ViewDungeonSelect"));
         Assert.True(UnityEngine.Object.FindObjectsOfType<DungeonSelectLevelItem>()[2].selection.activeSelf);
 
-        TestGame.Do("call UIReward[1].OnInfo");
+        TestGame.Press(UnityEngine.Object.FindObjectsOfType<UIReward>()[1].GetComponent<UIButton>());
         Assert.Contains("\"Hatches into a new creature.\"", TestGame.Do("show UIBasicInfoTooltip"));
     }
 
@@ -411,8 +411,7 @@ public class ScreenTests
 
         // The settings' wallet sign-out shuts the gate again and starts the game anew.
         TestGame.Do("call GameManager.PopupOpen<ControllerSettings>");
-        Assert.Contains("signOutButton", TestGame.Do("show ViewSettings"));
-        TestGame.Do("call ViewSettings.OnSignOutFromBlockchain");
+        TestGame.Press("signOutButton");
         Assert.False(Web3Controller.AccessAllowed);
         Assert.False(GameManager.Instance.UserIsInLobby);
         TestGame.Do("wait 3");

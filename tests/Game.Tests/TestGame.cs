@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -23,6 +24,13 @@ static class TestGame
 
     /// <summary>Runs a host command (wait / call / set / show) and returns what it prints.</summary>
     public static string Do(string command) => Program.Execute(command);
+
+    /// <summary>Presses the button as the example presses it: by its place among the active UIButtons.</summary>
+    public static void Press(UIButton button) =>
+        Do($"call UIButton[{Array.IndexOf(UnityEngine.Object.FindObjectsOfType<UIButton>(), button)}].OnPointerClick null");
+
+    /// <summary>Presses the first active button of that name.</summary>
+    public static void Press(string button) => Press(UnityEngine.Object.FindObjectsOfType<UIButton>().First(b => b.name == button));
 
     /// <summary>
     /// Starts the game anew in a process of its own on the save folder, runs the commands there,

@@ -11,10 +11,6 @@ public class VfxPreviewTests
     private static Transform[] Effects(string name) =>
         Object.FindObjectsOfType<Transform>().Where(t => t.name == name + "(Clone)").ToArray();
 
-    /// <summary>Presses the launcher's button of that name, as the example presses it.</summary>
-    private static void Press(string button) =>
-        TestGame.Do($"call UIButton[{System.Array.FindIndex(Object.FindObjectsOfType<UIButton>(), b => b.name == button)}].OnPointerClick null");
-
     [Fact]
     public void PreviewStepsThroughCreaturesAndPlaysTheirEffectsOnTestTeams()
     {
@@ -29,39 +25,39 @@ public class VfxPreviewTests
             Assert.Equal(ids[0], field.fcombatCreatures[1].MetaData.BodyId);
 
             // Left of the first is the last, the boss with a low hit points effect.
-            Press("SwitchToLeftButton");
+            TestGame.Press("SwitchToLeftButton");
             Assert.Equal(ids.Last(), field.fcombatCreatures[1].MetaData.BodyId);
             Assert.Contains("LowHpAbilityButton", TestGame.Do("show TorvonoVfxLauncher"));
 
             // A team of one against the boss and one more, on the next tile.
             TestGame.Do("set TorvonoVfxLauncher.friendlySizeDd.value 0");
             TestGame.Do("set TorvonoVfxLauncher.enemySizeDd.value 1");
-            Press("AgienstBossButton");
-            Press("ChangeEnvironmentButton");
+            TestGame.Press("AgienstBossButton");
+            TestGame.Press("ChangeEnvironmentButton");
             Assert.StartsWith("desert", field.currentTile.name);
             Assert.Equal(ids.Last(), field.fcombatCreatures.Single().MetaData.BodyId);
             Assert.Equal(2, field.ecombatCreatures.Count);
             Assert.True(field.ecombatCreatures[0].MetaData.isBoss);
             CombatCreatureController rolled = field.ecombatCreatures[1];
-            Press("RandomizeButton");
+            TestGame.Press("RandomizeButton");
             Assert.NotSame(rolled, field.ecombatCreatures[1]);
 
             TestGame.Do("wait 0.5");
-            Press("BasicButton");
+            TestGame.Press("BasicButton");
             Assert.Single(Effects("HitEffect"));
-            Press("LowHpAbilityButton");
+            TestGame.Press("LowHpAbilityButton");
             Assert.Empty(Effects("HitEffect"));
             Assert.Single(Effects("SpawnEffect"));
             TestGame.Do("wait 11");
             Assert.Empty(Effects("SpawnEffect"));
 
             // Right of the last is the first, then the next puts its aura on itself.
-            Press("SwitchToRightButton");
-            Press("SwitchToRightButton");
+            TestGame.Press("SwitchToRightButton");
+            TestGame.Press("SwitchToRightButton");
             TestGame.Do("wait 0.5");
-            Press("RunButton");
+            TestGame.Press("RunButton");
             Assert.Equal(field.fcombatCreatures.Single().Body.transform, Effects("AuraEffect").Single().parent);
-            Press("StopAllButton");
+            TestGame.Press("StopAllButton");
             Assert.Empty(Effects("AuraEffect"));
             Assert.NotEmpty(Effects("AuraEnd"));
         }
