@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Torvono.Combat;
 using Torvono.Stage;
 using UnityEngine;
@@ -173,6 +174,39 @@ public class CombatTests
         effects.AddEffectVisual("curse", EffectType.Curse, 2, 1000);
         TestGame.Press(effects.EffectVisuals.Last().GetComponent<UIButton>());
         Assert.Contains("infoText  \"" + GameManager.Localization.GetLocalizedValue("creature_is_cursed") + " by value of 1000 for 2 turns\"", TestGame.Do("show UIBasicInfoTooltip"));
+
+        TestGame.Do("call UICombat.OnLeaveMatch");
+        TestGame.Do("call ControllerValidate.OnPositive");
+        PlayUntilResult(null);
+        BackToLobby();
+    }
+
+    [Fact]
+    public void EachActionLogLineSitsUnderTheOneBeforeAndItsNameOpensItsOwnCreature()
+    {
+        TestGame.Do("call GameManager.PopupOpen<ControllerMultiplayer>");
+        TestGame.Do("call ViewMultiplayer.PlayMultiplayer");
+        StartedFight();
+        TestGame.Press("autoplay");
+        TestGame.Press("LogButton");
+        UIActionLogItem[] lines;
+        string[] ids;
+        do
+        {
+            TestGame.Do("wait 1");
+            lines = UICombat.Instance.actionLog.GetComponentsInChildren<UIActionLogItem>();
+            ids = lines.Select(line => Regex.Match(line.mainText.text, "creature_info:'([^']+)'").Groups[1].Value).ToArray();
+        }
+        while (ids.Distinct().Count() < 2);
+
+        // A line's name starts at its top left.
+        for (int i = 0; i < lines.Length; i++)
+        {
+            var rect = (RectTransform)lines[i].mainText.transform;
+            TestGame.Do($"click {rect.position.x + rect.rect.x + 5} {rect.position.y + rect.rect.y + rect.rect.height - 10}");
+            Assert.Contains($"creatureName  \"{CombatManager.GetCreatureById(ids[i]).Metadata.CompactName}\"", TestGame.Do("show ViewCharacterInfo"));
+            GameManager.PopupCloseAll();
+        }
 
         TestGame.Do("call UICombat.OnLeaveMatch");
         TestGame.Do("call ControllerValidate.OnPositive");
