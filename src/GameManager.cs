@@ -104,7 +104,7 @@ public class GameManager : MonoBehaviour
         bool connected = false;
         bool failed = false;
         Connection.Connect(connectionProfile.DefaultServer, () => connected = true, error => failed = true);
-        yield return new WaitUntil(() => connected || Connection.IsConnected || failed);
+        yield return new WaitUntil(() => connected || failed);
 
         if (failed)
         {
@@ -112,6 +112,8 @@ public class GameManager : MonoBehaviour
             yield break;
         }
 
+        // Once connected, the game plays on the data the server object made (offline, the save).
+        Data = CrossSceneData.tempSaveData;
         LoadScene("Main", () => PopupOpen<ControllerEarlyAccess>());
     }
 

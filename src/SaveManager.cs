@@ -1,4 +1,5 @@
 using System;
+using Torvono;
 using UnityEngine;
 
 /// <summary>
@@ -8,12 +9,20 @@ using UnityEngine;
 public static class SaveManager
 {
     private const string SaveName = "SaveData";
-    private const string StartingTeamId = "team_1";
+    public const string StartingTeamId = "team_1";
     private const int StartingSecondaryCurrency = 500;
     private const int StartingEnergy = 10;
 
+    /// <summary>
+    /// Online, the server keeps the player: only the offline player is written.
+    /// </summary>
     public static void Save(SaveData data)
     {
+        if (GameManager.Connection.TargetServer != ICombatServer.CombatServerEnum.Offline)
+        {
+            return;
+        }
+
         FileSaveManager.SaveSettings(JsonUtility.ToJson(data), SaveName);
     }
 

@@ -15,6 +15,9 @@ namespace BestHTTP.SocketIO3.InProcess
         private const int MaxEnergy = 10;
         private const int EnergyPerDungeon = 1;
         private const int StartingSecondaryCurrency = 500;
+        private const int AttributeSlots = 4;
+        // Tenths of a unit a second: the usual speed of 7.
+        private const int StarterSpeed = 70;
 
         private readonly Dictionary<string, JObject> _profilesByDevice = new Dictionary<string, JObject>();
         private readonly Dictionary<InProcessConnection, JObject> _signedIn = new Dictionary<InProcessConnection, JObject>();
@@ -70,7 +73,8 @@ namespace BestHTTP.SocketIO3.InProcess
             profile["x"] = move["x"];
             profile["y"] = move["y"];
             profile["z"] = move["z"];
-            EmitToOthers(from, "MOVED", new JObject { ["id"] = profile["id"], ["x"] = move["x"], ["y"] = move["y"], ["z"] = move["z"] });
+            // Moves go out in hundredths of a unit.
+            EmitToOthers(from, "MOVED", new JObject { ["id"] = profile["id"], ["x"] = (float)move["x"] * 100, ["y"] = (float)move["y"] * 100, ["z"] = (float)move["z"] * 100 });
         }
 
         /// <summary>Name and currencies as sent; the lobby creature only if the profile owns it.</summary>
@@ -112,17 +116,22 @@ namespace BestHTTP.SocketIO3.InProcess
             packet.Acknowledge(new JObject { ["ok"] = true, ["item"] = item });
         }
 
-        /// <summary>A new profile with one starting creature, drawn from the distributable creatures of the server's file bucket.</summary>
+        /// <summary>
+        /// A new profile with one starting creature, drawn from the distributable creatures of the server's file bucket,
+        /// with its speed and attributes of the stats the database names.
+        /// </summary>
         private static JObject NewProfile()
         {
             JObject[] starters = Directory.GetFiles(Path.Combine(Resources.AssetRoot, "Balance", "zees"), "*.json")
                 .Select(file => JObject.Parse(File.ReadAllText(file)))
                 .Where(zee => (bool)zee["distributable"]).ToArray();
             JObject starter = starters[UnityEngine.Random.Range(0, starters.Length)];
+            var stats = (JArray)JObject.Parse(File.ReadAllText(Path.Combine(Resources.AssetRoot, "Databases", "Characters.json")))["availableStats"];
             var creature = new JObject
             {
                 ["id"] = Guid.NewGuid().ToString(), ["name"] = starter["id"], ["type"] = starter["type"], ["visual"] = starter["id"],
-                ["level"] = 1, ["evolution"] = 1, ["experience"] = 0, ["attributes"] = new JArray()
+                ["level"] = 1, ["evolution"] = 1, ["experience"] = 0, ["stats"] = new JObject { ["speed"] = StarterSpeed },
+                ["attributes"] = new JArray(Enumerable.Range(0, AttributeSlots).Select(slot => new JObject { ["stat"] = stats[UnityEngine.Random.Range(0, stats.Count)], ["rarity"] = 0 }))
             };
             return new JObject
             {

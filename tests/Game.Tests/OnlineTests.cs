@@ -14,7 +14,7 @@ using Xunit;
 public class OnlineTests
 {
     [Fact]
-    public void OnLocalhostTheGameGetsItsProfileAndTheLobbyAndItsChatComesBackFromTheServer()
+    public void OnLocalhostTheGamePlaysAsItsProfileAndItsUsersHearAndSeeEachOtherChatAndWalk()
     {
         TestGame.Start();
         var heard = new List<string>();
@@ -31,11 +31,23 @@ public class OnlineTests
             Assert.True(GameManager.Connection.IsConnected);
             Assert.Equal(ICombatServer.CombatServerEnum.Localhost, GameManager.Connection.TargetServer);
             Assert.Equal(1, GameManager.Instance.Config.ENERGY_PER_DUNGEON);
-            Assert.Contains(CrossSceneData.lobbyContract.items, user => heard.Contains("profile " + user.id));
+            string otherId = heard.Find(line => line.StartsWith("profile ")).Substring(8);
+            Assert.Contains(CrossSceneData.lobbyContract.items, user => user.id == otherId);
+            // The game's player is the one the server and the other user know.
+            Assert.Contains("joined " + GameManager.Data.player.id, heard);
+            Assert.Equal(CrossSceneData.profileContract.creatures, GameManager.Data.creatures);
 
             TestGame.Do("set UIChatInputContainer.InputField.text Hello server");
             TestGame.Do("wait 1");
             Assert.Contains(GameManager.Data.player.name + "</link></color>: Hello server", TestGame.Do("show UIChatroom"));
+            Assert.Contains($"chat {GameManager.Data.player.id} Hello server", heard);
+
+            other.Emit("CHAT_MESSAGE", new ChatMessageContract { playerId = otherId, message = "Hello game" });
+            other.Emit("ON_MOVE", new OnMoveContract { x = 5, y = 0, z = 3 });
+            TestGame.Do("wait 5");
+            Assert.Contains(GameManager.RoomManager.GetCreatureById(otherId).User.name + "</link></color>: Hello game", TestGame.Do("show UIChatroom"));
+            // A walker stands one unit above the point it walks to.
+            Assert.Equal(new Vector3(5, 1, 3), GameManager.RoomManager.GetCreatureById(otherId).transform.position);
         }
         finally
         {
@@ -64,7 +76,7 @@ public class OnlineTests
         firstSocket.Disconnect();
 
         Assert.Contains("lobby " + first.Find(line => line.StartsWith("profile ")).Substring(8), second);
-        Assert.Equal(new[] { "joined " + secondId, $"moved {secondId} 5 0 3", "left " + secondId },
+        Assert.Equal(new[] { "joined " + secondId, $"moved {secondId} 500 0 300", "left " + secondId },
             first.FindAll(line => !line.StartsWith("profile ") && !line.StartsWith("lobby ")));
     }
 
@@ -77,6 +89,7 @@ public class OnlineTests
         socket.On<ProfileContract>("PROFILE", profile => heard.Add("profile " + profile.id));
         socket.On<LobbyContract>("LOBBY", lobby => heard.AddRange(lobby.items.ConvertAll(user => "lobby " + user.id)));
         socket.On<ConnectedContract>("PLAYER_CONNECTED", user => heard.Add("joined " + user.id));
+        socket.On<ChatMessageContract>("CHAT_MESSAGE", chat => heard.Add($"chat {chat.playerId} {chat.message}"));
         socket.On<MovedContract>("MOVED", move => heard.Add($"moved {move.id} {move.x} {move.y} {move.z}"));
         socket.On<DisconnectedContract>("PLAYER_DISCONNECTED", user => heard.Add("left " + user.id));
         return socket;

@@ -122,7 +122,25 @@ namespace Torvono.Stage
             CrossSceneData.tempSaveData = new SaveData(null);
             CrossSceneData.profileContract = data;
             CrossSceneData.tempSaveData.selectedCreature = data.lobbyCreatureId;
+            // The game plays as the server's player, as SandboxServer makes the same of the save:
+            // its creatures, inventory and completed dungeons, and its lobby creature as its team.
+            CrossSceneData.tempSaveData.player = new PlayerData(data.id, data.name)
+            {
+                primaryCurrency = data.primaryCurrency,
+                secondaryCurrency = data.secondaryCurrency,
+                energy = data.energy,
+                energyRefreshTime = data.energyRefreshTime
+            };
+            CrossSceneData.tempSaveData.creatures = data.creatures;
+            CrossSceneData.tempSaveData.inventory = data.inventory;
+            CrossSceneData.tempSaveData.completedDungeons = data.completedDungeons;
+            TeamData team = new TeamData(SaveManager.StartingTeamId);
+            team.team.Add(data.lobbyCreatureId);
+            CrossSceneData.tempSaveData.teams.Add(team);
+            CrossSceneData.tempSaveData.teamId = team.id;
             GameAnalytics.SetCustomId(data.id);
+            // Connected once the player is known.
+            _onConnected?.Invoke();
         }
 
         private void OnLobbyDataReceived(LobbyContract data)
@@ -265,7 +283,6 @@ namespace Torvono.Stage
             Debug.Log("Sid through socket: " + Manager.Socket.Id);
             Debug.Log("|$| Connected to " + Manager.Uri);
             Authorize();
-            _onConnected?.Invoke();
         }
 
         [System.Serializable]
