@@ -18,7 +18,7 @@ public static class SaveManager
     /// </summary>
     public static void Save(SaveData data)
     {
-        if (GameManager.Connection.TargetServer != ICombatServer.CombatServerEnum.Offline)
+        if (GameManager.Instance != null && GameManager.Connection.TargetServer != ICombatServer.CombatServerEnum.Offline)
         {
             return;
         }

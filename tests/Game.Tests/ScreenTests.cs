@@ -183,7 +183,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void CharacterInfoShowsTheFullNameAndTogglesAllAttributesOffAndOn()
+    public void CharacterInfoShowsTheFullNameAndTogglesAllAttributesOrOneOffAndOn()
     {
         Lobby();
         CreatureMetadata creature = AddCreature();
@@ -196,6 +196,12 @@ public class ScreenTests
         TestGame.Press("AttributeToggler");
         Assert.NotEqual(on, TestGame.Do("show ViewCharacterInfo"));
         TestGame.Press("AttributeToggler");
+        Assert.Equal(on, TestGame.Do("show ViewCharacterInfo"));
+
+        // One attribute alone, off and on.
+        TestGame.Press("parts1");
+        Assert.NotEqual(on, TestGame.Do("show ViewCharacterInfo"));
+        TestGame.Press("parts1");
         Assert.Equal(on, TestGame.Do("show ViewCharacterInfo"));
     }
 
