@@ -121,9 +121,7 @@ public class CombatTests
         TestGame.Do("call ViewMultiplayer.PlayMultiplayer");
         StartedFight();
 
-        TestGame.Do("call UICombat.OnLeaveMatch");
-        TestGame.Do("call ControllerValidate.OnPositive");
-        ViewCombatResult result = PlayUntilResult(null);
+        ViewCombatResult result = Leave();
 
         Assert.Equal("Defeat", result.title.text);
         Assert.True(CombatManager.GetUserById(CrossSceneData.CombatFinishData.winnerId).Metadata.IsBot);
@@ -175,9 +173,7 @@ public class CombatTests
         TestGame.Press(effects.EffectVisuals.Last().GetComponent<UIButton>());
         Assert.Contains("infoText  \"" + GameManager.Localization.GetLocalizedValue("creature_is_cursed") + " by value of 1000 for 2 turns\"", TestGame.Do("show UIBasicInfoTooltip"));
 
-        TestGame.Do("call UICombat.OnLeaveMatch");
-        TestGame.Do("call ControllerValidate.OnPositive");
-        PlayUntilResult(null);
+        Leave();
         BackToLobby();
     }
 
@@ -208,9 +204,7 @@ public class CombatTests
             GameManager.PopupCloseAll();
         }
 
-        TestGame.Do("call UICombat.OnLeaveMatch");
-        TestGame.Do("call ControllerValidate.OnPositive");
-        PlayUntilResult(null);
+        Leave();
         BackToLobby();
     }
 
@@ -504,6 +498,14 @@ public class CombatTests
             return combat.GameEnded && result != null && result.returnButton.gameObject.activeSelf;
         }, 900);
         return result;
+    }
+
+    /// <summary>Leaves the fight, confirmed, and plays on to its result.</summary>
+    private static ViewCombatResult Leave()
+    {
+        TestGame.Do("call UICombat.OnLeaveMatch");
+        TestGame.Do("call ControllerValidate.OnPositive");
+        return PlayUntilResult(null);
     }
 
     private static void BackToLobby()

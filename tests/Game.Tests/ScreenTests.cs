@@ -80,7 +80,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void AudioSliderSetsItsMixerLevelAndIsSavedWhenTheSettingsClose()
+    public void AudioSliderSetsItsMixerLevelIsSavedWhenTheSettingsCloseAndResetsToFull()
     {
         Lobby();
         TestGame.Do("call GameManager.PopupOpen<ControllerSettings>");
@@ -95,23 +95,16 @@ public class ScreenTests
         TestGame.Do("wait 1");
         Assert.Equal(50, FileSaveManager.LoadSettings<SimpleUserSettingsClass>("SimpleUserSettings").soundLevel);
 
-        new SimpleUserSettingsClass().Save();
-        AudioManager.ResetSoundLevels();
-    }
-
-    [Fact]
-    public void AudioSliderResetPutsItsVolumeBackToFull()
-    {
-        Lobby();
+        // The slider's reset button puts it back to full.
         TestGame.Do("call GameManager.PopupOpen<ControllerSettings>");
         TestGame.Do("call ViewSettings.OnTabClicked audio");
-        TestGame.Do("set UISettingsSlider[1].slider.value 0.5");
-
         TestGame.Press(UnityEngine.Object.FindObjectsOfType<UISettingsSlider>()[1].GetComponentInChildren<UIButton>(false));
-
-        Database.Audio.EffectsGroup.audioMixer.GetFloat("effectsVolume", out float volume);
+        Database.Audio.EffectsGroup.audioMixer.GetFloat("effectsVolume", out volume);
         Assert.Equal(0f, volume);
         Assert.Contains("\"Sound 100%\"", TestGame.Do("show ViewSettings"));
+
+        new SimpleUserSettingsClass().Save();
+        AudioManager.ResetSoundLevels();
     }
 
     [Fact]
