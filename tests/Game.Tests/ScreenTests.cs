@@ -180,6 +180,8 @@ public class ScreenTests
     {
         Lobby();
         CreatureMetadata creature = AddCreature();
+        // Hitpoints are large enough that the first attribute's 5% shows.
+        creature.attributes[0].stat = "hitpoints";
         ViewCreature(creature);
 
         TestGame.Press("creatureName");
