@@ -227,10 +227,22 @@ public class ScreenTests
         GameManager.Data.inventory.Add(new Item { itemId = "torvono_egg", uniqueId = "egg-hatch", amount = 1 });
         GameManager.Data.player.secondaryCurrency = 500;
         int creatures = GameManager.Data.creatures.Count;
+        string slot = $"call CharacterGridItemSubItem[{Slot(GameManager.Data.inventory.Count - 1, 4, 5)}].OnClick";
+        // An alpha release closes the inventory by its button and hatches nothing.
+        GameManager.Instance.connectionProfile.extra = "alpha";
         TestGame.Do("call GameManager.PopupOpen<ControllerItemInventory>");
-        TestGame.Do($"call CharacterGridItemSubItem[{Slot(GameManager.Data.inventory.Count - 1, 4, 5)}].OnClick");
+        TestGame.Do(slot);
+        string alpha = TestGame.Do("show ViewItemInventory");
+        GameManager.Instance.connectionProfile.extra = "";
+        Assert.Contains("closeButton  [button]", alpha);
+        Assert.DoesNotContain("HatchEgg", alpha);
+        TestGame.Press("closeButton");
+        TestGame.Do("wait 1");
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ViewItemInventory>());
 
-        TestGame.Do("call ViewItemInventory.OnHatchEgg");
+        TestGame.Do("call GameManager.PopupOpen<ControllerItemInventory>");
+        TestGame.Do(slot);
+        TestGame.Press("HatchEgg");
         TestGame.Do("wait 3");
 
         Assert.Contains("\"New Torvono!\"", TestGame.Do("show UICreator"));
