@@ -52,21 +52,21 @@ public static class SandboxBotLogic
 	        return UnityEngine.Random.Range(0, 1000);
 	    }).ToList();
 
+	    CombatAction ultimate = current.Metadata.AbilityData;
+
+	    TorvonoData data = Database.Characters.GetCharacter(current.Metadata.BodyId);
+
+	    // A creature whose low-health trigger is active swaps its normal ability for the
+	    // configured low-health action.
+	    if (current.ShouldTriggerLowHealthAbility && data.serverStats.hasLowHealthTrigger)
+	    {
+		    ultimate = Database.Characters.GetCombatAction(data.serverStats.lowHealthTrigger);
+	    }
+
 	    // Bosses skip the charge check and try their ability on every turn.
-	    if (current.IsBoss || current.turnsAmount >= current.Metadata.AbilityData.TurnsCost)
+	    if (current.IsBoss || current.turnsAmount >= ultimate.TurnsCost)
 	    {
 	        // Attack
-	        CombatAction ultimate = current.Metadata.AbilityData;
-
-	        TorvonoData data = Database.Characters.GetCharacter(current.Metadata.BodyId);
-
-	        // A creature whose low-health trigger is active swaps its normal ability for the
-	        // configured low-health action.
-	        if (current.ShouldTriggerLowHealthAbility && data.serverStats.hasLowHealthTrigger)
-	        {
-		        ultimate = Database.Characters.GetCombatAction(data.serverStats.lowHealthTrigger);
-	        }
-
 	        userRoundInputs.invokerId = current.Id;
 	        userRoundInputs.actionId = ultimate.serverData.id;
 	        // The action is locked in before the selectable check, so abilities that take no
@@ -78,16 +78,15 @@ public static class SandboxBotLogic
 
 	        if (ultimate.TargetTeam == Team.Same)
 	        {
-	            // The upper bound is exclusive for integer Random.Range, so the last ally is never
-	            // chosen; with one ally the range is (0, 0) and index 0 is returned.
-	            int random = UnityEngine.Random.Range(0, myCreatures.Count - 1);
+	            // The upper bound is exclusive for integer Random.Range, so any ally may be chosen.
+	            int random = UnityEngine.Random.Range(0, myCreatures.Count);
 	            userRoundInputs.targetId = myCreatures[random].Id;
 	        }
 	        else
 	        {
 	            Team oppositeTeam = SandboxLogic.OppositeTeam(user.TeamType);
 
-	            int random = UnityEngine.Random.Range(0, availableCreatures.Count - 1);
+	            int random = UnityEngine.Random.Range(0, availableCreatures.Count);
 	            userRoundInputs.targetId = availableCreatures[random].Id;
 	        }
 	    }
@@ -197,16 +196,15 @@ public static class SandboxBotLogic
 		    }
 		    case EffectType.Heal:
 		    {
-			    // Area heal is worth it once two or more allies are at or below 85% of the
-			    // invoker's own maximum hitpoints; for example, an invoker max of 200 gives a
-			    // cutoff of 170.
+			    // Area heal is worth it once two or more allies are at or below 85% of their
+			    // own maximum hitpoints; for example, a max of 200 gives a cutoff of 170.
 			    if (ultimate.TargetType == TargetType.All)
 			    {
 				    int amount = 0;
 
 				    for (int i = 0; i < myCreatures.Count; i++)
 				    {
-					    int maxHp = UnityEngine.Mathf.CeilToInt(current.Metadata.GetHitpoints() * 0.85f);
+					    int maxHp = UnityEngine.Mathf.CeilToInt(myCreatures[i].Metadata.GetHitpoints() * 0.85f);
 
 					    if (myCreatures[i].Hitpoints <= maxHp)
 					    {
@@ -270,9 +268,9 @@ public static class SandboxBotLogic
 		        {
 			        case EffectType.Heal:
 			        {
-						// First() throws if no ally is under 75% health, which can happen when a
-						// boss reaches here without the worth check passing.
-						CreatureGameData needsHealing = myCreatures.Where(find => find.HasLessThan75PercentHealth).OrderBy(find => find.Hitpoints).First();
+						// A boss reaches here without the worth check passing; with no ally under
+						// 75% health it heals the ally with the lowest hitpoints.
+						CreatureGameData needsHealing = myCreatures.Where(find => find.HasLessThan75PercentHealth).OrderBy(find => find.Hitpoints).FirstOrDefault() ?? myCreatures[0];
 						userRoundInputs.targetId = needsHealing.Id;
 				        break;
 			        }
@@ -315,7 +313,7 @@ public static class SandboxBotLogic
 			        default:
 			        {
 				        // Pick a random creature
-				        int random = UnityEngine.Random.Range(0, availableCreatures.Count - 1);
+				        int random = UnityEngine.Random.Range(0, availableCreatures.Count);
 						userRoundInputs.targetId = availableCreatures[random].Id;
 						break;
 			        }

@@ -24,9 +24,8 @@ public static class SandboxDungeonLogic
 
 		bool optionalList = (bracketEnemies != null && bracketEnemies.Length > 0);
 
-        // Integer Random.Range excludes maxEnemies, so the count runs from minEnemies to
-        // maxEnemies - 1.
-        int enemies = UnityEngine.Random.Range(predefined.minEnemies, predefined.maxEnemies);
+        // Next excludes maxEnemies, so the count runs from minEnemies to maxEnemies - 1.
+        int enemies = randomizer.Next(predefined.minEnemies, predefined.maxEnemies);
 
 		if (isBossStage)
 		{
@@ -76,7 +75,7 @@ public static class SandboxDungeonLogic
 
 		    // The pool is rebuilt for every enemy and sampled with replacement, so duplicates are
 		    // allowed.
-		    TorvonoData currentEnemy = enemiesPool[UnityEngine.Random.Range(0, enemiesPool.Count)];
+		    TorvonoData currentEnemy = enemiesPool[randomizer.Next(0, enemiesPool.Count)];
 
 		    CreatureMetadata enemy = new CreatureMetadata(new CreatureMetadata.CreatureBuildSettings()
 		    {

@@ -17,9 +17,8 @@ public static class SandboxHelper
 
 	public static string GetRandomCreatureName()
 	{
-		// Count - 1 as an exclusive bound means the last word of each list never appears.
-		string name1 = part1[Random.Range(0, part1.Count - 1)];
-		string name2 = part2[Random.Range(0, part2.Count - 1)];
+		string name1 = part1[Random.Range(0, part1.Count)];
+		string name2 = part2[Random.Range(0, part2.Count)];
 
 		return name1 + " " + name2;
 	}
@@ -28,8 +27,8 @@ public static class SandboxHelper
 	/// </summary>
 	public static string GetRandomBotName()
 	{
-		string name1 = part1[Random.Range(0, part1.Count - 1)];
-		string name2 = part2[Random.Range(0, part2.Count - 1)];
+		string name1 = part1[Random.Range(0, part1.Count)];
+		string name2 = part2[Random.Range(0, part2.Count)];
 
 		return name1 + " " + name2;
 	}

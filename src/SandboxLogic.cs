@@ -602,7 +602,7 @@ public static class SandboxLogic
         // Dungeon exp is split over the tiles, then over the opponents, then over the own team,
         // rounding up at each step. Example: 1000 exp, 10 tiles, 2 opponents, 3 own gives 100,
         // then 50, then 17.
-        return Mathf.CeilToInt(Mathf.Ceil(Mathf.Ceil((int)Database.Sandbox.DungeonBrackets[bracket].exp[dungeon] / tilesAmount) / opponentTeamSize) / ownTeamSize);
+        return Mathf.CeilToInt(Mathf.Ceil(Mathf.Ceil((float)Database.Sandbox.DungeonBrackets[bracket].exp[dungeon] / tilesAmount) / opponentTeamSize) / ownTeamSize);
     }
     
     public static int CalculateDamage(int damage, int defense)

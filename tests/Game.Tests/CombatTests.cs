@@ -406,6 +406,21 @@ public class CombatTests
         Assert.Equal("direct_attack", Pick(bot, healer, creatures).action);
         ally.RemoveHitpoints(100);
         Assert.Equal("water_tide_heal", Pick(bot, healer, creatures).action);
+
+        // A boss heals on every turn: with a single-target heal and nobody under 75%, the weakest.
+        CreatureGameData boss = Fighter("water_fish", TeamType.TeamB, 10, bot);
+        boss.Metadata.evolution = 2;
+        boss.Metadata.isBoss = true;
+        boss.RemoveHitpoints(1);
+        boss.Metadata.AbilityData.serverData.targetType = "target";
+        try
+        {
+            Assert.Equal((boss.Id, "water_tide_heal", boss.Id), Pick(bot, boss, new List<CreatureGameData> { boss, Fighter("water_fish", TeamType.TeamB, 10, bot), Fighter("fire_imp", TeamType.TeamA) }));
+        }
+        finally
+        {
+            boss.Metadata.AbilityData.serverData.targetType = "all";
+        }
     }
 
     [Theory]
