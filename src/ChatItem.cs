@@ -51,8 +51,8 @@ public class ChatItem : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// async void: an exception from the translator is not awaited by any caller. The dots show
-    /// while it waits.
+    /// async void: an exception from the translator is not awaited by any caller, so it is caught
+    /// here. The dots show while it waits.
     /// </summary>
     private async void Translate()
     {
@@ -60,7 +60,18 @@ public class ChatItem : MonoBehaviour, IPointerClickHandler
 
         content.SetText($"[{_time}] {_sender}: ...");
 
-        _translatedMessage = await AWSTranslator.Translate(_message, LocalizationManager.Language);
+        try
+        {
+            _translatedMessage = await AWSTranslator.Translate(_message, LocalizationManager.Language);
+        }
+        catch (Exception e)
+        {
+            // A failed translation shows the original again; the next tap tries once more.
+            Debug.LogException(e);
+            _isBusy = false;
+            content.SetText($"[{_time}] {_sender}: {_message}");
+            return;
+        }
 
         _isBusy = false;
 

@@ -56,9 +56,8 @@ public class ChatListAdapter : OSA<BaseParamsWithPrefab, MyListItemViewsHolder>
 			DateTime time = new DateTime(1970, 1, 1, 0, 0, 0, 0);
 			time = time.AddMilliseconds(model.timestamp);
 
-			// Keeps the first five characters of the short time, e.g. "14:05"; a shorter string
-			// throws.
-			newOrRecycled.chatItemReferences.Init(time.ToShortTimeString().Substring(0, 5), messager, model.message);
+			// Hours and minutes on the 24-hour clock, e.g. "14:05".
+			newOrRecycled.chatItemReferences.Init(time.ToString("HH:mm"), messager, model.message);
 		}
         else
         {
@@ -78,7 +77,7 @@ public class ChatListAdapter : OSA<BaseParamsWithPrefab, MyListItemViewsHolder>
 			DateTime time = new DateTime(1970, 1, 1, 0, 0, 0, 0);
 			time = time.AddMilliseconds(model.timestamp).ToLocalTime();
 
-			newOrRecycled.chatItemReferences.Init(time.ToShortTimeString().Substring(0, 5), messager, model.message);
+			newOrRecycled.chatItemReferences.Init(time.ToString("HH:mm"), messager, model.message);
 		}
     }
 

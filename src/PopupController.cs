@@ -27,6 +27,11 @@ public class PopupController : MonoBehaviour
 		isOpen = true;
 		// Moving to the last sibling draws this popup above its siblings under the same parent.
 		transform.SetAsLastSibling();
+		// Opened again while open: the earlier view goes, as a close would destroy it.
+		if (view != null)
+		{
+			Destroy(view.gameObject);
+		}
 		view = GameObject.Instantiate(ViewPrefab, transform);
 		// OnLoaded must run before OnOpen so the view has its controller and sorting order before
 		// animating.

@@ -20,6 +20,7 @@ public class UIAttributePart : MonoBehaviour
     public Image statImgLoading;
 
     private string lastLoadedSprite;
+    private string lastRequestedSprite;
     /// <summary>
     /// hasOpenedBefore decides whether Refresh clears the cached icon.
     /// </summary>
@@ -94,10 +95,11 @@ public class UIAttributePart : MonoBehaviour
 
     /// <summary>
     /// The async void call returns at once. If the same icon is already loaded, it is shown without
-    /// loading again.
+    /// loading again; a load that a later call has overtaken is dropped.
     /// </summary>
     public async void SetIcon(string name)
     {
+        lastRequestedSprite = name;
         if (lastLoadedSprite == name && statImg.sprite != null)
         {
             statImg.gameObject.SetActive(true);
@@ -110,6 +112,9 @@ public class UIAttributePart : MonoBehaviour
         var texture = await AttributeTextureLoader.GetTexture(name);
         
         statImgLoading.gameObject.SetActive(false);
+
+        if (lastRequestedSprite != name)
+            return;
 
         if (texture != null)
         {

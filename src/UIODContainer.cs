@@ -31,9 +31,9 @@ public class UIODContainer : MonoBehaviour
         }
         else if (Screen.orientation == ScreenOrientation.LandscapeRight)
         {
+            // In LandscapeRight the inset is on the right, so it uses the right offset instead.
+            sidePadding = (1f / Screen.width) * (Screen.width - Screen.safeArea.x - Screen.safeArea.width) * 0.5f;
             Vector2 min = new Vector2(0, 0);
-            // In LandscapeRight the inset is on the right, but it still uses safeArea.x, the left
-            // offset.
             Vector2 max = new Vector2(1 - (float)sidePadding, 1);
 
             targetRect.anchorMin = min;

@@ -124,13 +124,19 @@ public class ViewDungeonSelect : PopupView
         for (int i = 0; i < Database.Sandbox.DungeonBrackets.Count; i++)
         {
             DungeonBracket bracket = Database.Sandbox.DungeonBrackets[i];
-            // Only the first bracket whose range contains the average is taken; if none matches,
-            // selectedBracket stays -1 and the later DungeonBrackets lookup is out of range.
+            // Only the first bracket whose range contains the average is taken.
             if (average >= bracket.minLevel && average <= bracket.maxLevel && CtrlDungeonSelect.selectedBracket == -1)
             {
                 CtrlDungeonSelect.selectedBracket = i;
                 break;
             }
+        }
+
+        // An average above every range takes the last bracket; one that no range holds otherwise,
+        // or the NaN of an empty team, takes the first.
+        if (CtrlDungeonSelect.selectedBracket == -1)
+        {
+            CtrlDungeonSelect.selectedBracket = average > Database.Sandbox.DungeonBrackets[MaxBracketIndex].maxLevel ? MaxBracketIndex : 0;
         }
 
         RefreshLastDungeonSelection();

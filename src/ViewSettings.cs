@@ -121,8 +121,8 @@ public class ViewSettings : PopupView
         DirectoryInfo dir = new DirectoryInfo(FileManager.RootDirectory + "/localization");
         FileInfo[] files = dir.GetFiles();
 
-        // Each call adds more buttons to _languageButtons and never clears it, so opening the
-        // popup again adds another set.
+        // Runs once for each view: every open instantiates a fresh view (PopupController.OnOpen),
+        // so _languageButtons starts empty.
         foreach (FileInfo f in files)
         {
             if (f.Name.Contains(".json"))

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using TMPro;
@@ -45,6 +46,14 @@ public class LobbyTests
         Assert.Equal("Hello lobby", Plate(PlayerId).TemplateItem.chatText.text);
         Assert.Equal(Database.Sprites.Emojis.GetSpriteById("laugh"), Plate(PlayerId).emojiSprite.sprite);
         Assert.Equal("", UnityEngine.Object.FindObjectOfType<UIChatInputContainer>().InputField.text);
+
+        // The stamp is the hour and minute on the 24-hour clock in a 12-hour culture too; a system
+        // line is stamped in UTC.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
+        RoomManager.NewChatMessage(new IncomingChatMessageWrapper { isSystemMessage = true, message = "Good evening", timestamp = 75900000 }, false);
+        CultureInfo.CurrentCulture = culture;
+        Assert.Contains("[21:05] <color=#FFD3FF>System</color>: Good evening", ChatList);
     }
 
     [Fact]

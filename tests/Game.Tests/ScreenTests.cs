@@ -305,6 +305,15 @@ public class ScreenTests
 
         TestGame.Press(UnityEngine.Object.FindObjectsOfType<UIReward>()[1].GetComponent<UIButton>());
         Assert.Contains("\"Hatches into a new creature.\"", TestGame.Do("show UIBasicInfoTooltip"));
+
+        // With no saved choice, a team above every bracket's levels opens on the last bracket.
+        GameManager.PopupCloseAll();
+        File.Delete(FileSaveManager.dataDir + "DungeonData.json");
+        var levels = GameManager.Data.Team.ToDictionary(creature => creature, creature => creature.level);
+        foreach (CreatureMetadata creature in levels.Keys) creature.level = 50;
+        TestGame.Do("call GameManager.PopupOpen<ControllerDungeonSelect>");
+        foreach (var level in levels) level.Key.level = level.Value;
+        Assert.Contains("difficultyText  \"Lvl 15 - 40\"", TestGame.Do("show ViewDungeonSelect"));
     }
 
     [Fact]
