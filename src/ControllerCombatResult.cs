@@ -13,7 +13,6 @@ public class ControllerCombatResult : PopupController
 
     /// <summary>
     /// Builds a fake win with random experience and fixed rewards, then opens the result popup.
-    /// Note that each gameData is never added to creatures, so the list stays empty.
     /// </summary>
     public void TestWin()
     {
@@ -33,6 +32,7 @@ public class ControllerCombatResult : PopupController
                 team[i],
                new UserGameData(GameManager.Data.player.id, false, TeamType.TeamA, GameManager.Data.userMeta));
             gameData.receivedExperience = Random.Range(100, 10000);
+            gameFinish.creatures.Add(gameData);
         }
 
         gameFinish.rewards = new List<Item>();
@@ -65,6 +65,7 @@ public class ControllerCombatResult : PopupController
               team[i],
              new UserGameData(GameManager.Data.player.id, false, TeamType.TeamA, GameManager.Data.userMeta));
             gameData.receivedExperience = Random.Range(100, 10000);
+            gameFinish.creatures.Add(gameData);
         }
 
         gameFinish.rewards = new List<Item>

@@ -465,7 +465,7 @@ public class UICombatStatusBar : MonoBehaviour
         if (instant)
         {
             Hitpoints = hitpoints;
-            DoHitpointAnimation(1f, false);
+            DoHitpointAnimation((float)Hitpoints / MaxHitpoints, true);
             return;
         }
 

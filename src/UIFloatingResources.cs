@@ -66,7 +66,9 @@ public class UIFloatingResources : MonoBehaviour {
     private int GetAnimationAmount(FloatingAnimationConstructor template) {
         switch (template._type) {
             case ItemType.Experience: {
-                if (template._amount < 100) {
+                if (template._amount <= 0) {
+                    return 0;
+                } else if (template._amount < 100) {
                     return 1;
                 } else if (template._amount < 1000) {
                     return 2;

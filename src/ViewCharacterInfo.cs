@@ -381,7 +381,7 @@ public class ViewCharacterInfo : PopupView
 		GameManager.Connection.SendUpdateCreature(_data.id, _data.experience, _data.level, _data.evolution);
 
 		//Removes 'you have enough exp to level up' notifications from notifications sequence
-		if (!_data.EnoughExperienceToLevelUp)
+		if (!_data.EnoughExperienceToLevelUp && !_data.CanEvolve)
 		{
 			NotificationRegistry.Instance.RemoveFromSequence("upgrade_torvono", 1, 1, _data.id);
 		}

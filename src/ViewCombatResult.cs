@@ -60,6 +60,7 @@ public class ViewCombatResult : PopupView
         if (_contract == null)
         {
             title.SetText("Replay completed!");
+            canQuit = true;
             return;
         }
 
@@ -300,13 +301,13 @@ public class ViewCombatResult : PopupView
             yield break;
         }
         
-        // The next-dungeon button stays hidden after a defeat, when energy is short, or when the
-        // current dungeon is the last one in the list.
+        // The next-dungeon button stays hidden after a defeat, when energy is short, with no combat
+        // manager, or when the current dungeon is the last one in the list.
         if (!GameManager.Data.player.EnoughEnergy())
             yield break;
         
         if(CombatManager.Instance == null)
-            NextDungeon.gameObject.SetActive(true);
+            NextDungeon.gameObject.SetActive(false);
         else if (CombatManager.Instance.InitData.dungeonDungeonIndex < Database.Sandbox.ActiveDungeon.config.DungeonsList.Count - 1)
         {
             var energyPerDungeon = GameManager.Instance.Config.ENERGY_PER_DUNGEON;

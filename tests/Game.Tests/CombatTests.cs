@@ -152,6 +152,18 @@ public class CombatTests
     }
 
     [Fact]
+    public void AWinShownOutsideAFightOffersNoNextDungeon()
+    {
+        TestGame.Do("call ControllerCombatResult.TestWin");
+        ViewCombatResult result = null;
+        RunUntil(() => (result = UnityEngine.Object.FindObjectOfType<ViewCombatResult>()) != null && result.returnButton.gameObject.activeSelf, 30);
+
+        Assert.Equal("Victory", result.title.text);
+        Assert.False(result.NextDungeon.gameObject.activeSelf);
+        BackToLobby();
+    }
+
+    [Fact]
     public void FightHudOpensAQueuedCreatureTheSettingsTheLogAndWhatAnEffectDoes()
     {
         TestGame.Do("call GameManager.PopupOpen<ControllerMultiplayer>");

@@ -32,6 +32,8 @@ public class ReplayTests
         Assert.True(SandboxLogic.TeamHasWon(out TeamType team, CombatManager.Creatures));
         Assert.Equal(winner, CombatManager.Users.Single(user => user.TeamType == team).Id);
         Assert.Equal(title, result.title.text);
+        TestGame.Do("call ControllerCombatResult.Initialize null");
+        Assert.Equal("Replay completed!", result.title.text);
         TestGame.Do("call ViewCombatResult.OpenMain");
         RunUntil(() => GameManager.Instance.UserIsInLobby);
         Assert.Equal(save, JsonUtility.ToJson(GameManager.Data));
