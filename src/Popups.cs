@@ -58,7 +58,11 @@ public class Popups : MonoBehaviour
 		{
 			if (AllPopups[x] is T)
 			{
-				totalOpenWindows++;
+				// A popup opened again while open is counted once.
+				if (!AllPopups[x].isOpen)
+				{
+					totalOpenWindows++;
+				}
 
 				AllPopups[x].OnOpen(previous, customLayer);
 				return (T)Convert.ChangeType(AllPopups[x], typeof(T));
