@@ -237,12 +237,11 @@ public class ConnectionManager : MonoBehaviour
         GameManager.LoadScene("Combat");
     }
 
-    /// <summary>
-    /// Unlike the other overloads this does not check isFindingMatch first, so it overwrites the
-    /// fields even while a search runs; FindMatch still returns early.
-    /// </summary>
     public void FightDungeon(int bracket, int dungeon, float extraDelay)
     {
+        if (isFindingMatch)
+            return;
+
         _targetId = "";
         _isDungeon = true;
         _bracketIndex = bracket;
@@ -308,8 +307,7 @@ public class ConnectionManager : MonoBehaviour
 
     void OnMatchmakingFail()
     {
-        // Invoked without a null check, so a listener must be assigned before any failure.
-        OnNoMatchesFound.Invoke();
+        OnNoMatchesFound?.Invoke();
         GameManager.AddSystemMessage("Failed to find match!", SystemMessages.MessageType.error);
         isFindingMatch = false;
     }

@@ -129,6 +129,34 @@ public class CombatTests
     }
 
     [Fact]
+    public void ASearchWithoutAConnectionFailsAndOnceLoggedInAgainAMatchIsFound()
+    {
+        TestGame.Do("call GameManager.Connection.Disconnect");
+        TestGame.Do("call GameManager.PopupOpen<ControllerMultiplayer>");
+        TestGame.Do("call ViewMultiplayer.PlayMultiplayer");
+        Assert.Contains("Failed to find match!", TestGame.Do("show SystemMessages"));
+
+        TestGame.Do("call GameManager.ForceLoadingScreen");
+        RunUntil(() => GameManager.Instance.UserIsInLobby, 30);
+        TestGame.Do("call GameManager.PopupOpen<ControllerMultiplayer>");
+        TestGame.Do("call ViewMultiplayer.PlayMultiplayer");
+        StartedFight();
+        Leave();
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AChallengeToAUserWhoLeftTheLobbyIsFoughtAgainstABot()
+    {
+        TestGame.Do("call GameManager.Connection.FindMatch gone-user false");
+        StartedFight();
+
+        Assert.True(CombatManager.Users.Single(user => user.Id != GameManager.Data.player.id).Metadata.IsBot);
+        Assert.Equal("Defeat", Leave().title.text);
+        BackToLobby();
+    }
+
+    [Fact]
     public void AWinWithAnEggOpensTheChestBeforeTheResult()
     {
         TestGame.Do("call GameManager.PopupOpen<ControllerMultiplayer>");

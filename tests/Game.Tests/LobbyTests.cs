@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using TMPro;
@@ -83,11 +84,19 @@ public class LobbyTests
     {
         var bots = CrossSceneData.lobbyContract.items;
         var before = bots.ToDictionary(bot => bot.id, bot => GameManager.RoomManager.GetCreatureById(bot.id).transform.position);
+        // A server that has not connected yet has no bots to move.
+        var unconnected = new GameObject("Unconnected").AddComponent<Torvono.Sandbox.SandboxServer>();
+        var errors = new StringWriter();
+        TextWriter console = Console.Error;
+        Console.SetError(errors);
 
         TestGame.Do("wait 30");
+        Console.SetError(console);
+        UnityEngine.Object.Destroy(unconnected.gameObject);
 
         Assert.Contains(bots, bot => GameManager.RoomManager.GetCreatureById(bot.id).transform.position != before[bot.id]);
         Assert.Contains(bots, bot => ChatList.Contains(bot.CompactName + "</link>"));
+        Assert.Equal("", errors.ToString());
     }
 
     [Fact]

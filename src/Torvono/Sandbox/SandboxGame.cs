@@ -142,9 +142,9 @@ namespace Torvono.Sandbox
             UserMetadata mainUser = new UserMetadata(userCtx.userId, "LocalUser", false, false, 3);
             userMetadatas.Add(mainUser);
 
-            // A match is PvP only when it is not a dungeon and a target id is given. In PvP the
-            // local user brings only the single profile creature, not the whole team.
-            bool isPvp = !userCtx.isDungeon && !string.IsNullOrEmpty(userCtx.target);
+            // A match is PvP only when it is not a dungeon and a target id of a lobby user is given.
+            // In PvP the local user brings only the single profile creature, not the whole team.
+            bool isPvp = !userCtx.isDungeon && !string.IsNullOrEmpty(userCtx.target) && _server.LobbyUsers.Any(find => find.id == userCtx.target);
 
             if (userCtx.userId == GameManager.Data.player.id)
             {
@@ -181,7 +181,7 @@ namespace Torvono.Sandbox
                 return;
             }
 
-            if (!string.IsNullOrEmpty(userCtx.target))
+            if (isPvp)
             {
                 UserMetadata enemy = null;
                 for (int i = 0; i < _server.LobbyUsers.Count; i++)
@@ -193,7 +193,6 @@ namespace Torvono.Sandbox
                     }
                 }
 
-                // If no lobby user matches the target, null is added here.
                 userMetadatas.Add(enemy);
             }
             else
@@ -335,6 +334,7 @@ namespace Torvono.Sandbox
                 {
                     round++;
                     turn = 0;
+                    isNextStage = false;
 
                     turnQueue = SandboxLogic.GetTurnQueueForRound(creatures).Select(i=>i.Id).ToList();
                     // This value is overwritten below by the owner of the creature that actually

@@ -29,6 +29,7 @@ namespace Torvono.Sandbox
         private void Awake()
         {
             movementTimer = 5;
+            LobbyUsers = new List<UserMetadata>();
         }
 
         public void SetReceiver(Action<string, string> receiver)
@@ -64,9 +65,7 @@ namespace Torvono.Sandbox
                     int rng = UnityEngine.Random.Range(0, 100);
                     if (rng <= 10)
                     {
-                        // The int Range upper bound is exclusive, so the last spawn point is never
-                        // chosen.
-                        Vector3 point = Database.Sandbox.spawnPoints[UnityEngine.Random.Range(0, Database.Sandbox.spawnPoints.Count - 1)];
+                        Vector3 point = Database.Sandbox.spawnPoints[UnityEngine.Random.Range(0, Database.Sandbox.spawnPoints.Count)];
                         var randomPosition = UnityEngine.Random.insideUnitCircle * 6;
                         point.x += randomPosition.x;
                         point.z += randomPosition.y;
@@ -171,7 +170,7 @@ namespace Torvono.Sandbox
 
                 dummy.creature = dummy.creatures[0];
 
-                Vector3 point = Database.Sandbox.spawnPoints[UnityEngine.Random.Range(0, Database.Sandbox.spawnPoints.Count - 1)];
+                Vector3 point = Database.Sandbox.spawnPoints[UnityEngine.Random.Range(0, Database.Sandbox.spawnPoints.Count)];
                 dummy.x = point.x + UnityEngine.Random.Range(0, 6);
                 dummy.y = point.y + 0;
                 // Range(-1,-9) with min greater than max yields values from -8 to -1, placing bots
@@ -195,6 +194,7 @@ namespace Torvono.Sandbox
             }
 
             IsConnected = false;
+            LobbyUsers.Clear();
             _isLookingForMatch = false;
             _isConnecting = false;
             _matchFound = false;

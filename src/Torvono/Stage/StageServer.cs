@@ -150,6 +150,8 @@ namespace Torvono.Stage
                 LobbyUsers = new List<UserMetadata>();
             }
 
+            LobbyUsers.Clear();
+
             if (data.items != null)
             {
                 for (int i = 0; i < data.items.Count; i++)
@@ -202,6 +204,7 @@ namespace Torvono.Stage
             if (!string.IsNullOrEmpty(data.id))
             {
                 ConnectionManager.OnPlayerLeaveLobby?.Invoke(data?.id);
+                LobbyUsers?.RemoveAll(find => find.id == data.id);
             }
         }
 
