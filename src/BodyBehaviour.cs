@@ -21,7 +21,7 @@ public class BodyBehaviour : MonoBehaviour
         {
             for (var i = 0; i < 4; i++)
             {
-                if (data.attributes != null && data.attributes.Length != 0 && data.attributes[i] != null)
+                if (data.attributes != null && data.attributes.Length > i && data.attributes[i] != null)
                 {
                     var attr = data.attributes[i];
                     if(attr != null)

@@ -47,15 +47,18 @@ public class CreatorManager : MonoBehaviour
     {
         data.evolution++;
 
-        // Random.Range with ints excludes the upper bound, so the last attribute is never raised;
-        // with one attribute index 0 is always chosen.
-        data.attributes[UnityEngine.Random.Range(0, data.attributes.Length - 1)].rarity++;
+        // Random.Range with ints excludes the upper bound, so any attribute may be raised.
+        data.attributes[UnityEngine.Random.Range(0, data.attributes.Length)].rarity++;
         
         // The price is charged and saved before the creature view is refreshed.
         GameManager.Data.player.SpendSecondary(Sandbox.Settings.evolvePrice, "unknown", "unknown");
         SaveManager.Save(GameManager.Data);
 
-        creature.Init(data, 0);
+        // A creature already showing this metadata is replaced, since Init would keep its old body.
+        if (creature.MetaData == data)
+            creature.Replace(data);
+        else
+            creature.Init(data, 0);
         
         UICreator.Instance.InitForEvolve(data);
         

@@ -205,8 +205,10 @@ public class ScreenTests
     {
         Lobby();
         CreatureMetadata creature = AddCreature(30);
-        GameManager.Data.player.secondaryCurrency = 1500;
+        GameManager.Data.player.secondaryCurrency = 2500;
         ViewCreature(creature);
+        // A creature saved with two attributes only.
+        creature.attributes = creature.attributes.Take(2).ToArray();
 
         TestGame.Do("call ViewCharacterInfo.OnEvolveUp");
         TestGame.Do("wait 3");
@@ -214,8 +216,19 @@ public class ScreenTests
         Assert.Equal("Creator", SceneManager.GetActiveScene().name);
         Assert.Contains("\"Torvono evolved!\"", TestGame.Do("show UICreator"));
         Assert.Equal(2, creature.evolution);
-        Assert.Equal(500, GameManager.Data.player.secondaryCurrency);
+        Assert.Equal(1500, GameManager.Data.player.secondaryCurrency);
         Assert.Equal(2, SaveManager.Load().GetCreatureById(creature.id).evolution);
+        BodyBehaviour body = CreatorManager.Instance.creature.Body;
+        Assert.NotNull(body.Animator);
+
+        // Evolving the creature shown loads its new body; seed 0 raises the last attribute.
+        int rarity = creature.attributes[1].rarity;
+        UnityEngine.Random.InitState(0);
+        CreatorManager.Instance.Evolve(creature);
+        TestGame.Do("wait 1");
+        Assert.Equal(rarity + 1, creature.attributes[1].rarity);
+        Assert.NotSame(body, CreatorManager.Instance.creature.Body);
+        Assert.NotNull(CreatorManager.Instance.creature.Body.Animator);
         TestGame.Do("call UICreator.OnContinue");
         TestGame.Do("wait 3");
     }
