@@ -117,6 +117,9 @@ public class NavMeshAgentBehaviour : MonoBehaviour
                     last = BodyBehaviour.AnimationType.Move;
                 }
 
+                // Stored before the footstep checks, whose early returns would leave it stale.
+                latestPosition = transform.position;
+
                 if(lastSurface == WorldSurfaceType.None || surfaceCooldown > 0f || creatureController.Body.isFlying)
                 {
                     return;
@@ -162,8 +165,7 @@ public class NavMeshAgentBehaviour : MonoBehaviour
             }
         }
 
-        // This is stored after the checks, so an early return above still updates the last
-        // position.
+        // Stored here too for the paths that do not move.
         latestPosition = transform.position;
     }
 

@@ -16,9 +16,12 @@ public class TargetPointer : MonoBehaviour
         _lastCtrl = ctrl;
 
         LeanTween.cancel(eyeObj);
-        // A new material is instantiated on every call, so colour changes never affect the shared
-        // prefab material.
-        materialInstance = Instantiate(prefabMaterial);
+        // The material is instantiated once, so colour changes never affect the shared prefab
+        // material.
+        if (materialInstance == null)
+        {
+            materialInstance = Instantiate(prefabMaterial);
+        }
         materialInstance.color = Database.Colors.lobbyTargetColors.GetColor(type);
             mainRenderer.material = materialInstance;
         system.Stop();
@@ -49,11 +52,16 @@ public class TargetPointer : MonoBehaviour
         {
             eyeObj.transform.LookAt(_lastCtrl.transform);
             var angle = eyeObj.transform.localEulerAngles.y;
+            // Unity reports localEulerAngles in the range 0 to 360; values past 180 are turned to
+            // the negative side first.
+            if (angle > 180)
+            {
+                angle -= 360;
+            }
 
 
-            // Unity reports localEulerAngles in the range 0 to 360, so this is true for almost
-            // every angle. Values past 180 are treated as facing right and clamped to -45;
-            // everything else becomes +45.
+            // Angles past 45 on either side are clamped: negative ones are treated as facing right
+            // and clamped to -45, the others to +45.
             if (angle > 45 || angle < -45)
             {
                 if (NormalizeAngle(angle) > 180 )

@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
@@ -46,6 +47,36 @@ public class LobbyPointerTests
         Assert.Equal(16f, GameManager.Data.userMeta.z);
         TestGame.Do("wait 2");
         Assert.Equal(Agent.destination, PlayerCreature.transform.position);
+
+        // A short walk: no footstep starts once the creature stands, so each one playing began
+        // before it stopped, half a second ago.
+        Click(ground + new Vector3(0, 0, -2));
+        while (Agent.remainingDistance > 0f)
+        {
+            TestGame.Do("wait 0.03");
+        }
+        TestGame.Do("wait 0.5");
+        Assert.All(Object.FindObjectsOfType<AudioSource>().Where(source => source.isPlaying && source.clip.name.StartsWith("Foot")),
+            footstep => Assert.True(footstep.time > 0.45f));
+    }
+
+    [Fact]
+    public void TheMoveTargetsEyeTurnsToACreatureSlightlyAside()
+    {
+        var pointer = new GameObject("MoveTarget").AddComponent<TargetPointer>();
+        pointer.mainRenderer = pointer.gameObject.AddComponent<MeshRenderer>();
+        pointer.prefabMaterial = new Material();
+        pointer.system = pointer.gameObject.AddComponent<ParticleSystem>();
+        pointer.eyeObj = new GameObject("Eye");
+        pointer.eyeObj.transform.SetParent(pointer.transform);
+        pointer.transform.position = PlayerCreature.transform.position + new Vector3(1, 0, -6);
+
+        pointer.ShowArrow("move", PlayerCreature);
+        TestGame.Do("wait 0.1");
+
+        // About 10 degrees to the creature's side (350), not turned the full 45 (315).
+        Assert.InRange(pointer.eyeObj.transform.localEulerAngles.y, 349f, 352f);
+        Object.Destroy(pointer.gameObject);
     }
 
     [Fact]
