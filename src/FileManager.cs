@@ -359,7 +359,7 @@ public class FileManager : MonoBehaviour
 
     public static void Export(string folder, string filename, string json)
     {
-        StreamWriter writer = new StreamWriter(GetJsonPath(folder, filename), true);
+        StreamWriter writer = new StreamWriter(GetJsonPath(folder, filename), false);
         writer.WriteLine(json);
         writer.Close();
     }

@@ -14,7 +14,7 @@ public class KeyBindingsSettingsClass {
     /// Returns null when the key has no binding.
     /// </summary>
     public string GetBinding(string key) {
-        return bindings.FirstOrDefault(find => find.key == key)?.binding;
+        return bindings?.FirstOrDefault(find => find.key == key)?.binding;
     }
 
     public List<KeyBindingsSettingsClassItem> bindings = new List<KeyBindingsSettingsClassItem>();

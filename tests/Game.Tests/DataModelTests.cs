@@ -118,4 +118,17 @@ public class DataModelTests
         Assert.True(water.IsStrongAgainst("fire"));
         Assert.True(water.IsWeakAgainst("grass"));
     }
+
+    [Fact]
+    public void ABalanceEntryExportedAgainReadsBackAsItsLastExport()
+    {
+        var water = new FileManager.TorvonoTypesData { id = "water", weakAgainst = new List<string> { "grass" } };
+        water.Export("ExportTest");
+        water.weakAgainst.Add("fire");
+        water.Export("ExportTest");
+
+        string exported = File.ReadAllText("Assets/Resources/Data/ExportTest/water.json");
+        Directory.Delete("Assets/Resources/Data/ExportTest", true);
+        Assert.Equal(new List<string> { "grass", "fire" }, JsonUtility.FromJson<FileManager.TorvonoTypesData>(exported).weakAgainst);
+    }
 }
