@@ -533,7 +533,7 @@ public class AudioManager : MonoBehaviour
       }
       foreach (AudioEvent nextEvent in list)
       {
-         if (nextEvent != null && nextEvent.IsBusy == false || nextEvent.IsMusic)
+         if (nextEvent != null && (nextEvent.IsBusy == false || nextEvent.IsMusic))
             return nextEvent;
       }
       if (list.Count < maxVoices)

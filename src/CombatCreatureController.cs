@@ -205,8 +205,10 @@ public class CombatCreatureController : CreatureController
         // Writing the scale only on a change above 0.01 skips redundant transform writes each
         // frame; lastSize starts at -1 so the first call always writes.
         if (Mathf.Abs(lastSize - diff) > 0.01f)
+        {
             transform.localScale = new Vector3(diff, diff, diff);
-        lastSize = diff;
+            lastSize = diff;
+        }
     }
 
     IEnumerator CreateHitpointBar(CreatureMetadata data)

@@ -372,56 +372,56 @@ public class TorvonoVfxSystem : MonoBehaviour
                             {
                                 GameObject hitVfx = Instantiate(fxSettings.OnHitEffect, targetPosition + fxSettings.projectileHitOffset, Quaternion.identity);
                                 _effects.Add(hitVfx);
+                            }
+                            
+                            if (fxSettings.OnHitShakeEffect && addCameraShake)
+                            {
+                                ShakeManager.I.AddShake(fxSettings.OnHitShakeEffectType.ToString());
+                            }
+                            
+                            //Trigger hit animation/hurt
+                            if (fxSettings.hasOnHitAnimation)
+                            {
+                                currentTarget.Body.TriggerAnimation(fxSettings.onHitAnimation);
+                            }
+
+                            if (addCameraShake)
+                            {
+                                fxSettings.OnHitSound?.Play(parameters.start.Body.transform);
+                            }
+
+                            if (fxSettings.onHitPunchEffect)
+                            {
+                                // The punch points from the target toward the invoker, with a
+                                // random strength between 1.75 and 2 units.
+                                Vector3 punchPos = (parameters.start.Body.transform.position - currentTarget.Body.transform.position).normalized * Random.Range(1.75f, 2f);
+                                // Running tweens on the body are cancelled and its local
+                                // position is reset first, so an earlier punch or dodge cannot
+                                // leave the body offset.
+                                LeanTween.cancel(currentTarget.Body.gameObject);
+                                currentTarget.Body.transform.localPosition = Vector3.zero;
+                                LeanTween.moveLocal(currentTarget.Body.gameObject, punchPos, 0.25f).setEasePunch();
+                            }
+
+                            if (currentTarget != null)
+                            {
+                                if (fxSettings.targetType == TorvonoVfxTargetType.target)
+                                {
+                                    currentTarget.Body.TriggerAnimation(BodyBehaviour.AnimationType.Hurt);
+                                }
                                 
-                                if (fxSettings.OnHitShakeEffect && addCameraShake)
+                                if (currentTarget.Data != null)
                                 {
-                                    ShakeManager.I.AddShake(fxSettings.OnHitShakeEffectType.ToString());
-                                }
-                                
-                                //Trigger hit animation/hurt
-                                if (fxSettings.hasOnHitAnimation)
-                                {
-                                    currentTarget.Body.TriggerAnimation(fxSettings.onHitAnimation);
-                                }
-
-                                if (addCameraShake)
-                                {
-                                    fxSettings.OnHitSound?.Play(parameters.start.Body.transform);
-                                }
-
-                                if (fxSettings.onHitPunchEffect)
-                                {
-                                    // The punch points from the target toward the invoker, with a
-                                    // random strength between 1.75 and 2 units.
-                                    Vector3 punchPos = (parameters.start.Body.transform.position - currentTarget.Body.transform.position).normalized * Random.Range(1.75f, 2f);
-                                    // Running tweens on the body are cancelled and its local
-                                    // position is reset first, so an earlier punch or dodge cannot
-                                    // leave the body offset.
-                                    LeanTween.cancel(currentTarget.Body.gameObject);
-                                    currentTarget.Body.transform.localPosition = Vector3.zero;
-                                    LeanTween.moveLocal(currentTarget.Body.gameObject, punchPos, 0.25f).setEasePunch();
-                                }
-
-                                if (currentTarget != null)
-                                {
-                                    if (fxSettings.targetType == TorvonoVfxTargetType.target)
+                                    currentTarget.Body.SetAnimationState("IsAlive", currentTarget.Data.IsAlive);
+                                    if (!currentTarget.Data.IsAlive && playSingleSound)
                                     {
-                                        currentTarget.Body.TriggerAnimation(BodyBehaviour.AnimationType.Hurt);
-                                    }
-                                    
-                                    if (currentTarget.Data != null)
-                                    {
-                                        currentTarget.Body.SetAnimationState("IsAlive", currentTarget.Data.IsAlive);
-                                        if (!currentTarget.Data.IsAlive && playSingleSound)
+
+                                        // The 0.35 second delay lets the hurt reaction start
+                                        // before the death sound plays.
+                                        LeanTween.delayedCall(0.35f, () =>
                                         {
-
-                                            // The 0.35 second delay lets the hurt reaction start
-                                            // before the death sound plays.
-                                            LeanTween.delayedCall(0.35f, () =>
-                                            {
-                                                Database.Characters.GetCharacter(currentTarget.MetaData.BodyId).OnDeath?.Play(currentTarget.transform);
-                                            });
-                                        }
+                                            Database.Characters.GetCharacter(currentTarget.MetaData.BodyId).OnDeath?.Play(currentTarget.transform);
+                                        });
                                     }
                                 }
                             }

@@ -69,9 +69,9 @@ public class WorldChatController : MonoBehaviour
                 continue;
             }
 
-            // Bubbles are shown only when closer than 15 world units; the screen position is
-            // applied only to shown bubbles.
-            bool cutOff = Vector3.Distance(ctrl.WorldTransform.position, MainManager.Instance.navigationManager.Controller.transform.position) < 15f;
+            // Bubbles are shown only when closer than 15 world units and in front of the camera;
+            // the screen position is applied only to shown bubbles.
+            bool cutOff = Vector3.Distance(ctrl.WorldTransform.position, MainManager.Instance.navigationManager.Controller.transform.position) < 15f && MainManager.Instance.MainCamera.WorldToScreenPoint(ctrl.WorldTransform.position).z > 0f;
             GameObject obj = ctrl.Content.gameObject;
 
             if (obj == null)

@@ -109,9 +109,11 @@ public class WorldChatRoomItem : MonoBehaviour, IPointerEnterHandler, IPointerEx
         }
 
         emojiSprite.sprite = Database.Sprites.Emojis.GetSpriteById(id);
+        hideable = false;
 
         emojiParent.gameObject.SetActive(true);
         emojiParent.transform.localScale = Vector3.zero;
+        LeanTween.cancel(emojiSprite.gameObject);
         emojiSprite.transform.localScale = Vector3.one;
 
         emojiParent.anchoredPosition = new Vector2(0, -15);

@@ -92,8 +92,9 @@ public class WorldCreatureController : CreatureController
     {
         ActivatableObject ob = other.gameObject.GetComponent<ActivatableObject>();
 
-        // The ignored object is skipped until the creature leaves its trigger once.
-        if (ob == _ignore)
+        // The ignored object is skipped until the creature leaves its trigger once; a collider
+        // without an activatable object leaves the pending one in place.
+        if (ob == null || ob == _ignore)
         {
             return;
         }

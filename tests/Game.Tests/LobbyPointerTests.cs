@@ -109,5 +109,21 @@ public class LobbyPointerTests
         TestGame.Do("wait 2");
 
         Assert.Equal(exit + Vector3.up, PlayerCreature.transform.position);
+
+        // A plate laid at the exit opens its popup, even when a collider without an activatable
+        // object comes in while the creature waits there.
+        Transform plate = GameObject.Find("PortalPlateDungeon").transform;
+        Vector3 plateHome = plate.position;
+        plate.position = exit;
+        TestGame.Do("wait 0.1");
+        var puddle = new GameObject("Puddle").AddComponent<BoxCollider>();
+        puddle.isTrigger = true;
+        puddle.transform.position = exit;
+        TestGame.Do("wait 1");
+        bool opened = Object.FindObjectOfType<ViewOpponents>() != null;
+        Object.Destroy(puddle.gameObject);
+        plate.position = plateHome;
+
+        Assert.True(opened);
     }
 }

@@ -208,6 +208,19 @@ public class LobbyTests
 
         Assert.True(ownShown);
         Assert.False(anyBotShown);
+
+        // Near, but behind the camera zoomed in to its closest: hidden as well.
+        string botId = CrossSceneData.lobbyContract.items[0].id;
+        var botAgent = GameManager.RoomManager.GetCreatureById(botId).GetComponent<UnityEngine.AI.NavMeshAgent>();
+        Vector3 botHome = botAgent.transform.position;
+        TestGame.Do("call MainViewCameraController.SetCameraZoom 0");
+        botAgent.Warp(home + new Vector3(0, 0, -14.5f));
+        TestGame.Do("wait 0.1");
+        bool behindShown = Plate(botId).Content.gameObject.activeSelf;
+        TestGame.Do("call MainViewCameraController.SetCameraZoom 0.5");
+        botAgent.Warp(botHome);
+
+        Assert.False(behindShown);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -50,6 +51,21 @@ public class VfxPreviewTests
             Assert.Single(Effects("SpawnEffect"));
             TestGame.Do("wait 11");
             Assert.Empty(Effects("SpawnEffect"));
+
+            // A projectile with no hit effect still plays its hit sound where it lands.
+            List<TorvonoVfxSystem.TorvonoVfxSequenceItem> basic = Database.Characters.GetCombatAction("direct_attack").vfxList[0].FxList;
+            TorvonoVfxSystem.TorvonoVfxSequenceItem hit = basic[0];
+            basic[0] = new TorvonoVfxSystem.TorvonoVfxSequenceItem { vfxType = TorvonoVfxSystem.TorvonoVfxType.Projectile, projectilePrefab = hit.effectPrefab, OnHitSound = Database.Audio.BossExplode };
+            try
+            {
+                TestGame.Press("BasicButton");
+                TestGame.Do("wait 1");
+                Assert.Contains(GameManager.Audio.GetComponentsInChildren<AudioSource>(), source => source.isPlaying && source.clip == Database.Audio.BossExplode.clips[0]);
+            }
+            finally
+            {
+                basic[0] = hit;
+            }
 
             // Right of the last is the first, then the next puts its aura on itself.
             TestGame.Press("SwitchToRightButton");
