@@ -54,7 +54,7 @@ public class UITeam : MonoBehaviour
     /// </summary>
     public void Switch()
     {
-        if (GameManager.Connection.TargetServer == NetworkServerType.Public)
+        if (GameManager.Connection.TargetServer == Torvono.ICombatServer.CombatServerEnum.Public)
         {
             GameManager.PopupOpen<UIControllerTeamInventory>();
         }
