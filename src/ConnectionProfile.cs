@@ -15,7 +15,7 @@ public class ConnectionProfile: ScriptableObject
     public int revision;
     #endregion
 
-    #region Markdown
+    #region Build
     public int package;
     public string extra;
 
