@@ -84,14 +84,12 @@ public class ConnectionProfile: ScriptableObject
 
     public string GetVersionForBuilds()
     {
-        var version = string.Format("{0}.{1}.{2}", major, minor, revision);
-        return version;
+        return string.Format("{0}.{1}.{2}", major, minor, revision);
     }
 
     public string GetVersionForBackend()
     {
-        var version = string.Format("{0}.{1}.{2}.{3}", major, minor, revision, package);
-        return version;
+        return string.Format("{0}.{1}.{2}.{3}", major, minor, revision, package);
     }
 
     public int GetPackageForBuilds()

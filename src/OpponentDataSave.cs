@@ -22,7 +22,6 @@ public class OpponentDataSave
         }
 
         // The first match wins on duplicates, and default is returned when none matches.
-        var find = Items.FirstOrDefault(entry => entry.difficultyIndex == difficultyIndex && entry.dungeonIndex == dungeonIndex);
-        return find;
+        return Items.FirstOrDefault(entry => entry.difficultyIndex == difficultyIndex && entry.dungeonIndex == dungeonIndex);
     }
 }

@@ -161,37 +161,31 @@ public static class SandboxEffectLogic
 	{
 	    // Status effects always last at least one turn, even when the configured turns are zero or
 	    // negative.
-	    string uniqueEffectId = target.AddStateEffect(EffectType.Taunt, Mathf.Max(effect.turns, 1), 0);
-	    logItem.uniqueEffectId = uniqueEffectId;
+	    logItem.uniqueEffectId = target.AddStateEffect(EffectType.Taunt, Mathf.Max(effect.turns, 1), 0);
 	}
 
 	public static void ApplyStun(CreatureGameData target, EffectConstruction effect, CreatureGameData invoker, List<CreatureGameData> creatures, CreatureAttackLogDataItem logItem)
 	{
-	    string uniqueEffectId = target.AddStateEffect(EffectType.Stun, Mathf.Max(effect.turns, 1), 0);
-		logItem.uniqueEffectId = uniqueEffectId;
+	    logItem.uniqueEffectId = target.AddStateEffect(EffectType.Stun, Mathf.Max(effect.turns, 1), 0);
 	}
 
 	public static void ApplyBless(CreatureGameData target, EffectConstruction effect, CreatureGameData invoker, List<CreatureGameData> creatures, CreatureAttackLogDataItem logItem)
 	{
-	    string uniqueEffectId = target.AddStateEffect(EffectType.Bless, Mathf.Max(effect.turns, 1), effect.value);
-	    logItem.uniqueEffectId = uniqueEffectId;
+	    logItem.uniqueEffectId = target.AddStateEffect(EffectType.Bless, Mathf.Max(effect.turns, 1), effect.value);
 	}
 
 	public static void ApplyCurse(CreatureGameData target, EffectConstruction effect, CreatureGameData invoker, List<CreatureGameData> creatures, CreatureAttackLogDataItem logItem)
 	{
-	    string uniqueEffectId = target.AddStateEffect(EffectType.Curse, Mathf.Max(effect.turns, 1), effect.value);
-	    logItem.uniqueEffectId = uniqueEffectId;
+	    logItem.uniqueEffectId = target.AddStateEffect(EffectType.Curse, Mathf.Max(effect.turns, 1), effect.value);
 	}
 
 	public static void ApplyDeflect(CreatureGameData target, EffectConstruction effect, CreatureGameData invoker, List<CreatureGameData> creatures, CreatureAttackLogDataItem logItem)
 	{
-	    string uniqueEffectId = target.AddStateEffect(EffectType.Deflect, Mathf.Max(effect.turns, 1), effect.value);
-	    logItem.uniqueEffectId = uniqueEffectId;
+	    logItem.uniqueEffectId = target.AddStateEffect(EffectType.Deflect, Mathf.Max(effect.turns, 1), effect.value);
 	}
 
 	public static void ApplyStealth(CreatureGameData target, EffectConstruction effect, CreatureGameData invoker, List<CreatureGameData> creatures, CreatureAttackLogDataItem logItem)
 	{
-	    string uniqueEffectId = target.AddStateEffect(EffectType.Stealth, Mathf.Max(effect.turns, 1), effect.value);
-	    logItem.uniqueEffectId = uniqueEffectId;
+	    logItem.uniqueEffectId = target.AddStateEffect(EffectType.Stealth, Mathf.Max(effect.turns, 1), effect.value);
 	}
 }

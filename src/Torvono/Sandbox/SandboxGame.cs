@@ -443,9 +443,7 @@ namespace Torvono.Sandbox
 
             if (isPlayerWinner && lastStage)
             {
-                var winnerTeam = aliveTeam;
-
-                FinishGame(winnerTeam);
+                FinishGame(aliveTeam);
                 return null;
             }
 
