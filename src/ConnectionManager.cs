@@ -349,10 +349,10 @@ public class ConnectionManager : MonoBehaviour
                 break;
 
             case "GAME_RESULT":
-                var content2 = JsonUtility.FromJson<ContractGameFinish>(jsonMessage);
-                CrossSceneData.CombatFinishData = content2;
+                var finishData = JsonUtility.FromJson<ContractGameFinish>(jsonMessage);
+                CrossSceneData.CombatFinishData = finishData;
 
-                CombatManager.Instance.OnReceiveGameFinishData(content2);
+                CombatManager.Instance.OnReceiveGameFinishData(finishData);
                 break;
 
 

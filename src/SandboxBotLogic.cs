@@ -45,9 +45,8 @@ public static class SandboxBotLogic
 	        return find.Team != user.TeamType && find.IsAlive && find.HasEffect(EffectType.Stealth) == false;
 	    }).ToList();
 
-	    // Despite the name, this is only a shuffle by random keys; health plays no part in the
-	    // order.
-	    List<CreatureGameData> availableCreaturesOrderedByWeakest = availableCreatures.OrderBy(order =>
+	    // A shuffle by random keys; health plays no part in the order.
+	    List<CreatureGameData> shuffledAvailableCreatures = availableCreatures.OrderBy(order =>
 	    {
 	        return UnityEngine.Random.Range(0, 1000);
 	    }).ToList();
@@ -98,7 +97,7 @@ public static class SandboxBotLogic
 	        userRoundInputs.actionId = "direct_attack";
 
 	        // Assumes at least one living, non-stealthed enemy; an empty list throws here.
-	        userRoundInputs.targetId = availableCreaturesOrderedByWeakest[0].Id;
+	        userRoundInputs.targetId = shuffledAvailableCreatures[0].Id;
 	        userRoundInputs.isLockedIn = true;
 	    }
 	}
@@ -298,10 +297,9 @@ public static class SandboxBotLogic
 			        case EffectType.Stun:
 			        {
 				        // Pick slowest creature
-				        var fastestCreatures = availableCreatures.OrderBy(order => order.Metadata.GetSpeed()).ToList();
-						// Ascending speed puts the slowest enemy at index 0, whatever the variable
-						// name says.
-						userRoundInputs.targetId = fastestCreatures[0].Id;
+				        var slowestCreatures = availableCreatures.OrderBy(order => order.Metadata.GetSpeed()).ToList();
+						// Ascending speed puts the slowest enemy at index 0.
+						userRoundInputs.targetId = slowestCreatures[0].Id;
 						break;
 			        }
 			        case EffectType.Curse:

@@ -14,9 +14,9 @@ public static class SandboxDungeonLogic
 
 		DungeonInfoPredefined predefined = settings.Dungeon.DungeonsList[settings.dungeonDungeonIndex].predefinedTiles[stageIndex];
 
-		string yourCreature = predefined.boss;
+		string bossId = predefined.boss;
 		// A non-empty boss id marks a boss stage.
-		bool isBossStage = string.IsNullOrEmpty(yourCreature) == false;
+		bool isBossStage = string.IsNullOrEmpty(bossId) == false;
 
 		int enemyLevel = predefined.bracketLevels[settings.dungeonBracketIndex];
 
@@ -35,7 +35,7 @@ public static class SandboxDungeonLogic
 
 			CreatureMetadata enemy0 = new CreatureMetadata(new CreatureMetadata.CreatureBuildSettings()
 			{
-				prefferedCreatureId = yourCreature,
+				prefferedCreatureId = bossId,
 				uniqueId = Guid.NewGuid().ToString(),
 				noRandom = true,
 				isBot = true

@@ -406,14 +406,14 @@ namespace Torvono.Sandbox
             // in the per-kill coin split.
             int countAttackerEnemies = creatures.Count(find => find.Team != attackerGameData.Team);
 
-            SandboxLogic.PerformAction(attackerGameData, turnInput, creatures, users, randomizer, out CreatureAttackLogData cardUseData, round, turnQueue);
+            SandboxLogic.PerformAction(attackerGameData, turnInput, creatures, users, randomizer, out CreatureAttackLogData attackData, round, turnQueue);
 
-            var isPlayerWinner = SandboxLogic.TeamHasWon(out TeamType aliveTeam, creatures);
+            var teamHasWon = SandboxLogic.TeamHasWon(out TeamType aliveTeam, creatures);
             // Outside dungeons, or when Team B wins, any win ends the game. Infinity dungeons
             // never end by stage count.
             var lastStage = (settings.TotalStages - 1 <= stage && !settings.IsInfinity) || aliveTeam == TeamType.TeamB || !settings.IsDungeon;
 
-            if (isPlayerWinner && aliveTeam == TeamType.TeamA)
+            if (teamHasWon && aliveTeam == TeamType.TeamA)
             {
                 SandboxLogic.CalculateExperience(creatures, settings.IsDungeon, new SandboxLogic.QuickGameModeMetadata() { isDungeon = settings.IsDungeon, bracket = settings.dungeonBracketIndex, dungeon = settings.dungeonDungeonIndex }, TeamType.TeamA);
 
@@ -441,7 +441,7 @@ namespace Torvono.Sandbox
                 creatures.RemoveAll(find => !find.IsAlive && find.Team == TeamType.TeamB);
             }
 
-            if (isPlayerWinner && lastStage)
+            if (teamHasWon && lastStage)
             {
                 FinishGame(aliveTeam);
                 return null;
@@ -453,7 +453,7 @@ namespace Torvono.Sandbox
             }
 
             bool nextStage = false;
-            if (isPlayerWinner && aliveTeam == TeamType.TeamA)
+            if (teamHasWon && aliveTeam == TeamType.TeamA)
             {
                 stage++;
                 stageResult = GenerateNextDungeonCreatures();

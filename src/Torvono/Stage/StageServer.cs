@@ -57,7 +57,7 @@ namespace Torvono.Stage
 
             string wallet = Web3Controller.Account == null ? "" : Web3Controller.Account;
 
-            SocketOptions o = new SocketOptions
+            SocketOptions options = new SocketOptions
             {
                 AutoConnect = false,
                 HTTPRequestCustomizationCallback = (SocketManager manager, HTTPRequest request) =>
@@ -73,7 +73,7 @@ namespace Torvono.Stage
                 }
             };
 
-            Manager = new SocketManager(new Uri(_server), o);
+            Manager = new SocketManager(new Uri(_server), options);
 
             Manager.Parser = new MsgPackParser();
 
