@@ -56,8 +56,6 @@ public static class SandboxEffectLogic
 		// example, a 40 heal plus 12 percent adds ceil(4.8) = 5, making 45.
 		if (SandboxLogic.IsInvokerFromSameClass(invoker.Metadata.CharacterTypeData, target.Metadata.CharacterTypeData) && target != invoker)
 		{
-			// The exact upper bound of Next(5, 20) depends on TorvonoRandomizer, which is not shown
-			// here.
 			int multipler = randomness.Next(5, 20);
 			int bonus = Mathf.CeilToInt(amount * (multipler / 100f));
 			amount += bonus;
