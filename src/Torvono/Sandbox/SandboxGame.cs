@@ -105,7 +105,7 @@ namespace Torvono.Sandbox
             CreateMetaData(userCtx);
             CreateGameData();
 
-            ContractInitData construct = new ContractInitData()
+            ContractInitData initData = new ContractInitData()
             {
                 seed = seed,
                 users = userMetadatas,
@@ -115,13 +115,13 @@ namespace Torvono.Sandbox
 
             if (settings.IsDungeon)
             {
-                construct.dungeonId = settings.GetDungeonId();
-                construct.dungeonBracketIndex = settings.dungeonBracketIndex;
-                construct.dungeonDungeonIndex = settings.dungeonDungeonIndex;
-                construct.totalStages = Database.Sandbox.ActiveDungeon.config.DungeonsList[settings.dungeonDungeonIndex].TotalTiles;
+                initData.dungeonId = settings.GetDungeonId();
+                initData.dungeonBracketIndex = settings.dungeonBracketIndex;
+                initData.dungeonDungeonIndex = settings.dungeonDungeonIndex;
+                initData.totalStages = Database.Sandbox.ActiveDungeon.config.DungeonsList[settings.dungeonDungeonIndex].TotalTiles;
             }
 
-            _server.SendMessageToClient("INIT_DATA", construct);
+            _server.SendMessageToClient("INIT_DATA", initData);
 
             // Indices are zero-based and the analytics names are one-based. Bracket 0 and dungeon
             // 2 log as "difficulty_1" and "dungeon_3". These names are built even when the match
