@@ -105,7 +105,7 @@ namespace Torvono.Sandbox
             CreateMetaData(userCtx);
             CreateGameData();
 
-            ContractInitData construct = new ContractInitData()
+            ContractInitData initData = new ContractInitData()
             {
                 seed = seed,
                 users = userMetadatas,
@@ -115,13 +115,13 @@ namespace Torvono.Sandbox
 
             if (settings.IsDungeon)
             {
-                construct.dungeonId = settings.GetDungeonId();
-                construct.dungeonBracketIndex = settings.dungeonBracketIndex;
-                construct.dungeonDungeonIndex = settings.dungeonDungeonIndex;
-                construct.totalStages = Database.Sandbox.ActiveDungeon.config.DungeonsList[settings.dungeonDungeonIndex].TotalTiles;
+                initData.dungeonId = settings.GetDungeonId();
+                initData.dungeonBracketIndex = settings.dungeonBracketIndex;
+                initData.dungeonDungeonIndex = settings.dungeonDungeonIndex;
+                initData.totalStages = Database.Sandbox.ActiveDungeon.config.DungeonsList[settings.dungeonDungeonIndex].TotalTiles;
             }
 
-            _server.SendMessageToClient("INIT_DATA", construct);
+            _server.SendMessageToClient("INIT_DATA", initData);
 
             // Indices are zero-based and the analytics names are one-based. Bracket 0 and dungeon
             // 2 log as "difficulty_1" and "dungeon_3". These names are built even when the match
@@ -406,14 +406,14 @@ namespace Torvono.Sandbox
             // in the per-kill coin split.
             int countAttackerEnemies = creatures.Count(find => find.Team != attackerGameData.Team);
 
-            SandboxLogic.PerformAction(attackerGameData, turnInput, creatures, users, randomizer, out CreatureAttackLogData cardUseData, round, turnQueue);
+            SandboxLogic.PerformAction(attackerGameData, turnInput, creatures, users, randomizer, out CreatureAttackLogData attackData, round, turnQueue);
 
-            var isPlayerWinner = SandboxLogic.TeamHasWon(out TeamType aliveTeam, creatures);
+            var teamHasWon = SandboxLogic.TeamHasWon(out TeamType aliveTeam, creatures);
             // Outside dungeons, or when Team B wins, any win ends the game. Infinity dungeons
             // never end by stage count.
             var lastStage = (settings.TotalStages - 1 <= stage && !settings.IsInfinity) || aliveTeam == TeamType.TeamB || !settings.IsDungeon;
 
-            if (isPlayerWinner && aliveTeam == TeamType.TeamA)
+            if (teamHasWon && aliveTeam == TeamType.TeamA)
             {
                 SandboxLogic.CalculateExperience(creatures, settings.IsDungeon, new SandboxLogic.QuickGameModeMetadata() { isDungeon = settings.IsDungeon, bracket = settings.dungeonBracketIndex, dungeon = settings.dungeonDungeonIndex }, TeamType.TeamA);
 
@@ -441,11 +441,9 @@ namespace Torvono.Sandbox
                 creatures.RemoveAll(find => !find.IsAlive && find.Team == TeamType.TeamB);
             }
 
-            if (isPlayerWinner && lastStage)
+            if (teamHasWon && lastStage)
             {
-                var winnerTeam = aliveTeam;
-
-                FinishGame(winnerTeam);
+                FinishGame(aliveTeam);
                 return null;
             }
 
@@ -455,7 +453,7 @@ namespace Torvono.Sandbox
             }
 
             bool nextStage = false;
-            if (isPlayerWinner && aliveTeam == TeamType.TeamA)
+            if (teamHasWon && aliveTeam == TeamType.TeamA)
             {
                 stage++;
                 stageResult = GenerateNextDungeonCreatures();
