@@ -1,5 +1,5 @@
 using UnityEngine;
-using Your.Namespace.Here.UniqueStringHereToAvoidNamespaceConflicts.Lists;
+using Torvono.Lists;
 using static ConnectionManager;
 using UnityEngine.Events;
 using System.Collections.Generic;

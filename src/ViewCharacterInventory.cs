@@ -5,7 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Your.Namespace.Here.UniqueStringHereToAvoidNamespaceConflicts.Lists;
+using Torvono.Lists;
 
 /// <summary>
 /// Collection popup: lays creatures out in grid rows for the list adapter and shows the selected

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using TMPro;
-using Your.Namespace.Here.UniqueStringHereToAvoidNamespaceConflicts.Lists;
+using Torvono.Lists;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

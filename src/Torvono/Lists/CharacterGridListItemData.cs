@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Your.Namespace.Here.UniqueStringHereToAvoidNamespaceConflicts.Lists {
+namespace Torvono.Lists {
     /// <summary>
     /// One row of the character grid: creatures, items, or neither for an empty row.
     /// </summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace Your.Namespace.Here.UniqueStringHereToAvoidNamespaceConflicts.Lists {
+namespace Torvono.Lists {
     /// <summary>
     /// Virtualized list of character rows. Items are views reused as they scroll.
     /// </summary>

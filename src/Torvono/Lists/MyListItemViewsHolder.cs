@@ -1,6 +1,6 @@
 using Com.TheFallenGames.OSA.Core;
 
-namespace Your.Namespace.Here.UniqueStringHereToAvoidNamespaceConflicts.Lists {
+namespace Torvono.Lists {
     /// <summary>
     /// Binds the CharacterGridItem component on the recycled grid row root.
     /// </summary>
