@@ -8,10 +8,10 @@ public class UIODContainer : MonoBehaviour
 {
     private void Start()
     {
-        SomethingChanged();
+        ApplySafeArea();
     }
 
-    private void SomethingChanged()
+    private void ApplySafeArea()
     {
         // The safe-area left offset as a fraction of the width, halved. For example, on a 2000 px
         // wide screen with safeArea.x = 100, this gives 0.05, then 0.025.
@@ -49,9 +49,9 @@ public class UIODContainer : MonoBehaviour
         }
     }
 
-    private void OnChangedOrientation(ScreenOrientation origin)
+    private void OnChangedOrientation(ScreenOrientation orientation)
     {
-        SomethingChanged();
+        ApplySafeArea();
     }
 
     private void OnEnable()
