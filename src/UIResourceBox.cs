@@ -39,9 +39,9 @@ public class UIResourceBox : MonoBehaviour
         }
     }
 
-    private void ResourceChanged(ItemType arg1, int arg2)
+    private void ResourceChanged(ItemType type, int amount)
     {
-        if(Current == arg1)
+        if(Current == type)
         {
             Refresh();
         }
