@@ -12,7 +12,7 @@ public class UIFloatingResources : MonoBehaviour {
     public GameObject PrefabResourceEmpty;
     public GameObject PrefabFloatingInventoryItem;
 
-    private RectTransform recto;
+    private RectTransform parentRect;
 
     private const float globalScaleRes = 1f;
     private const float globalScale = 0.65f;
@@ -21,14 +21,14 @@ public class UIFloatingResources : MonoBehaviour {
 
     public RectTransform ParentRect {
         get {
-            return recto;
+            return parentRect;
         }
     }
 
     void Start() {
         // The canvas rect is cached here, so GetPositionByObjectAndCamera and ParentRect depend on
         // Start having run first.
-        recto = GetComponentInParent<Canvas>().GetComponent<RectTransform>();
+        parentRect = GetComponentInParent<Canvas>().GetComponent<RectTransform>();
     }
 
     private const float iconDefSize = 83.85f;
