@@ -248,10 +248,10 @@ public class UICombat : UIManager
         CombatManager.AutoPlay = !CombatManager.AutoPlay;
 
         var title = GameManager.Localization.GetLocalizedValue("autoplay");
-        var semicollon = " : ";
+        var separator = " : ";
         var status = CombatManager.AutoPlay ? GameManager.Localization.GetLocalizedValue("on") : GameManager.Localization.GetLocalizedValue("off");
 
-        GameManager.AddSystemMessage(title + semicollon + status, SystemMessages.MessageType.info);
+        GameManager.AddSystemMessage(title + separator + status, SystemMessages.MessageType.info);
 
         if (CombatManager.AutoPlay)
 		{

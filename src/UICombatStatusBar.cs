@@ -217,15 +217,15 @@ public class UICombatStatusBar : MonoBehaviour
     /// </summary>
     void ShowMessage(PendingMessage msg)
     {
-        var gameObject = Instantiate(DamageTextPrefab.GetComponent<DamageText>(), UICombat.Instance.hitpointSliderParent);
-        gameObject.GetComponent<RectTransform>().anchoredPosition = GetDamageTextCanvasPosition() + (GameData.IsBoss ? new Vector2(0, ( -216 )) : new Vector2(0, 80));
+        var damageText = Instantiate(DamageTextPrefab.GetComponent<DamageText>(), UICombat.Instance.hitpointSliderParent);
+        damageText.GetComponent<RectTransform>().anchoredPosition = GetDamageTextCanvasPosition() + (GameData.IsBoss ? new Vector2(0, ( -216 )) : new Vector2(0, 80));
         if (msg.isDamage)
         {
-            gameObject.Show(msg.damage, msg.colorId, msg.colorGroup);
+            damageText.Show(msg.damage, msg.colorId, msg.colorGroup);
         }
         else
         {
-            gameObject.ShowText(msg.message, msg.colorId);
+            damageText.ShowText(msg.message, msg.colorId);
         }
         isShowingMessage = true;
         // The next queued message starts 0.35 s later, whatever the length of the text's own

@@ -42,9 +42,9 @@ public class UIEffectVisualContainer : MonoBehaviour
         {
             EffectVisuals = new List<UIEffectVisual>();
         }
-        var go = Instantiate(EffectPrefab, EffectList).GetComponent<UIEffectVisual>();
-        EffectVisuals.Add(go);
-        go.Initialize(uniqueId, effect, amount, effectValue);
+        var visual = Instantiate(EffectPrefab, EffectList).GetComponent<UIEffectVisual>();
+        EffectVisuals.Add(visual);
+        visual.Initialize(uniqueId, effect, amount, effectValue);
     }
 
     /// <summary>

@@ -11,8 +11,8 @@ public class UIManaPanel : MonoBehaviour
     /// </summary>
     public void SetMana(int current, int max)
     {
-        var cu = GameTextUtility.GetStringInColor(current.ToString(), "40ffff");
+        var coloredCurrent = GameTextUtility.GetStringInColor(current.ToString(), "40ffff");
 
-        manaAmount.SetText(string.Format("{0}/{1}", cu, max));
+        manaAmount.SetText(string.Format("{0}/{1}", coloredCurrent, max));
     }
 }
