@@ -507,7 +507,7 @@ public class UICombatStatusBar : MonoBehaviour
             Design.amount.text = string.Format("{0}/{1}", value, MaxHitpoints);
         }
         var percent = (float)value / (float)MaxHitpoints;
-        Design.slider.value = (float)percent;
+        Design.slider.value = percent;
         // Boss bars always use the empty colour; others use full above 80%, empty below 35%,
         // middle otherwise.
         var color = GameData.IsBoss ? Database.Colors.ingameDamageMessages.GetColor("healthbarEmpty") : (percent > 0.8f) ? Database.Colors.ingameDamageMessages.GetColor("healthbarFull") : (percent < 0.35f) ? Database.Colors.ingameDamageMessages.GetColor("healthbarEmpty") : Database.Colors.ingameDamageMessages.GetColor("healthbarMiddle");
