@@ -52,7 +52,7 @@ public class UICharacterInQueue : MonoBehaviour
     {
 		// Square size: 150 by 150 when active, 111 by 111 otherwise.
 		_rectTransform.sizeDelta = Vector2.one * (state ? activeWidth : classicWith);
-		_rectTransform.transform.localScale = state ? new Vector3(activeScale, activeScale, activeScale) : new Vector3(1f, 1f, 1f);
+		_rectTransform.transform.localScale = state ? new Vector3(activeScale, activeScale, activeScale) : new Vector3(classicScale, classicScale, classicScale);
 
 		character.Selection.gameObject.SetActive(CombatManager.Instance.Turn != -1 && Data.id == CombatManager.Instance.CurrentTurn);
 
