@@ -15,7 +15,7 @@ public class PopupController : MonoBehaviour
 	/// Sorting order is the base layer 4 plus the custom offset, so a popup opened with layer 5
 	/// sorts at 9.
 	/// </summary>
-	public int CurrentLayer => 4 + _customPopupLayer;
+	public int CurrentLayer => baseLayer + _customPopupLayer;
 
 	/// <summary>
 	/// Each open instantiates a fresh view from the prefab; OnClose destroys it, so view state

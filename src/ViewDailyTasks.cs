@@ -25,7 +25,7 @@ public class ViewDailyTasks : PopupView
 
         // The completed count comes from saved progress: a task counts once its progress reaches
         // its meta target. The total is the number of task IDs listed here.
-        var old = FileSaveManager.LoadSettings<DailyTasksContainer>("DailyTaskData");
+        var old = FileSaveManager.LoadSettings<DailyTasksContainer>(DAILY_TASK_DATA);
         if (old != null)
         {
             var summ = _tasks.Count;
