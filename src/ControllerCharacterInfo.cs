@@ -5,11 +5,11 @@ using System;
 /// </summary>
 public class ControllerCharacterInfo : PopupController
 {
-    public ViewCharacterInfo CharacterInventoryView => view.As<ViewCharacterInfo>();
+    public ViewCharacterInfo CharacterInfoView => view.As<ViewCharacterInfo>();
 
     public void Initialize(CreatureMetadata meta, UICharacter.OpenType openType = UICharacter.OpenType.ViewWithOptions, UserMetadata user = null, bool switchable = false, Action<int> selectionChanged = null)
     {
-        CharacterInventoryView.Initialize(meta,openType,user,switchable,selectionChanged);
+        CharacterInfoView.Initialize(meta,openType,user,switchable,selectionChanged);
     }
 
 }

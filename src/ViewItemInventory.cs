@@ -105,7 +105,7 @@ public class ViewItemInventory : PopupView
         EmptyInventory.gameObject.SetActive(GameManager.Data.inventory.Count <= 0);
     }
 
-    private void InitSelectedChar()
+    private void InitSelectedItem()
     {
         var data = Database.Items.GetItemById(_data.itemId);
         creatureName.SetText((data.GetName()).ToString());
@@ -117,15 +117,15 @@ public class ViewItemInventory : PopupView
         rightSide.SetActive(true);
         ItemSelected?.Invoke(meta.uniqueId);
         _data = meta;
-        InitSelectedChar();
+        InitSelectedItem();
     }
 
     public void OnHatchEgg()
     {
         if (GameManager.Data.player.secondaryCurrency < Database.Sandbox.Settings.createPrice)
         {
-            string primName = Database.Items.GetItemByType(ItemType.SecondaryCurrency).GetName();
-            GameManager.AddSystemMessage(GameManager.Localization.GetLocalizedValue("not_enough") + " " + primName, SystemMessages.MessageType.info);
+            string currencyName = Database.Items.GetItemByType(ItemType.SecondaryCurrency).GetName();
+            GameManager.AddSystemMessage(GameManager.Localization.GetLocalizedValue("not_enough") + " " + currencyName, SystemMessages.MessageType.info);
 
             return;
         }

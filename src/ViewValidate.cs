@@ -17,15 +17,14 @@ public class ViewValidate : PopupView
     public Image graphics;
 
     /// <summary>
-    /// The arguments are set as text directly, so callers pass already-localized strings despite
-    /// the "_key" names.
+    /// The arguments are set as text directly, so callers pass already-localized strings.
     /// </summary>
-    public void Initialize(string validate_title_key, string validate_key, string positive_key, string negative_key, bool disableCloseButton = false, bool useGraphics = true)
+    public void Initialize(string validate_title, string validate_descr, string positive_btn_text, string negative_btn_text, bool disableCloseButton = false, bool useGraphics = true)
     {
-        validationTitle.SetText(validate_title_key);
-        validationText.SetText(validate_key);
-        positiveText.SetText(positive_key);
-        negativeText.SetText(negative_key);
+        validationTitle.SetText(validate_title);
+        validationText.SetText(validate_descr);
+        positiveText.SetText(positive_btn_text);
+        negativeText.SetText(negative_btn_text);
         closeButton.gameObject.SetActive(!disableCloseButton);
 
         graphics.gameObject.SetActive(useGraphics);
