@@ -65,8 +65,8 @@ public class ViewCharacterInventory : PopupView
             if (group.Count >= (isFirstGroup ? 4 : 3) || i == GameManager.Data.creatures.Count - 1)
             {
                 var list = new List<CharacterGridListItemData>();
-                var z = new CharacterGridListItemData(group);
-                list.Add(z);
+                var row = new CharacterGridListItemData(group);
+                list.Add(row);
                 // Insert items either in empty list, or at the end
                 int insertIndex = (charGridAdapter.Data == null || charGridAdapter.Data.Count == 0) ? 0 : charGridAdapter.Data.Count;
                 charGridAdapter.AddItemsAt(insertIndex, list);
@@ -79,13 +79,13 @@ public class ViewCharacterInventory : PopupView
 
         {
             // Fill last row
-            var index = 8 - groupsCount;
+            var emptyRows = 8 - groupsCount;
 
-            for (int i = 0; i < index; i++)
+            for (int i = 0; i < emptyRows; i++)
             {
                 var list = new List<CharacterGridListItemData>();
-                var z = new CharacterGridListItemData();
-                list.Add(z);
+                var row = new CharacterGridListItemData();
+                list.Add(row);
                 // Insert items either in empty list, or at the end
                 int insertIndex = (charGridAdapter.Data == null || charGridAdapter.Data.Count == 0) ? 0 : charGridAdapter.Data.Count;
                 charGridAdapter.AddItemsAt(insertIndex, list);

@@ -260,10 +260,10 @@ public class ViewDungeonSelect : PopupView
 
                     // Relies on the row prefab's last three children being, in order, top-right
                     // line, top-left line, bottom line.
-                    int rectChildends = group.transform.childCount - 1;
-                    RectTransform topLeftLine = group.transform.GetChild(rectChildends - 1).GetComponent<RectTransform>();
-                    RectTransform topRightLine = group.transform.GetChild(rectChildends - 2).GetComponent<RectTransform>();
-                    RectTransform bottomLine = group.transform.GetChild(rectChildends).GetComponent<RectTransform>();
+                    int lastChildIndex = group.transform.childCount - 1;
+                    RectTransform topLeftLine = group.transform.GetChild(lastChildIndex - 1).GetComponent<RectTransform>();
+                    RectTransform topRightLine = group.transform.GetChild(lastChildIndex - 2).GetComponent<RectTransform>();
+                    RectTransform bottomLine = group.transform.GetChild(lastChildIndex).GetComponent<RectTransform>();
                     topLeftLine.gameObject.SetActive(true);
                     topRightLine.gameObject.SetActive(true);
                     if (isLastPart)

@@ -62,8 +62,8 @@ public class ViewItemInventory : PopupView
             if (currentList.Count >= (skip ? 4 : 3) || i == GameManager.Data.inventory.Count - 1)
             {
                 List<CharacterGridListItemData> list = new List<CharacterGridListItemData>();
-                CharacterGridListItemData dt = new CharacterGridListItemData(currentList);
-                list.Add(dt);
+                CharacterGridListItemData row = new CharacterGridListItemData(currentList);
+                list.Add(row);
                 int index = charGridAdapter.Data == null || charGridAdapter.Data.Count == 0 ? 0 : charGridAdapter.Data.Count;
                 charGridAdapter.AddItemsAt(index, list);
 
@@ -79,8 +79,8 @@ public class ViewItemInventory : PopupView
         for (int i = 0; i < difference; i++)
         {
             List<CharacterGridListItemData> list = new List<CharacterGridListItemData>();
-            CharacterGridListItemData dt = new CharacterGridListItemData();
-            list.Add(dt);
+            CharacterGridListItemData row = new CharacterGridListItemData();
+            list.Add(row);
             int index = charGridAdapter.Data == null || charGridAdapter.Data.Count == 0 ? 0 : charGridAdapter.Data.Count;
             charGridAdapter.AddItemsAt(index, list);
             horizontalItemsGroupCount++;

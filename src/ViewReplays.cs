@@ -20,10 +20,10 @@ public class ViewReplays : PopupView
 
         // The count comes from a second directory listing, so it must match the length of info or
         // the loop below can index past it.
-        int c = new DirectoryInfo(path).GetFiles().Length;
+        int fileCount = new DirectoryInfo(path).GetFiles().Length;
         List<CombatData> data = new List<CombatData>();
 
-        for (int i = 0; i < c; i++)
+        for (int i = 0; i < fileCount; i++)
         {
             FileInfo f = info[i];
 
