@@ -168,8 +168,6 @@ public class ViewDungeonSelect : PopupView
 
         // The background, portal particles and light are tinted by the first tile's visual, with
         // boss dungeons forced to the "dungeon" palette.
-        int len = Database.Sandbox.ActiveDungeon.config.DungeonsList.Count;
-
         var isboss = Database.Sandbox.ActiveDungeon.config.DungeonsList[CtrlDungeonSelect.selectedDungeon].ContainsBoss();
 
         var first = Database.Sandbox.ActiveDungeon.config.DungeonsList[CtrlDungeonSelect.selectedDungeon].FirstTileVisual();
