@@ -62,8 +62,8 @@ public class ViewItemInventory : PopupView
             if (currentList.Count >= (skip ? 4 : 3) || i == GameManager.Data.inventory.Count - 1)
             {
                 List<CharacterGridListItemData> list = new List<CharacterGridListItemData>();
-                CharacterGridListItemData dt = new CharacterGridListItemData(currentList);
-                list.Add(dt);
+                CharacterGridListItemData row = new CharacterGridListItemData(currentList);
+                list.Add(row);
                 int index = charGridAdapter.Data == null || charGridAdapter.Data.Count == 0 ? 0 : charGridAdapter.Data.Count;
                 charGridAdapter.AddItemsAt(index, list);
 
@@ -79,8 +79,8 @@ public class ViewItemInventory : PopupView
         for (int i = 0; i < difference; i++)
         {
             List<CharacterGridListItemData> list = new List<CharacterGridListItemData>();
-            CharacterGridListItemData dt = new CharacterGridListItemData();
-            list.Add(dt);
+            CharacterGridListItemData row = new CharacterGridListItemData();
+            list.Add(row);
             int index = charGridAdapter.Data == null || charGridAdapter.Data.Count == 0 ? 0 : charGridAdapter.Data.Count;
             charGridAdapter.AddItemsAt(index, list);
             horizontalItemsGroupCount++;
@@ -105,7 +105,7 @@ public class ViewItemInventory : PopupView
         EmptyInventory.gameObject.SetActive(GameManager.Data.inventory.Count <= 0);
     }
 
-    private void InitSelectedChar()
+    private void InitSelectedItem()
     {
         var data = Database.Items.GetItemById(_data.itemId);
         creatureName.SetText((data.GetName()).ToString());
@@ -117,15 +117,15 @@ public class ViewItemInventory : PopupView
         rightSide.SetActive(true);
         ItemSelected?.Invoke(meta.uniqueId);
         _data = meta;
-        InitSelectedChar();
+        InitSelectedItem();
     }
 
     public void OnHatchEgg()
     {
         if (GameManager.Data.player.secondaryCurrency < Database.Sandbox.Settings.createPrice)
         {
-            string primName = Database.Items.GetItemByType(ItemType.SecondaryCurrency).GetName();
-            GameManager.AddSystemMessage(GameManager.Localization.GetLocalizedValue("not_enough") + " " + primName, SystemMessages.MessageType.info);
+            string currencyName = Database.Items.GetItemByType(ItemType.SecondaryCurrency).GetName();
+            GameManager.AddSystemMessage(GameManager.Localization.GetLocalizedValue("not_enough") + " " + currencyName, SystemMessages.MessageType.info);
 
             return;
         }
