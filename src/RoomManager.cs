@@ -254,11 +254,11 @@ public class RoomManager : MonoBehaviour
             sender = sender
         };
 
-        if (message.StartsWith("<emoji>:"))
+        if (message.StartsWith(EmojiController.emojiTag))
         {
             NewEmojiMessage?.Invoke(msg, fromHistory);
         }
-        else if (message.StartsWith("/anim "))
+        else if (message.StartsWith(EmojiController.animationTag))
         {
             ShowAnimation?.Invoke(msg, fromHistory);
         }

@@ -215,7 +215,7 @@ public class WorldChatController : MonoBehaviour
         }
 
         // The emoji prefix is stripped before the emoji is shown.
-        CreateController(msg.sender).ShowEmoji(msg.message.Replace("<emoji>:", ""));
+        CreateController(msg.sender).ShowEmoji(msg.message.Replace(EmojiController.emojiTag, ""));
     }
 
     private void OnPlayerUpdated(UserMetadata newMeta)

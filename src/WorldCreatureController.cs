@@ -73,7 +73,7 @@ public class WorldCreatureController : CreatureController
                 if (lastPos != transform.position)
                 {
                     lastPos = transform.position;
-                    timer = 0.35f;
+                    timer = ActivatableObject.acceptTime;
                 }
 
                 timer -= Time.deltaTime;
@@ -104,7 +104,7 @@ public class WorldCreatureController : CreatureController
         if (_object != null)
         {
             isCollided = true;
-            timer = 0.35f;
+            timer = ActivatableObject.acceptTime;
             // Starts from the object's position, so the first OnUpdate usually sees a change and
             // restarts the timer.
             lastPos = _object.transform.position;
