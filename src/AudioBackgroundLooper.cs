@@ -16,7 +16,7 @@ public class AudioBackgroundLooper : MonoBehaviour
    /// The running fade coroutine. It is stopped before a new one starts, so two fades never write
    /// the same source at once.
    /// </summary>
-   private Coroutine c;
+   private Coroutine fadeRoutine;
 
    /// <summary>
    /// The LeanTween volume tween from SetSourceVolumeFade. Cancelling it cancels every tween on
@@ -40,12 +40,12 @@ public class AudioBackgroundLooper : MonoBehaviour
       {
          if (_currentSource != null)
          {
-            if (c != null)
+            if (fadeRoutine != null)
             {
-               StopCoroutine(c);
-               c = null;
+               StopCoroutine(fadeRoutine);
+               fadeRoutine = null;
             }
-            c = StartCoroutine(SlowlyTurnOffMusic());
+            fadeRoutine = StartCoroutine(SlowlyTurnOffMusic());
          }
          return;
       }
@@ -58,12 +58,12 @@ public class AudioBackgroundLooper : MonoBehaviour
          return;
       }
 
-      if (c != null)
+      if (fadeRoutine != null)
       {
-         StopCoroutine(c);
-         c = null;
+         StopCoroutine(fadeRoutine);
+         fadeRoutine = null;
       }
-      c = StartCoroutine(ChangeMusic(data, randomTime, instantFadeout, instantFadein));
+      fadeRoutine = StartCoroutine(ChangeMusic(data, randomTime, instantFadeout, instantFadein));
    }
 
    /// <summary>

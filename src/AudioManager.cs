@@ -83,9 +83,9 @@ public class AudioManager : MonoBehaviour
    /// At level 0, sources are stopped and their clips are cleared. A null clip then marks them for
    /// restart when the level rises again.
    /// </summary>
-   private void OnAmbianceVolumeChanged(int obj)
+   private void OnAmbianceVolumeChanged(int level)
    {
-      ambianceLevel = obj;
+      ambianceLevel = level;
       if (ambianceLevel > 0)
       {
          foreach (var kvp in Ambiences)
@@ -109,9 +109,9 @@ public class AudioManager : MonoBehaviour
       }
    }
 
-   private void OnBackgroundVolumeChanged(int obj)
+   private void OnBackgroundVolumeChanged(int level)
    {
-      musicLevel = obj;
+      musicLevel = level;
    }
 
    /// <summary>

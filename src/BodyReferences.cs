@@ -15,11 +15,11 @@ public class BodyReferences : MonoBehaviour
 
     public void FindBounds()
     {
-        var bodyThing = GetComponentInParent<BodyBehaviour>();
+        var body = GetComponentInParent<BodyBehaviour>();
 
-        if (bodyThing != null)
+        if (body != null)
         {
-            if (bodyThing.mainMesh != null)
+            if (body.mainMesh != null)
                 modelBounds = GetComponentInParent<BodyBehaviour>().mainMesh.bounds.size;
         }
     }

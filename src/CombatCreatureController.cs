@@ -146,22 +146,22 @@ public class CombatCreatureController : CreatureController
         if (baseData.OnSelect != null)
             baseData.OnSelect.PreloadAll();
 
-        CombatAction punch = baseData.GetAbility(MetaData.evolution);
-        if (punch == null)
+        CombatAction ability = baseData.GetAbility(MetaData.evolution);
+        if (ability == null)
             return;
 
-        if (punch.vfxList != null)
+        if (ability.vfxList != null)
         {
-            for (int j = 0; j < punch.vfxList.Count; j++)
+            for (int j = 0; j < ability.vfxList.Count; j++)
             {
-                if (punch.vfxList[j] != null)
+                if (ability.vfxList[j] != null)
                 {
-                    for (int i = 0; i < punch.vfxList[j].FxList.Count; i++)
+                    for (int i = 0; i < ability.vfxList[j].FxList.Count; i++)
                     {
-                        AudioData effectSound = punch.vfxList[j].FxList[i].EffectSound;
+                        AudioData effectSound = ability.vfxList[j].FxList[i].EffectSound;
                         if (effectSound != null)
                             effectSound.PreloadAll();
-                        AudioData hitSound = punch.vfxList[j].FxList[i].OnHitSound;
+                        AudioData hitSound = ability.vfxList[j].FxList[i].OnHitSound;
                         if (hitSound != null)
                             hitSound.PreloadAll();
                     }
@@ -312,13 +312,13 @@ public class CombatCreatureController : CreatureController
             {
                 // Experience goes to each living member of the invoker's team; index is the total
                 // creature count minus those survivors.
-                List<CreatureGameData> killed = CombatManager.GetCreaturesByTeam(CombatManager.GetCharacterControllerById(action.inputData.invokerId).Data.Team).Where((find) => find.IsAlive).ToList();
+                List<CreatureGameData> livingAllies = CombatManager.GetCreaturesByTeam(CombatManager.GetCharacterControllerById(action.inputData.invokerId).Data.Team).Where((find) => find.IsAlive).ToList();
                 // Example: 5 creatures with 3 living on the invoker's side gives index 2.
-                int index = CombatManager.Creatures.Count - killed.Count;
-                for (int j = 0; j < killed.Count; j++)
+                int index = CombatManager.Creatures.Count - livingAllies.Count;
+                for (int j = 0; j < livingAllies.Count; j++)
                 {
-                    var target = CombatManager.GetCharacterControllerById(killed[j].Id);
-                    int exp = SandboxLogic.GetTargetExperience(target.Data,GameData, killed.Count, index, CombatManager.Instance.InitData.isDungeon, CombatManager.Instance.InitData.dungeonBracketIndex, CombatManager.Instance.InitData.dungeonDungeonIndex);
+                    var target = CombatManager.GetCharacterControllerById(livingAllies[j].Id);
+                    int exp = SandboxLogic.GetTargetExperience(target.Data,GameData, livingAllies.Count, index, CombatManager.Instance.InitData.isDungeon, CombatManager.Instance.InitData.dungeonBracketIndex, CombatManager.Instance.InitData.dungeonDungeonIndex);
                     ShowFloatingExp(exp, target);
                 }
 
@@ -365,7 +365,7 @@ public class CombatCreatureController : CreatureController
     {
         if (targetCoins <= 0)
             return;
-        var floatingParamething = new UIFloatingResources.FloatingAnimationConstructor()
+        var floatingParams = new UIFloatingResources.FloatingAnimationConstructor()
         {
             _amount = targetCoins,
             _type = ItemType.SecondaryCurrency,
@@ -385,14 +385,14 @@ public class CombatCreatureController : CreatureController
         };
 
 
-        GameManager.CommonUI.FloatingResources.RunFloatingResourceBunch(floatingParamething);
+        GameManager.CommonUI.FloatingResources.RunFloatingResourceBunch(floatingParams);
     }
 
     private void ShowFloatingExp(int exp, CombatCreatureController target)
     {
         if (exp <= 0)
             return;
-        var floatingParamething = new UIFloatingResources.FloatingAnimationConstructor()
+        var floatingParams = new UIFloatingResources.FloatingAnimationConstructor()
         {
             _amount = exp,
             _type = ItemType.Experience,
@@ -412,7 +412,7 @@ public class CombatCreatureController : CreatureController
                 target._statusBar.RefreshExp(true);
             }
         };
-        GameManager.CommonUI.FloatingResources.RunFloatingResourceBunch(floatingParamething);
+        GameManager.CommonUI.FloatingResources.RunFloatingResourceBunch(floatingParams);
     }
 
     private void ExecuteTorvonoVfx(int index, CombatManager.ActionPassData actionData, List<CombatCreatureController> targets)

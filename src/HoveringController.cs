@@ -33,13 +33,13 @@ public class HoveringController : MonoBehaviour
             {
                 index++;
 
-                float temp = Vector3.Distance(hit.point, cam.transform.position);
+                float hitDistance = Vector3.Distance(hit.point, cam.transform.position);
 
                 // -1 means nothing found yet; after that the nearest hit to the camera wins.
-                if (distance.Equals(-1f) || distance > temp)
+                if (distance.Equals(-1f) || distance > hitDistance)
                 {                    
                     target = hit.transform;
-                    distance = temp;
+                    distance = hitDistance;
                 }  
             }
         }
@@ -81,9 +81,9 @@ public class HoveringController : MonoBehaviour
                 // always-in-range objects count as in range.
                 if (obj is Cart || obj is Portal)
                 {
-                    var i = (obj as InteractableObject);
+                    var interactable = (obj as InteractableObject);
 
-                    if (i != null && i.IsAlwaysInRange)
+                    if (interactable != null && interactable.IsAlwaysInRange)
                     {
                         inRange = true;
                     }

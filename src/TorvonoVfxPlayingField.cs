@@ -188,9 +188,9 @@ public class TorvonoVfxPlayingField : MonoBehaviour
         if (creatures.Count <= 0)
             return CombatCreaturesToReturn;
 
-        bool a = team == TeamType.TeamA;
+        bool isTeamA = team == TeamType.TeamA;
         Vector3 pos = team == TeamType.TeamA ? tile.positions.TeamASpawn.position : tile.positions.TeamBSpawn.position;
-        Vector3 rot = a ? Vector3.zero : new Vector3(0, 180, 0);
+        Vector3 rot = isTeamA ? Vector3.zero : new Vector3(0, 180, 0);
         // Centres the row on the spawn point. For 3 creatures, gap 5 and offsetCount 2, the x
         // offsets are -5, 0 and +5. For 2 creatures, gap 4 and offsetCount 2, they are -2 and +2.
         bool odd = (creatures.Count % 2 != 0);

@@ -518,13 +518,13 @@ public class TorvonoVfxSystem : MonoBehaviour
                                 // The dodge slides 1.3 to 1.5 units left or right, with a matching
                                 // tilt. Ping-pong returns the body to where it started.
                                 var pos = choose == 1 ? Vector3.left * Random.Range(1.3f,1.5f) : Vector3.right * Random.Range(1.3f, 1.5f);
-                                var whatever = choose == 1 ? Random.Range(5f, 10f)   : Random.Range(-5f, -10f);
-                                var whatever2 = choose == 1 ? Random.Range(15f, 20f) : Random.Range(-15f, -20f);
+                                var tiltAngle = choose == 1 ? Random.Range(5f, 10f)   : Random.Range(-5f, -10f);
+                                var turnAngle = choose == 1 ? Random.Range(15f, 20f) : Random.Range(-15f, -20f);
                                 LeanTween.cancel(currentTarget.Body.gameObject);
                                 currentTarget.Body.transform.localPosition = Vector3.zero;
                                 LeanTween.moveLocal(currentTarget.Body.gameObject, pos, 0.25f).setLoopPingPong(1).setEaseOutExpo();
                                 LeanTween.rotateLocal(currentTarget.Body.gameObject, new Vector3(0,
-                                    whatever2,whatever ), 0.25f).setLoopPingPong(1).setEaseOutExpo();
+                                    turnAngle,tiltAngle ), 0.25f).setLoopPingPong(1).setEaseOutExpo();
                             }
                         }
                     }
@@ -535,8 +535,8 @@ public class TorvonoVfxSystem : MonoBehaviour
                         // is read without a null check.
                         for (int q = 0; q < parameters.actionData.logData.removedEffects.Count; q++)
                         {
-                            var target = parameters.actionData.logData.removedEffects[q];
-                            currentTarget.OnRemoveEffect(target.uniqueId);
+                            var removedEffect = parameters.actionData.logData.removedEffects[q];
+                            currentTarget.OnRemoveEffect(removedEffect.uniqueId);
                         }
                     }
                     
@@ -663,10 +663,10 @@ public class TorvonoVfxSystem : MonoBehaviour
         }
 
         
-        StartCoroutine(Es(parameters.start, parameters.targets[0]));
+        StartCoroutine(RunToTarget(parameters.start, parameters.targets[0]));
         
         
-        IEnumerator Es(CombatCreatureController start, CombatCreatureController target)
+        IEnumerator RunToTarget(CombatCreatureController start, CombatCreatureController target)
         {
             float elapsedTime = 0f;
             var startPosition = start.Body.transform.position;
@@ -826,26 +826,26 @@ public class TorvonoVfxSystem : MonoBehaviour
         if (!controller.Body.isFlying)
         {
             var pos = controller.transform.position;
-            WorldTile ti = null;
+            WorldTile tile = null;
             if (CombatManager.Instance == null)
             {
-                ti = TorvonoVfxLauncher.Instance._playingField.currentTile;
+                tile = TorvonoVfxLauncher.Instance._playingField.currentTile;
             }
             else
             {
-                ti = CombatManager.Instance.tileManager.GetTile(CombatManager.Instance.LastTile);
+                tile = CombatManager.Instance.tileManager.GetTile(CombatManager.Instance.LastTile);
             }
 
-            var fs = GameManager.Database.prefabDatabase.GetFootstepPrefab(ti.surface);
-            if (fs != null && !string.IsNullOrEmpty(fs.poolingId))
+            var footstep = GameManager.Database.prefabDatabase.GetFootstepPrefab(tile.surface);
+            if (footstep != null && !string.IsNullOrEmpty(footstep.poolingId))
             {
-                Pooling.GetObject(fs.poolingId).transform.position = pos;
+                Pooling.GetObject(footstep.poolingId).transform.position = pos;
             }
-            Database.Audio.PlaySurfaceSound(ti.surface, controller.Body.transform.position);
+            Database.Audio.PlaySurfaceSound(tile.surface, controller.Body.transform.position);
             
             // The next footstep waits the prefab's spawnOffset, at least 0.02 seconds, or 0.15
             // seconds when the surface has no footstep prefab.
-            surfaceCooldown = fs != null ? Mathf.Max(fs.spawnOffset, 0.02f) : 0.15f;
+            surfaceCooldown = footstep != null ? Mathf.Max(footstep.spawnOffset, 0.02f) : 0.15f;
         }
     }
 }

@@ -71,7 +71,7 @@ public class WorldChatController : MonoBehaviour
 
             // Bubbles are shown only when closer than 15 world units and in front of the camera;
             // the screen position is applied only to shown bubbles.
-            bool cutOff = Vector3.Distance(ctrl.WorldTransform.position, MainManager.Instance.navigationManager.Controller.transform.position) < 15f && MainManager.Instance.MainCamera.WorldToScreenPoint(ctrl.WorldTransform.position).z > 0f;
+            bool inView = Vector3.Distance(ctrl.WorldTransform.position, MainManager.Instance.navigationManager.Controller.transform.position) < 15f && MainManager.Instance.MainCamera.WorldToScreenPoint(ctrl.WorldTransform.position).z > 0f;
             GameObject obj = ctrl.Content.gameObject;
 
             if (obj == null)
@@ -79,7 +79,7 @@ public class WorldChatController : MonoBehaviour
                 continue;
             }
 
-            if (cutOff)
+            if (inView)
             {
                 if (!obj.activeSelf)
                 {
@@ -101,7 +101,7 @@ public class WorldChatController : MonoBehaviour
                 continue;
             }
 
-            if (cutOff)
+            if (inView)
             {
                 // Position is computed in FixedUpdate and applied here, so bubbles move after all
                 // other per-frame updates.

@@ -38,7 +38,7 @@ public class WorldChatRoomItem : MonoBehaviour, IPointerEnterHandler, IPointerEx
     public RectTransform emojiParent;
     public Image emojiSprite;
 
-    private Coroutine _c;
+    private Coroutine _hideRoutine;
 
     private void Awake()
     {
@@ -102,10 +102,10 @@ public class WorldChatRoomItem : MonoBehaviour, IPointerEnterHandler, IPointerEx
         }
             
 
-        if(_c != null)
+        if(_hideRoutine != null)
         {
-            StopCoroutine(_c);
-            _c = null;
+            StopCoroutine(_hideRoutine);
+            _hideRoutine = null;
         }
 
         emojiSprite.sprite = Database.Sprites.Emojis.GetSpriteById(id);
@@ -125,7 +125,7 @@ public class WorldChatRoomItem : MonoBehaviour, IPointerEnterHandler, IPointerEx
             LeanTween.scale(emojiSprite.gameObject, new Vector3(1.2f, 1.2f, 1.2f), 0.75f).setEasePunch();
         });
 
-        _c = StartCoroutine(DelayedHide());
+        _hideRoutine = StartCoroutine(DelayedHide());
     }
 
     private System.Collections.IEnumerator DelayedHide()
