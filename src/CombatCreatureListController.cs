@@ -156,9 +156,8 @@ public class CombatCreatureListController : MonoBehaviour
             finalPos.z += Mathf.Lerp(0, (count) * 1.5f, z);
             creatures[i].transform.position = finalPos;
 
-            Vector3 offset = start - finalPos;
             // Offset points from the creature back to the team spawn point.
-            creatures[i].OffsetPosition = offset;
+            creatures[i].OffsetPosition = start - finalPos;
         }
     }
 

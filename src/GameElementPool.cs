@@ -117,8 +117,7 @@ public class GameElementPool : MonoBehaviour
                 {
                     p.gameObject.SetActive(false);
                     p.transform.SetParent(transform);
-                    string prefabId = _database.Objects[j].Id;
-                    p.AsignId(prefabId);
+                    p.AsignId(_database.Objects[j].Id);
                     return newObj;
                 }
             }

@@ -86,9 +86,8 @@ public class NavMeshAgentBehaviour : MonoBehaviour
     {
         // Area mask 1 and a 10-unit radius; if sampling fails, hit.position is used anyway.
         NavMesh.SamplePosition(position, out NavMeshHit hit, 10, 1);
-        Vector3 finalPosition = hit.position;
 
-        PerformWalk(creatureController, finalPosition);
+        PerformWalk(creatureController, hit.position);
     }
 
     public void PerformWalk(WorldCreatureController controller, Vector3 targetPoint)

@@ -147,8 +147,7 @@ public class TorvonoVfxLauncher : MonoBehaviour
 
         if (action != null)
         {
-            var vfx = action.vfxList[0];
-            this.CurrentVfx = vfx;
+            this.CurrentVfx = action.vfxList[0];
             vfxName.SetText(action.AbilityName);
         }
         else
@@ -217,10 +216,9 @@ public class TorvonoVfxLauncher : MonoBehaviour
         TorvonoVfxSystem vfxSystem = Instantiate(combatAction.vfxList[0]);
         TorvonoVfxPlayingField field = FindObjectOfType<TorvonoVfxPlayingField>();
 
-        CombatAction action = combatAction;
         List<CombatCreatureController> targets = null;
         // The source is friendly slot 1, or slot 0 in a team of one.
-        switch (action.TargetType)
+        switch (combatAction.TargetType)
         {
             case TargetType.All:
                 // All targets the whole friendly team when TargetTeam is TeamA, otherwise the

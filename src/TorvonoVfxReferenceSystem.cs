@@ -22,6 +22,6 @@ public class TorvonoVfxReferenceSystem : MonoBehaviour
         if (item.effectPrefab == null)
             return;
 
-        var g = Instantiate(item.effectPrefab, _ctrl.transform.position + item.positionOffset, Quaternion.identity);
+        Instantiate(item.effectPrefab, _ctrl.transform.position + item.positionOffset, Quaternion.identity);
     }
 }

@@ -72,9 +72,8 @@ public class WorldChatRoomItem : MonoBehaviour, IPointerEnterHandler, IPointerEx
     public void Init(UserMetadata owner, Transform worldTransform)
     {
         User = owner;
-        string name = owner.name;
 
-        header.SetText(name);
+        header.SetText(owner.name);
 
         WorldTransform = worldTransform;
         // The world transform is expected to carry a CreatureController; if it does not,

@@ -153,11 +153,8 @@ public class WorldTileManager : MonoBehaviour
     {
         if(instant)
         {
-            int fieldOfView = tile.settings.fieldOfView;
-            float lightIntensity = tile.settings.directionalLightIntensity;
-
-            cam.fieldOfView = fieldOfView;
-            sunlight.intensity = lightIntensity;
+            cam.fieldOfView = tile.settings.fieldOfView;
+            sunlight.intensity = tile.settings.directionalLightIntensity;
 
             tile.settings.SetRenderColors();
 
