@@ -201,13 +201,13 @@ public class CombatCreatureController : CreatureController
         // Scale grows linearly with camera distance: 12 units or closer gives 1, 28 or farther
         // gives 1.5, so 20 units gives 1.25.
         float normalize = Mathf.InverseLerp(12, 28, distanceToCamera);
-        float diff = Mathf.Lerp(1f,1.5f, normalize);
+        float scale = Mathf.Lerp(1f,1.5f, normalize);
         // Writing the scale only on a change above 0.01 skips redundant transform writes each
         // frame; lastSize starts at -1 so the first call always writes.
-        if (Mathf.Abs(lastSize - diff) > 0.01f)
+        if (Mathf.Abs(lastSize - scale) > 0.01f)
         {
-            transform.localScale = new Vector3(diff, diff, diff);
-            lastSize = diff;
+            transform.localScale = new Vector3(scale, scale, scale);
+            lastSize = scale;
         }
     }
 
@@ -524,7 +524,7 @@ public class CombatCreatureController : CreatureController
         }
 
 
-        string attackerMember = CombatManager.GetCharacterControllerById(attacker).MetaData.CharacterTypeData.id;
+        string attackerTypeId = CombatManager.GetCharacterControllerById(attacker).MetaData.CharacterTypeData.id;
         CombatCreatureController targeted = CombatManager.GetCharacterControllerById(logData.targetId);
         string colorId = "defaultDamage";
         string colorType = "";
@@ -536,7 +536,7 @@ public class CombatCreatureController : CreatureController
             // Strong damage takes the attacker's type colour, weak damage the target's.
             if (logData.damageIsStrong)
             {
-                colorId = attackerMember;
+                colorId = attackerTypeId;
                 colorType = "type";
 
             }

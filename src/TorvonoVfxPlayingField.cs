@@ -132,14 +132,14 @@ public class TorvonoVfxPlayingField : MonoBehaviour
             // it can be chosen.
             if (addBoss && i == 0)
             {
-                CreatureMetadata q = new CreatureMetadata(new CreatureMetadata.CreatureBuildSettings
+                CreatureMetadata boss = new CreatureMetadata(new CreatureMetadata.CreatureBuildSettings
                 {
                     uniqueId = Guid.NewGuid().ToString(),
                     prefferedCreatureId = "grass_worm_boss",
                     onlyDistributables = false
                 });
 
-                TargetCreatures.Add(q);
+                TargetCreatures.Add(boss);
             }
             else
             {
