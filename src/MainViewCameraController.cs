@@ -14,7 +14,7 @@ public class MainViewCameraController : MonoBehaviour
     public Vector3 maxPosition2;
     float currentZoom;
 
-    public void GetPosition()
+    public void SetMaxPosition2()
     {
         // maxPosition2 sits three quarters of the way from minPosition to maxPosition and is the
         // far end of the zoom range.
@@ -23,7 +23,7 @@ public class MainViewCameraController : MonoBehaviour
 
     private void Start()
     {
-        // Starts at mid zoom; until GetPosition runs, maxPosition2 holds its configured value.
+        // Starts at mid zoom; until SetMaxPosition2 runs, maxPosition2 holds its configured value.
         SetCameraZoom(0.5f);
     }
 
