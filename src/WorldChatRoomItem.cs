@@ -38,7 +38,7 @@ public class WorldChatRoomItem : MonoBehaviour, IPointerEnterHandler, IPointerEx
     public RectTransform emojiParent;
     public Image emojiSprite;
 
-    private Coroutine _c;
+    private Coroutine _hideRoutine;
 
     private void Awake()
     {
@@ -72,9 +72,8 @@ public class WorldChatRoomItem : MonoBehaviour, IPointerEnterHandler, IPointerEx
     public void Init(UserMetadata owner, Transform worldTransform)
     {
         User = owner;
-        string name = owner.name;
 
-        header.SetText(name);
+        header.SetText(owner.name);
 
         WorldTransform = worldTransform;
         // The world transform is expected to carry a CreatureController; if it does not,
@@ -102,10 +101,10 @@ public class WorldChatRoomItem : MonoBehaviour, IPointerEnterHandler, IPointerEx
         }
             
 
-        if(_c != null)
+        if(_hideRoutine != null)
         {
-            StopCoroutine(_c);
-            _c = null;
+            StopCoroutine(_hideRoutine);
+            _hideRoutine = null;
         }
 
         emojiSprite.sprite = Database.Sprites.Emojis.GetSpriteById(id);
@@ -125,7 +124,7 @@ public class WorldChatRoomItem : MonoBehaviour, IPointerEnterHandler, IPointerEx
             LeanTween.scale(emojiSprite.gameObject, new Vector3(1.2f, 1.2f, 1.2f), 0.75f).setEasePunch();
         });
 
-        _c = StartCoroutine(DelayedHide());
+        _hideRoutine = StartCoroutine(DelayedHide());
     }
 
     private System.Collections.IEnumerator DelayedHide()
