@@ -26,7 +26,7 @@ public class CombatAction : ScriptableObject
     public string AbilityName => LocalizationManager.Instance.GetLocalizedValue("ability_" + serverData.id);
     public TargetType TargetType => serverData.Type;
 
-    public Team TargetTeam => serverData.Team;
+    public TeamType TargetTeam => serverData.Team;
 
     public int TurnsCost => freeTurns ? 1 : serverData.manaCost;
     

@@ -201,7 +201,7 @@ public class CombatCreatureListController : MonoBehaviour
             {
                 case TargetType.Target:
 
-                    TeamType target = (ability.TargetTeam == TargetTeamType.Friends) ? invoker.Team : SandboxLogic.OppositeTeam(invoker.Team);
+                    TeamType target = (ability.TargetTeam == TeamType.Friends) ? invoker.Team : SandboxLogic.OppositeTeam(invoker.Team);
 
                     selectableTargets = CombatCreatures.FindAll
                     (
@@ -216,7 +216,7 @@ public class CombatCreatureListController : MonoBehaviour
                     break;
 
                 case TargetType.All:
-                    TeamType team = (ability.TargetTeam == TargetTeamType.Friends) ? invoker.Team : SandboxLogic.OppositeTeam(invoker.Team);
+                    TeamType team = (ability.TargetTeam == TeamType.Friends) ? invoker.Team : SandboxLogic.OppositeTeam(invoker.Team);
 
                     selectableTargets = CombatCreatures.FindAll
                     (
@@ -259,7 +259,7 @@ public class CombatCreatureListController : MonoBehaviour
         switch (action.combatActions.TargetType)
         {
             case TargetType.All:
-                TeamType allTarget = (action.combatActions.TargetTeam == TargetTeamType.Friends) ? invoker.Data.Team : SandboxLogic.OppositeTeam(invoker.Data.Team);
+                TeamType allTarget = (action.combatActions.TargetTeam == TeamType.Friends) ? invoker.Data.Team : SandboxLogic.OppositeTeam(invoker.Data.Team);
                 targets = CombatCreatures.FindAll(find => find.Data.Team == allTarget);
             break;
 
@@ -268,7 +268,7 @@ public class CombatCreatureListController : MonoBehaviour
             break;
 
             case TargetType.Target:
-                TeamType target = (action.combatActions.TargetTeam == TargetTeamType.Friends) ? invoker.Data.Team : SandboxLogic.OppositeTeam(invoker.Data.Team);
+                TeamType target = (action.combatActions.TargetTeam == TeamType.Friends) ? invoker.Data.Team : SandboxLogic.OppositeTeam(invoker.Data.Team);
                 // A single target must match both the expected team and the chosen id.
                 targets = CombatCreatures.FindAll(find => find.Data.Team == target && find.Data.Id == action.inputData.targetId);
             break;

@@ -333,18 +333,18 @@ public class FileManager : MonoBehaviour
             }
         }
 
-        public Team Team
+        public TeamType Team
         {
             get
             {
                 switch (targetTeam)
                 {
                     case "same":
-                        return Team.Same;
+                        return TeamType.Same;
                     case "other":
-                        return Team.Other;
+                        return TeamType.Other;
                     default:
-                        return Team.Other;
+                        return TeamType.Other;
                 }
             }
         }

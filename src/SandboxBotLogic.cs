@@ -76,7 +76,7 @@ public static class SandboxBotLogic
             if (ultimate.IsSelectable() == false)
                 return;
 
-	        if (ultimate.TargetTeam == Team.Same)
+	        if (ultimate.TargetTeam == TeamType.Same)
 	        {
 	            // The upper bound is exclusive for integer Random.Range, so any ally may be chosen.
 	            int random = UnityEngine.Random.Range(0, myCreatures.Count);
@@ -84,7 +84,7 @@ public static class SandboxBotLogic
 	        }
 	        else
 	        {
-	            Team oppositeTeam = SandboxLogic.OppositeTeam(user.TeamType);
+	            TeamType oppositeTeam = SandboxLogic.OppositeTeam(user.TeamType);
 
 	            int random = UnityEngine.Random.Range(0, availableCreatures.Count);
 	            userRoundInputs.targetId = availableCreatures[random].Id;
@@ -154,7 +154,7 @@ public static class SandboxBotLogic
 	    bool isAbilityAvailable = current.turnsAmount >= ultimate.TurnsCost;
 
 	    // 1 - Decide creature
-	    bool isCreatureTarget = ultimate.TargetTeam == Team.Same;
+	    bool isCreatureTarget = ultimate.TargetTeam == TeamType.Same;
 
 	    // 2 - Evaluate is worth using ability
 

@@ -194,14 +194,14 @@ public static class SandboxLogic
         {
             case TargetType.All:
                 // A team value other than Self falls through to the opposing team.
-                TeamType team = decision.TargetTeam == Team.Self ? invoker.Team : OppositeTeam(invoker.Team);
+                TeamType team = decision.TargetTeam == TeamType.Self ? invoker.Team : OppositeTeam(invoker.Team);
                 creatureTargets = creatures.FindAll(find => find.Team == team && find.IsAlive == true);
                 break;
             case TargetType.Self:
                 creatureTargets = creatures.FindAll(find => find.Id == invoker.Id);
                 break;
             case TargetType.Target:
-                TeamType teamType = decision.TargetTeam == Team.Self ? invoker.Team : OppositeTeam(invoker.Team);
+                TeamType teamType = decision.TargetTeam == TeamType.Self ? invoker.Team : OppositeTeam(invoker.Team);
                 creatureTargets = creatures.FindAll(find => find.Team == teamType && find.Id == roundInput.targetId && find.IsAlive == true);
                 break;
             default:
@@ -313,7 +313,7 @@ public static class SandboxLogic
             TeamType team = invoker.Team;
             UserGameData user = invoker.Owner;
             
-            if (action.TargetTeam == Team.Other)
+            if (action.TargetTeam == TeamType.Other)
             {
                 team = OppositeTeam(invoker.Team);
                 // The spawn is owned by the first user on the opposing team; if there is none, the
