@@ -28,14 +28,14 @@ public class CreatureGameData
     public bool IsBoss => _metadata.IsBoss;
 
     /// <summary>
-    /// Despite the local's name, the threshold is 75% of max, rounded up. Example: max 90 gives 68.
+    /// The threshold is 75% of max, rounded up. Example: max 90 gives 68.
     /// </summary>
     public bool HasLessThan75PercentHealth
     {
         get
         {
-            int new25Percent = Mathf.CeilToInt(_maxHitpoints * 0.75f);
-            return Hitpoints <= new25Percent;
+            int threshold = Mathf.CeilToInt(_maxHitpoints * 0.75f);
+            return Hitpoints <= threshold;
         }
     }
 
