@@ -350,10 +350,10 @@ public class FileManager : MonoBehaviour
         }
     }
 
-    private void SetDirty(Object some)
+    private void SetDirty(Object asset)
     {
 #if UNITY_EDITOR
-        UnityEditor.EditorUtility.SetDirty(some);
+        UnityEditor.EditorUtility.SetDirty(asset);
 #endif
     }
 
