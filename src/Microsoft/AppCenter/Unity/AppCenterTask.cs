@@ -60,7 +60,7 @@ namespace Microsoft.AppCenter.Unity
                     tcs.SetException(task.Exception);
                 }
             });
-            return ((Task<TResult>)tcs.Task).GetAwaiter();
+            return tcs.Task.GetAwaiter();
         }
 
         public AppCenterTask()
