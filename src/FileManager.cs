@@ -333,27 +333,27 @@ public class FileManager : MonoBehaviour
             }
         }
 
-        public Team Team
+        public TeamType Team
         {
             get
             {
                 switch (targetTeam)
                 {
                     case "same":
-                        return Team.Same;
+                        return TeamType.Same;
                     case "other":
-                        return Team.Other;
+                        return TeamType.Other;
                     default:
-                        return Team.Other;
+                        return TeamType.Other;
                 }
             }
         }
     }
 
-    private void SetDirty(Object some)
+    private void SetDirty(Object asset)
     {
 #if UNITY_EDITOR
-        UnityEditor.EditorUtility.SetDirty(some);
+        UnityEditor.EditorUtility.SetDirty(asset);
 #endif
     }
 
