@@ -187,13 +187,13 @@ public class AudioManager : MonoBehaviour
 
       // The 0..100 setting is scaled to a 0..1 slider value before conversion; for example, 50
       // becomes 0.5.
-      float musicValue = UISettingsSlider.GetVolumeFromSliderValue(((float) settings.musicLevel / 100f));
+      float musicValue = UISettingsSlider.GetVolumeFromSliderValue(settings.musicLevel / 100f);
       SetMixerVolumeLevel(UISettingsSlider.SettingType.Music, musicValue);
 
-      float effectValue = UISettingsSlider.GetVolumeFromSliderValue(((float) settings.soundLevel / 100f));
+      float effectValue = UISettingsSlider.GetVolumeFromSliderValue(settings.soundLevel / 100f);
       SetMixerVolumeLevel(UISettingsSlider.SettingType.Sound, effectValue);
 
-      float ambianceValue = UISettingsSlider.GetVolumeFromSliderValue(((float) settings.ambianceLevel / 100f));
+      float ambianceValue = UISettingsSlider.GetVolumeFromSliderValue(settings.ambianceLevel / 100f);
       SetMixerVolumeLevel(UISettingsSlider.SettingType.Ambiance, ambianceValue);
 
       if (shouldSave)

@@ -78,12 +78,12 @@ public static class SandboxLogic
             // Next's upper bound is exclusive, so the bonus is 5..19 percent. Example: 50 damage
             // at 12% gives ceil(6.0) = 6, so 56.
             int percentage = randomness.Next(5, 20);
-            int percentToUse = Mathf.CeilToInt(damage * ((float)percentage / 100f));
+            int percentToUse = Mathf.CeilToInt(damage * (percentage / 100f));
             damage += percentToUse;
             item.damageIsStrong = true;
         } else if (IsInvokerWeakAgainst(invoker.Metadata.CharacterTypeData, target.Metadata.CharacterTypeData) == true) {
             int percentage = randomness.Next(5, 20);
-            int percentToUse = Mathf.CeilToInt(damage * ((float)percentage / 100f));
+            int percentToUse = Mathf.CeilToInt(damage * (percentage / 100f));
             damage -= percentToUse;
             item.damageIsWeak = true;
         }

@@ -506,7 +506,7 @@ public class UICombatStatusBar : MonoBehaviour
         {
             Design.amount.text = string.Format("{0}/{1}", value, MaxHitpoints);
         }
-        var percent = (float)value / (float)MaxHitpoints;
+        var percent = (float)value / MaxHitpoints;
         Design.slider.value = percent;
         // Boss bars always use the empty colour; others use full above 80%, empty below 35%,
         // middle otherwise.

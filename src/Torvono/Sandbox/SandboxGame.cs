@@ -552,7 +552,7 @@ namespace Torvono.Sandbox
             bool isVictory = contract.winnerId == userMetadatas[0].id;
             // The fraction is of dungeon tiles cleared, counting the final one only on victory.
             // After 2 stages and a win on 5 tiles, the score is 3/5, logged as 60.
-            float score = (float)(stage + (isVictory ? 1 : 0)) / (float)Database.Sandbox.ActiveDungeon.config.DungeonsList[settings.dungeonDungeonIndex].TotalTiles;
+            float score = (float)(stage + (isVictory ? 1 : 0)) / Database.Sandbox.ActiveDungeon.config.DungeonsList[settings.dungeonDungeonIndex].TotalTiles;
 
             string analytic = $"difficulty_{settings.dungeonBracketIndex + 1}";
             string analyticDungeon = $"dungeon_{settings.dungeonDungeonIndex + 1}";
