@@ -49,7 +49,6 @@ public class ChatListAdapter : OSA<BaseParamsWithPrefab, MyListItemViewsHolder>
 		if (model.isSystemMessage)
         {
 			string messager = GameTextUtility.GetStringInColor(GameManager.Localization.GetLocalizedValue("system"), "FFD3FF");
-			string dots = GameTextUtility.GetStringInColor(":", Color.gray);
 
 			// Timestamp is milliseconds since the Unix epoch; system messages are shown in UTC,
 			// unlike user messages below.

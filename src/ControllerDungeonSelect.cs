@@ -52,8 +52,6 @@ public class ControllerDungeonSelect : PopupController
 
             if (creature != null)
             {
-                var characterData = Database.Characters.GetCharacter(creature.BodyId);
-
                 Vector3 pos = MainManager.Instance.dungeonPositions[i].transform.position;
                 CreatureController ctrl = Instantiate(ControllerPrefab);
               

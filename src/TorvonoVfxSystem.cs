@@ -491,14 +491,6 @@ public class TorvonoVfxSystem : MonoBehaviour
                         }
                         if (current != null && current.isCritical && fxSettings.criticalFx)
                         {
-                            if (!parameters.actionData.logData.isDeflected)
-                            {
-                                var tar = parameters.actionData.logData?.GetLogDataItemByTargetId(parameters.actionData.inputData.targetId);
-                            }
-                            else
-                            {
-                                var inv = parameters.actionData.logData?.GetLogDataItemByTargetId(parameters.actionData.logData.invokerId);
-                            }
                             // A critical hit enlarges the effect by 1.5 times and spawns a second
                             // copy 0.2 seconds later, scattered by randomizeEndPositionMultiplier.
                             vfx.transform.localScale *= 1.5f;

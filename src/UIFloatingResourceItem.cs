@@ -143,8 +143,6 @@ public class UIFloatingResourceItem : MonoBehaviour
             lastEvent = null;
         }
         
-        var type = _type;
-
         if (_finalObject != null)
         {
             // The target is punched up to 1.25x, or 2x, and eased back to one. Any tween already
