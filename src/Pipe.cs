@@ -19,18 +19,17 @@ public class Pipe : ActivatableObject
             pts.Add(points.GetPosition(i + 1) + points.transform.position);
         }
 
-        WorldCreatureController wcc = controller;
-        wcc.GetComponent<NavMeshAgent>().enabled = false;
-        wcc.GetComponent<WorldCreatureController>().isUsedByWorldObject = true;
+        controller.GetComponent<NavMeshAgent>().enabled = false;
+        controller.GetComponent<WorldCreatureController>().isUsedByWorldObject = true;
 
-        LeanTween.move(wcc.gameObject, pts.ToArray(), 2f).setOnComplete(() =>
+        LeanTween.move(controller.gameObject, pts.ToArray(), 2f).setOnComplete(() =>
         {
-            NavMeshAgent agent = wcc.GetComponent<NavMeshAgent>();
+            NavMeshAgent agent = controller.GetComponent<NavMeshAgent>();
             Vector3 lastPoint = points.GetPosition(points.positionCount - 1);
             agent.enabled = true;
             agent.SetDestination(lastPoint + points.transform.position + new Vector3(0, 1, 0));
             agent.Warp(lastPoint + points.transform.position + new Vector3(0, 1, 0));
-            wcc.GetComponent<WorldCreatureController>().isUsedByWorldObject = false;
+            controller.GetComponent<WorldCreatureController>().isUsedByWorldObject = false;
         });
     }
 }
